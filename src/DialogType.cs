@@ -1,0 +1,8 @@
+[System.Serializable]
+public enum DialogType
+{
+    /// <summary>
+    /// Dialog is the first member, so it is the default.
+    /// </summary>
+    Dialog, Question
+}

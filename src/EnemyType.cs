@@ -1,0 +1,9 @@
+public enum EnemyType
+{
+    /// <summary>
+    /// Enemy is zero, so it is the default for an unset field.
+    /// </summary>
+    Enemy,
+    Boss,
+    GoldChest
+}

@@ -1,0 +1,7 @@
+public interface IPrestigeClient
+{
+    /// <summary>
+    /// Takes no arguments and returns nothing to the caller.
+    /// </summary>
+    void GetReady();
+}

@@ -1,0 +1,12 @@
+public enum Markets
+{
+    /// <summary>
+    /// DefaultMarket is zero, the value an unset field takes.
+    /// </summary>
+    DefaultMarket,
+    PlayStore,
+    CafeBazaar,
+    Myket,
+    IranApps,
+    AppStore
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Listed from weakest to strongest; Soft is the default.
+/// </summary>
+public enum ShakeType
+{
+    Soft,
+    Hard,
+    VeryHard
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Handed to ITestCase.Start as its TestFinished argument.
+/// </summary>
+public delegate void TestFinishedCallback();

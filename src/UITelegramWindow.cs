@@ -1,0 +1,28 @@
+using Dreams;
+using UnityEngine;
+
+public class UITelegramWindow : UIWindow
+{
+    public void Join()
+    {
+        SocialContent telegram =  Singleton<SocialNetWorkManager>.Instance.SocialNetworks[1];
+        Application.OpenURL(telegram.Url);
+        var sack = Currency.GemSack(telegram.GemReward);
+        Player.AddGem(sack);
+        UIManager.ShowReward(RewardType.SuperGem, -1, sack.ToString());
+        telegram.Claim();
+        CloseWindow();
+    }
+    public void NotNow()
+    {
+        CloseWindow();
+        Player.PromoionWindowCount++;
+    }
+
+    public void No()
+    {
+        CloseWindow();
+        Player.DoNotShowTelegramWindow = true;
+    }
+
+}
