@@ -277,7 +277,7 @@ public class Arash : Singleton<Arash>, IAttacker, IDataClient, IPrestigeClient
         mLastAttack = Singleton<EnemyManager>.Instance.Attack(this, damage, TargetLimb.Max, mLastAttack.Enemy);
         if (isCritical)
         {
-            mLastAttack.AddFlag(AttackFlags.Critical);
+            mLastAttack.AddFlag(AttackFlag.Critical);
         }
         AttackInitiated(mLastAttack);
     }

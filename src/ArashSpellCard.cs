@@ -28,7 +28,7 @@ public class ArashSpellCard : MonoBehaviour
     public void UpgradeSpell()
     {
         // Locked spells cannot be upgraded even when coins would cover the cost.
-        if (Ability.State == AbilityState.Locked) return;
+        if (Ability.State == AbilityState.Invalid) return;
 
         if (Ability.Upgrade())
             Singleton<SoundManager>.Instance.PlayUpgrade();
@@ -54,7 +54,7 @@ public class ArashSpellCard : MonoBehaviour
 
     public void Refresh()
     {
-        if (Ability.State == AbilityState.Locked)
+        if (Ability.State == AbilityState.Invalid)
         {
             LevelRich.text = "قابل دسترس در سطح " + Ability.AvailablityLevel;
             CostWindow.SetActive(false);

@@ -36,7 +36,7 @@ public class CoinPool : Singleton<CoinPool>
 
 	private void Instance_OnAbilityStateChanged(Ability ability, AbilityState prevState, bool isLoading)
 	{
-		if (ability.Type == AbilityType.GanjeGharoon)
+		if (ability.Type == Abilities.GanjGharoon)
 		{
 			// The one-coin mode stays on only for the state change that leaves Ready.
 			this.mOneCoin = (prevState == AbilityState.Ready);

@@ -1,6 +1,4 @@
 using Dreams;
-using Dreams.Purchaser;
-using ScheduleClasses;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,6 +3,9 @@ using GameSaveData;
 using Dreams;
 using UnityEngine;
 
+/// <summary>
+/// Serialized by ordinal; Public is zero, so it is the default.
+/// </summary>
 public enum ServerChoice
 {
     Public, // public server

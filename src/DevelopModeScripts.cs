@@ -1,5 +1,4 @@
-using Dreams.Network;
-using Dreams.Purchaser;
+using static Dreams.Network;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -48,7 +47,7 @@ public class DevelopModeScripts : MonoBehaviour
     public void DealDamage()
     {
         // Deals half of the current wave's total HP in a single hit.
-        Attack attack = EnemyManager.Instance.Attack(Arash.Instance, GameManager.CurrentWave.WaveHP * 0.5, TargetLimb.Max);
+        Attack attack = EnemyManager.Instance.Attack(Arash.Instance, GameManager.CurrentWave.WaveHP * 0.5, TargetLimb.Max, null);
         if (attack.Valid)
             EnemyManager.Instance.RegisterAttackHit(attack);
     }
@@ -62,7 +61,7 @@ public class DevelopModeScripts : MonoBehaviour
     public void ShowStats()
     {
         Log.d("Device ID: " + Player.DeviceID);
-        StartCoroutine(Dreams.StatManager.PrintStatsOneByOne());
+        StartCoroutine(StatManager.PrintStatsOneByOne());
     }
     public void RemoveCredit()
     {
@@ -172,7 +171,7 @@ public class DevelopModeScripts : MonoBehaviour
             var dict = new Dictionary<string, object>();
             dict["player_id"] = Player.ID;
             dict["data"] = root.JsonSerialize();
-            Net.Post(GameServices.RecordPerformanceData, dict.ToJson(false));
+            Net.Post(GameServices.RecordPerformanceData, dict.ToJson(false), null);
         });
     }
     #endregion

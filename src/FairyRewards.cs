@@ -1,5 +1,5 @@
 using Dreams;
-using Dreams.Network;
+using static Dreams.Network;
 
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Security.Cryptography;
 using Dreams;
-using Dreams.Network;
+using static Dreams.Network;
 using InputData;
 
 /// <summary>
@@ -363,7 +363,7 @@ public class GameManager : Singleton<GameManager>, IDataClient, IPrestigeClient 
     // Select the save state, either using PlayerPrefs or online data
     void SelectSnapshot()
     {
-        DataSnapshot[] snapshots = mDataStore.GetSnapshots(andPurge: true);
+        DataSnapshot[] snapshots = mDataStore.GetSnapshots(sortOnDate: true);
 
         // Remove those who are over quota
         for (int i = snapshots.Length - 1; i >= SaveDataQuota; i--)
@@ -372,7 +372,7 @@ public class GameManager : Singleton<GameManager>, IDataClient, IPrestigeClient 
         // With no snapshot, null is passed to Load and then to DataLoaded, where OfflineEarnMoney
         // reads snapshot.TimeStamp once any hero has DPS.
         DataSnapshot snapshot = snapshots.Length > 0 ? snapshots[0] : null;
-        mDataStore.Load(snapshot, doNotify: true);
+        mDataStore.Load(snapshot, startupAfterLoad: true);
 
         // make sure we get things done after data is truly loaded
         DataLoaded(snapshot);
@@ -538,7 +538,7 @@ public class GameManager : Singleton<GameManager>, IDataClient, IPrestigeClient 
             Net.Post(GameServices.Save, snapshot.Contents, delegate (Response response)
             {
                 mReliableOnlineSaveRequested = false;
-                FireOnlineSaveEvent(response.StatusCode == 200 ? OnlineSaveState.Saved : OnlineSaveState.NoConnection);
+                FireOnlineSaveEvent((int)response.StatusCode == 200 ? OnlineSaveState.Saved : OnlineSaveState.NoConnection);
             });
         }
         else if (Player.Registered)
@@ -576,7 +576,7 @@ public class GameManager : Singleton<GameManager>, IDataClient, IPrestigeClient 
             StartTimer();
             mDataStore.PopulateSnapshots();
             // Index 0 is read without a length check, so an empty snapshot list throws here.
-            DataSnapshot lastSnapshot = mDataStore.GetSnapshots(andPurge: true)[0];
+            DataSnapshot lastSnapshot = mDataStore.GetSnapshots(sortOnDate: true)[0];
             OfflineEarnMoney(lastSnapshot);
         }
     }
@@ -644,7 +644,7 @@ public class GameManager : Singleton<GameManager>, IDataClient, IPrestigeClient 
         int thisHero = mHeroes.IndexOf(hero);
         // Contracting a hero makes the next locked hero in list order available; a hero not in the
         // list gives index -1, which targets the first hero.
-        if (thisHero + 1 < mHeroes.Count && mHeroes[thisHero + 1].State == HeroState.Locked)
+        if (thisHero + 1 < mHeroes.Count && mHeroes[thisHero + 1].State == HeroState.NotAvailable)
             mHeroes[thisHero + 1].Available(false);
     }
 
@@ -694,7 +694,7 @@ public class GameManager : Singleton<GameManager>, IDataClient, IPrestigeClient 
         // From stage 80 on, every tenth stage grants one relic.
         if (lastStage != null && lastStage.Level % 10 == 0 && lastStage.Level >= 80)
         {
-            Player.AddRelic(Currency.RelicSack(1L));
+            Player.AddRelic(Currency.RelicSack(1));
             ProcessHeaderAlert("شما 1 میراث بدست آوردید", Color.white);
         }
         // The backdrop advances on the first load and then once every 10 stages.
@@ -986,7 +986,7 @@ public class GameManager : Singleton<GameManager>, IDataClient, IPrestigeClient 
     {
         Currency current = Player.Coins;
         foreach (Hero hero in mHeroes)
-            if (hero.State == HeroState.Locked && current.Covers(Currency.CoinSack(hero.HeroData.BaseCost)))
+            if (hero.State == HeroState.NotAvailable && current.Covers(Currency.CoinSack(hero.HeroData.BaseCost)))
                 hero.Available(true);
     }
 
@@ -1036,7 +1036,7 @@ public class GameManager : Singleton<GameManager>, IDataClient, IPrestigeClient 
         ProcessNewStage(null);
 
         // Unlock hero 1, if not already unlocked
-        if (mHeroes.Count > 0 && mHeroes[0].State == HeroState.Locked)
+        if (mHeroes.Count > 0 && mHeroes[0].State == HeroState.NotAvailable)
             mHeroes[0].Available(false);
     }
 

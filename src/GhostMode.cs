@@ -41,13 +41,13 @@ public class GhostMode : MonoBehaviour
 
     public static void FireUp(Action next)
     {
-        Dreams.Network.Net.Post(Dreams.GameServices.RetrievePlayerSave, mPlayerID.ToString(), response =>
+        Net.Post(GameServices.RetrievePlayerSave, mPlayerID.ToString(), response =>
         {
-            if (response.StatusCode != 200)
+            if ((int)response.StatusCode != 200)
                 Log.e("[GhostMode] Problem getting response from server: " + response.StatusCode);
             else
             {
-                var body = Dreams.Network.Net.GetDecodedResponse(response);
+                var body = Net.GetDecodedResponse(response);
                 if (body == string.Empty)
                     Log.e("[GhostMode] Empty save game for player " + mPlayerID);
                 else

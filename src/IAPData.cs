@@ -1,9 +1,9 @@
 using UnityEngine;
-using Dreams.Store;
+using static Dreams.Store;
 using Dreams;
-using DreamsNet = Dreams.Network.Net;
+using DreamsNet = Net;
 using Newtonsoft.Json;
-using Dreams.Network;
+using static Dreams.Network;
 
 
 /// <summary>

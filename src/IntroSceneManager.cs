@@ -2,11 +2,10 @@ using UnityEngine;
 using System.Collections;
 using CinemaDirector;
 using UnityEngine.UI;
-using Dreams.Network;
-using DreamsNet = Dreams.Network.Net;
+using static Dreams.Network;
+using DreamsNet = Net;
 using Dreams;
-using Dreams.Store;
-using Dreams.Patterns;
+using static Dreams.Store;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 

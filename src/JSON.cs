@@ -3,19 +3,19 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 public static class JSON {
-  public static string ToJson(Dictionary<string, object> value, bool indent = false) {
+  public static string ToJson(this Dictionary<string, object> value, bool indent = false) {
     return(JsonConvert.SerializeObject(value, indent ? Formatting.Indented : Formatting.None));
   }
 
-  public static string ToJson(object obj) {
+  public static string ToJson(this object obj) {
     return(JsonConvert.SerializeObject(obj));
   }
 
-  public static T Parse<T>(string strJson) {
+  public static T Parse<T>(this string strJson) {
     return(JsonConvert.DeserializeObject<T>(strJson));
   }
 
-  public static Dictionary<string, object> ToDictionary(string strJson) {
+  public static Dictionary<string, object> ToDictionary(this string strJson) {
     object rawJson = JsonConvert.DeserializeObject(strJson);
     // The top level must be a JSON object; anything else reaches ProcessJsonObject as null.
     return(ProcessJsonObject(rawJson as JObject));

@@ -1,10 +1,9 @@
 using System;
-using DreamsNet = Dreams.Network.Net;
+using DreamsNet = Net;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using Dreams.Network;
+using static Dreams.Network;
 using Dreams;
-using DreamsPlatform;
 
 public class ResponseData
 {

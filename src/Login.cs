@@ -3,8 +3,7 @@ using GooglePlay;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Dreams.Network;
-using Dreams.UI;
+using static Dreams.Network;
 
 public class Login : MonoBehaviour
 {
@@ -286,8 +285,8 @@ public class Login : MonoBehaviour
         data["ltid"] = Tournaments.LastCachedID;
         data["priv_all"] = !Messages.PrivatesReadOnce;
         data["pub_msg"] = Messages.LastPublicMessageID;
-        data["leid"] = Dreams.EventManager.LastEventID;
-        data["lerev"] = Dreams.EventManager.LastEventRev;
+        data["leid"] = EventManager.LastEventID;
+        data["lerev"] = EventManager.LastEventRev;
 
         Net.Post(GameServices.Login, data.ToJson(false), (Response response) =>
         {
@@ -310,7 +309,7 @@ public class Login : MonoBehaviour
                     if (jDecoded.ContainsKey("event") &&
                         ProjectInfo.ApplicationVersion >= new Version(1, 4))
                     {
-                        Dreams.EventManager.EventCache = jDecoded["event"] as string;
+                        EventManager.EventCache = jDecoded["event"] as string;
                     }
                     // got a save override
                     if (jDecoded.ContainsKey("save_override"))

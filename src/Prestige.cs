@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Dreams.Network;
+using static Dreams.Network;
 using UnityEngine;
 
 public class Prestige : MonoBehaviour
@@ -255,7 +255,7 @@ public class Prestige : MonoBehaviour
 
         InputManager.TouchEvents = true;
         mInProgress = false;
-        SceneExtensions.Load(Scenes.MainGame);
+        SceneExtensions.Load(Scenes.MainGame, false);
         if (onPrestigeDone != null)
             onPrestigeDone.Invoke();
     }

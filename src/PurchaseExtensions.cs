@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Boomlagoon.JSON;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,5 @@
 using Dreams;
-using Dreams.Network;
+using static Dreams.Network;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -250,7 +250,7 @@ public class SpecialEventManager : Singleton<SpecialEventManager>, IDataClient
         else if(endDays<=10)
         {
             if(mRegestered)
-                newState = mClaimed ? EventState.Expired : EventState.Calimable;
+                newState = mClaimed ? EventState.ClaimedAndFinished : EventState.FinishedNotClaimed;
             else
                 newState = EventState.Unavailable;
         }
@@ -492,7 +492,7 @@ public class SpecialEventManager : Singleton<SpecialEventManager>, IDataClient
     {
         if (!isLoading)
         {
-            if (artifact.Type == ArtifactType.AvailableRare || artifact.Type == ArtifactType.Normal)
+            if (artifact.Type == ArtifactType.AvailableRare || artifact.Type == ArtifactType.Common)
             {
                 AddScoreEvent(GetScore(EventScoreForActvity.BuyArtifact));
             }

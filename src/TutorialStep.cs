@@ -48,7 +48,7 @@ public class TutorialStep
         {
             mData.ButtonClickCondition.onClick.AddListener(Listener);
         }
-        else if (mData.Condition == TutorialStepCondition.ScreenClick)
+        else if (mData.Condition == TutorialStepCondition.GenericClick)
         {
             Singleton<InputManager>.Instance.OnTouchDown += ButtonClicked;
         }
@@ -70,7 +70,7 @@ public class TutorialStep
         {
             mData.ButtonClickCondition.onClick.RemoveListener(Listener);
         }
-        else if (mData.Condition == TutorialStepCondition.ScreenClick)
+        else if (mData.Condition == TutorialStepCondition.GenericClick)
         {
             Singleton<InputManager>.Instance.OnTouchDown -= ButtonClicked;
         }
@@ -94,7 +94,7 @@ public class TutorialStep
         {
             JobsDone();
         }
-        else if (mData.Condition == TutorialStepCondition.ScreenClick)
+        else if (mData.Condition == TutorialStepCondition.GenericClick)
         {
             ++mClickCount;
 

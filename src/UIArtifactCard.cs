@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using MovementEffects;
 
 /// <summary>
 /// Card for one owned artifact: level, relic upgrade cost, and rarity frame.
@@ -78,7 +77,7 @@ public class UIArtifactCard : MonoBehaviour {
     public void Upgrade()
     {
         Player.Pay(ArtifactManager.GetUpgradeCost(mArtifact, mArtifact.Level));
-        ArtifactManager.UpgradeArtifact(mArtifact);
+        ArtifactManager.UpgradeArtifact(mArtifact, false);
     }
 
     public void ShowInfo()

@@ -220,7 +220,7 @@ public class UIHeroButton : MonoBehaviour
         // Queues locked skills not already waiting, so repeated ready events add no duplicates.
         foreach (HeroAbility ability in Hero.Abilities)
         {
-            if (ability.State == HeroAbilityState.Locked && !mAbility.Contains(ability))
+            if (ability.State == HeroAbilityState.Pending && !mAbility.Contains(ability))
             {
                 mAbility.Add(ability);
             }

@@ -50,7 +50,7 @@ public class UIIAPCard : MonoBehaviour, IStorePurchaseAction {
   {
     Currency gems = Currency.GemSack(mIapContent.GemAmount);
     UIManager.Instance.BigReward.ShowReward(RewardType.SuperGem, mIapContent.GemAmount);
-    UIManager.ShowReward(RewardType.SuperGem, text: gems.ToString());
+    UIManager.ShowReward(RewardType.SuperGem, -1, gems.ToString());
     GameManager.Instance.IAPPurchesed(mIapContent.EvenScoreType);
     Player.AddGem(gems);
 

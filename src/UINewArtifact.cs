@@ -34,7 +34,7 @@ public class UINewArtifact : MonoBehaviour {
         mArtifact = artifact;
         Singleton<SoundManager>.Instance.PlayNewArtifact();
         // Any type other than Comon or Epic takes the rare colour.
-        if(artifact.Type == ArtifactType.Comon) {
+        if(artifact.Type == ArtifactType.Common) {
             var color = ComonColor;
             OutLine.effectColor = color;
             Flash.color = Halo.color = Name.color = color;

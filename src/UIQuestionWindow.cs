@@ -2,12 +2,6 @@ using Dreams;
 using UnityEngine;
 using UnityEngine.UI;
 
-public enum DialogType
-{
-    Dialog,
-    Question
-}
-
 [System.Serializable]
 public class QuestionContent
 {

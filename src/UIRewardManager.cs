@@ -2,25 +2,6 @@ using Dreams;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum RewardType
-{
-    NormalGem,
-    SuperGem,
-    NormalGold,
-    SuperGold,
-    Relic,
-    PrestigePotion,
-    TournomentPoint,
-    GanjeGharoon,
-    EventScore,
-    PlayerAvavtar,
-    BigNaderTreasurePerk,
-    NaderTreasurePerk,
-    PowerOfHoldingPerk,
-    KillThemAllPerk,
-    HeroesNeverDiePerk
-}
-
 public static class RewardTypeExtensions
 {
     public static string Title(this RewardType self)

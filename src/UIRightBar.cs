@@ -50,7 +50,7 @@ public class UIRightBar : MonoBehaviour
     }
     public void GetOfflineMoney()
     {
-        Player.AddCoin(Currency.CoinSack(mCollectReward), CollectTransform);
+        Player.AddCoin(Currency.CoinSack(mCollectReward), CollectTransform, true);
         UIManager.ShowReward(RewardType.SuperGold, -1, Number.ToString(mCollectReward));
         OffLineGoldIcone.SetActive(false);
     }

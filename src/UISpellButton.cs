@@ -22,12 +22,12 @@ public class UISpellButton : MonoBehaviour
     {
         if (Ability.State == AbilityState.Firing)
         {
-            TimerText.text = Dreams.MathHelper.GetTimeStringWithoutTicks(Ability.RemainingTime);
+            TimerText.text = MathHelper.GetTimeStringWithoutTicks(Ability.RemainingTime);
             SpellIcon.fillAmount = Ability.RemainingTime / Ability.Duration;
         }
         else if (Ability.State == AbilityState.Charging)
         {
-            TimerText.text = Dreams.MathHelper.GetTimeStringWithoutTicks(Ability.RemainingTime);
+            TimerText.text = MathHelper.GetTimeStringWithoutTicks(Ability.RemainingTime);
             SpellIconCharge.fillAmount = Ability.RemainingTime / Ability.Duration;
             SpellRechargeGemText.text = Ability.GetBuyBackGemPrice().ToString();
         }

@@ -17,7 +17,7 @@ public class UISpellInfo : UIWindow
         Level.text = ability.Level.ToString();
         var value = ability.Level * ability.LevelUpStat;
         Description.text = string.Format(ability.Explain, value);
-        Duration.text = Dreams.MathHelper.GetTimeString(ability.FireDuration);
-        ChargTime.text = Dreams.MathHelper.GetTimeString(ability.ChargeDuration);
+        Duration.text = MathHelper.GetTimeString(ability.FireDuration);
+        ChargTime.text = MathHelper.GetTimeString(ability.ChargeDuration);
     }
 }

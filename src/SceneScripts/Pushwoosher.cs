@@ -22,22 +22,22 @@ namespace SceneScripts {
             Pushwoosh.Instance.OnFailedToRegisteredForPushNotifications += OnFailedToRegisteredForPushNotifications;
             Pushwoosh.Instance.OnPushNotificationsReceived += OnPushNotificationsReceived;
             Pushwoosh.Instance.RegisterForPushNotifications();
-            Dreams.Notification.RegisterNotificationBackend(this);
+            Notification.RegisterNotificationBackend(this);
         }
 
         void OnRegisteredForPushNotifications(string token) {
-            Dreams.Log.d("[Pushwoosh] Received token: " + token);
+            Log.d("[Pushwoosh] Received token: " + token);
         }
 
         void OnFailedToRegisteredForPushNotifications(string error) {
-            Dreams.Log.e("[Pushwoosh] Register for push failed with error: " + error);
+            Log.e("[Pushwoosh] Register for push failed with error: " + error);
         }
 
         /// <summary>
         /// The payload is handed unchanged to Dreams.Notification.
         /// </summary>
         void OnPushNotificationsReceived(string payload) {
-            Dreams.Notification.ProcessReceivedPush(payload);
+            Notification.ProcessReceivedPush(payload);
         }
 
         public string GetName() {
@@ -50,7 +50,7 @@ namespace SceneScripts {
         /// </summary>
         int Dreams.INotificationBackend.ScheduleNotification(string msg, System.DateTime due) {
             var seconds = (int)(due - System.DateTime.Now).TotalSeconds;
-            return Pushwoosh.Instance.ScheduleLocalNotification(msg, seconds, tag);
+            return Pushwoosh.Instance.ScheduleLocalNotification(msg, seconds);
         }
 
         void Dreams.INotificationBackend.CancelNotification(int handle) {

@@ -1,0 +1,8 @@
+/// <summary>
+/// Values of the window animator's "State" parameter.
+/// </summary>
+public enum AnimationStates
+{
+    UIIdle,
+    UIShow
+}

@@ -1,0 +1,12 @@
+namespace Dreams
+{
+	public enum PurchaseResult
+	{
+		InProgress,
+		CancelledByUser,
+		FailureWithinApp,
+		FailureWithinMarket,
+		HackedPurchase,
+		Done
+	}
+}

@@ -1,0 +1,288 @@
+// Part of the Unity engine stand-in: art, sound and animation. They are blank placeholders that
+// record what was asked of them. The Animator also plays the state a trigger leads to, from a
+// table the start puts on its controller, so code that waits on a state's tag and time runs.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Sprite : Object
+    {
+    }
+
+    public class Material : Object
+    {
+    }
+
+    public enum TextureFormat
+    {
+        RGB24 = 3,
+        RGBA32 = 4
+    }
+
+    public class Texture2D : Object
+    {
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain)
+        {
+            this.width = width;
+            this.height = height;
+        }
+
+        public int width { get; private set; }
+        public int height { get; private set; }
+
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+        }
+
+        public void Apply()
+        {
+        }
+
+        /// <summary>Nothing is drawn, so the picture has no bytes.</summary>
+        public byte[] EncodeToJPG()
+        {
+            return new byte[0];
+        }
+    }
+
+    public class AudioClip : Object
+    {
+        public float length { get; set; } = 1f;
+    }
+
+    public class AudioSource : Behaviour
+    {
+        /// <summary>Every clip played on this source, in order (stand-in record).</summary>
+        public readonly List<AudioClip> Played = new List<AudioClip>();
+
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public bool isPlaying { get; private set; }
+
+        public void Play()
+        {
+            isPlaying = clip != null;
+            Played.Add(clip);
+        }
+
+        public void Stop()
+        {
+            isPlaying = false;
+        }
+
+        public void PlayOneShot(AudioClip clip)
+        {
+            Played.Add(clip);
+        }
+    }
+
+    public class AnimationClip : Object
+    {
+        /// <summary>Seconds; settable in the stand-in, as the clip asset would give it.</summary>
+        public float length { get; set; } = 1f;
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+
+        /// <summary>Stand-in only: the state each trigger leads to, as the asset's transitions would.</summary>
+        public readonly Dictionary<string, AnimatorStateInfo> TriggerStates = new Dictionary<string, AnimatorStateInfo>();
+    }
+
+    public struct AnimatorStateInfo
+    {
+        private readonly string mName;
+        private readonly string mTag;
+        private readonly float mLength;
+        internal float mNormalizedTime;
+
+        /// <summary>Stand-in only: a state of the given name, tag and length in seconds.</summary>
+        public AnimatorStateInfo(string name, string tag, float length)
+        {
+            mName = name;
+            mTag = tag;
+            mLength = length;
+            mNormalizedTime = 0f;
+        }
+
+        public float normalizedTime { get { return mNormalizedTime; } }
+        public float length { get { return mLength; } }
+
+        public bool IsName(string name)
+        {
+            return mName == name;
+        }
+
+        public bool IsTag(string tag)
+        {
+            return mTag == tag;
+        }
+    }
+
+    public class Animator : Behaviour
+    {
+        /// <summary>Every trigger set, in order (stand-in record).</summary>
+        public readonly List<string> Triggers = new List<string>();
+        private readonly Dictionary<string, object> mParameters = new Dictionary<string, object>();
+        private AnimatorStateInfo mState;
+        private float mStateStart;
+
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public bool applyRootMotion { get; set; }
+        public float speed { get; set; } = 1f;
+
+        public void SetTrigger(string name)
+        {
+            Triggers.Add(name);
+            AnimatorStateInfo state;
+            if (runtimeAnimatorController != null && runtimeAnimatorController.TriggerStates.TryGetValue(name, out state))
+            {
+                mState = state;
+                mStateStart = Time.time;
+            }
+        }
+
+        public void ResetTrigger(string name)
+        {
+        }
+
+        public void SetBool(string name, bool value)
+        {
+            mParameters[name] = value;
+        }
+
+        public bool GetBool(string name)
+        {
+            object v;
+            return mParameters.TryGetValue(name, out v) && v is bool && (bool)v;
+        }
+
+        public void SetInteger(string name, int value)
+        {
+            mParameters[name] = value;
+        }
+
+        public int GetInteger(string name)
+        {
+            object v;
+            return mParameters.TryGetValue(name, out v) && v is int ? (int)v : 0;
+        }
+
+        public void SetFloat(string name, float value)
+        {
+            mParameters[name] = value;
+        }
+
+        public float GetFloat(string name)
+        {
+            object v;
+            return mParameters.TryGetValue(name, out v) && v is float ? (float)v : 0f;
+        }
+
+        /// <summary>The state entered by the last trigger until it has played once, then the default (no name, no tag).</summary>
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            if (mState.length <= 0f)
+            {
+                return mState;
+            }
+            float t = (Time.time - mStateStart) * speed / mState.length;
+            if (t >= 1f)
+            {
+                mState = default(AnimatorStateInfo);
+                return mState;
+            }
+            var info = mState;
+            info.mNormalizedTime = t;
+            return info;
+        }
+    }
+
+    public class StateMachineBehaviour : ScriptableObject
+    {
+        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+        {
+        }
+    }
+
+    public class ParticleSystem : Component
+    {
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled { get; set; } = true;
+        public Material material { get; set; }
+    }
+
+    public class TrailRenderer : Renderer
+    {
+    }
+
+    public class TextMesh : Component
+    {
+        public string text { get; set; } = "";
+    }
+}
+
+namespace UnityEngine.Audio
+{
+    public class AudioMixer : Object
+    {
+        private readonly Dictionary<string, float> mValues = new Dictionary<string, float>();
+
+        public bool SetFloat(string name, float value)
+        {
+            mValues[name] = value;
+            return true;
+        }
+
+        public bool GetFloat(string name, out float value)
+        {
+            return mValues.TryGetValue(name, out value);
+        }
+    }
+}
+
+namespace UnityEngine.AI
+{
+    /// <summary>Walks its object straight toward the destination at its speed while enabled.</summary>
+    public class NavMeshAgent : Behaviour
+    {
+        private static readonly List<NavMeshAgent> sAgents = new List<NavMeshAgent>();
+        private bool mHasDestination;
+
+        public NavMeshAgent()
+        {
+            sAgents.Add(this);
+        }
+
+        public float speed { get; set; } = 3.5f;
+        public int avoidancePriority { get; set; } = 50;
+        public Vector3 destination { get; private set; }
+
+        public bool SetDestination(Vector3 target)
+        {
+            destination = target;
+            mHasDestination = true;
+            return true;
+        }
+
+        internal static void MoveAll(float deltaTime)
+        {
+            sAgents.RemoveAll(a => a.mDestroyed);
+            foreach (var agent in sAgents.ToArray())
+            {
+                if (agent.mHasDestination && agent.enabled && agent.gameObject != null && agent.gameObject.activeInHierarchy)
+                {
+                    agent.transform.position = Vector3.MoveTowards(agent.transform.position, agent.destination, agent.speed * deltaTime);
+                }
+            }
+        }
+    }
+}
