@@ -482,11 +482,12 @@ namespace UnityEngine
 
         private static void DestroyGameObject(GameObject go)
         {
-            if (go.mDestroyed)
+            if (go.mDestroyed || go.mDestroying)
             {
                 return;
             }
-            go.mDestroyed = true;
+            // As in Unity, the object is not yet null during its OnDisable/OnDestroy calls.
+            go.mDestroying = true;
             foreach (var child in go.transform.mChildren.ToArray())
             {
                 DestroyGameObject(child.gameObject);
@@ -499,6 +500,7 @@ namespace UnityEngine
             {
                 c.mDestroyed = true;
             }
+            go.mDestroyed = true;
             go.mLive = false;
             var parent = go.transform.mParent;
             if (parent != null)

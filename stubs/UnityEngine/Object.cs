@@ -222,6 +222,7 @@ namespace UnityEngine
         /// <summary>The activity the lifecycle last saw (Awake/OnEnable ran for it).</summary>
         internal bool mLive;
         internal bool mDontDestroy;
+        internal bool mDestroying;
         /// <summary>Stands for an object that a scene would hold; its scripts are not run.</summary>
         internal bool mPlaceholder;
         /// <summary>The root of a prefab made in code (EngineLoop.NewPrefab): outside the scene.</summary>
