@@ -75,7 +75,6 @@ namespace UnityEngine
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; } = -1;
 
         /// <summary>Records the request (EngineLoop.QuitRequested); OnApplicationQuit follows at the end of the frame.</summary>
         public static void Quit()
@@ -118,17 +117,12 @@ namespace UnityEngine
             Write(message, LogType.Log, Environment.StackTrace);
         }
 
-        public static void LogWarning(object message)
-        {
-            Write(message, LogType.Warning, Environment.StackTrace);
-        }
-
         public static void LogError(object message)
         {
             Write(message, LogType.Error, Environment.StackTrace);
         }
 
-        public static void LogException(Exception exception)
+        internal static void LogException(Exception exception)
         {
             Write(exception.GetType().Name + ": " + exception.Message, LogType.Exception, exception.StackTrace ?? "");
         }
@@ -211,17 +205,6 @@ namespace UnityEngine
             Set(key, "int", value.ToString());
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            string v = Get(key, "float");
-            return v == null ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture);
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, "float", value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             return Get(key, "string") ?? defaultValue;
@@ -230,23 +213,6 @@ namespace UnityEngine
         public static void SetString(string key, string value)
         {
             Set(key, "string", value);
-        }
-
-        public static bool HasKey(string key)
-        {
-            lock (sLock)
-            {
-                return Values.ContainsKey(key);
-            }
-        }
-
-        public static void DeleteKey(string key)
-        {
-            lock (sLock)
-            {
-                Values.Remove(key);
-                Write();
-            }
         }
 
         public static void DeleteAll()
@@ -279,11 +245,6 @@ namespace UnityEngine
         public string text
         {
             get { return new System.Text.UTF8Encoding(false).GetString(mBytes).TrimStart('\uFEFF'); }
-        }
-
-        public byte[] bytes
-        {
-            get { return mBytes; }
         }
     }
 
@@ -370,7 +331,6 @@ namespace UnityEngine
 
         public WWW(string url, WWWForm form)
         {
-            this.url = url;
             sClient.PostAsync(url, new FormUrlEncodedContent(form.mFields)).ContinueWith(task =>
             {
                 try
@@ -391,14 +351,8 @@ namespace UnityEngine
             });
         }
 
-        public string url { get; private set; }
         public string text { get; private set; } = "";
         public string error { get; private set; }
-
-        public bool isDone
-        {
-            get { return mDone; }
-        }
 
         public override bool keepWaiting
         {

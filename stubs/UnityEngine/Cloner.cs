@@ -188,7 +188,7 @@ namespace UnityEngine
                 copy.name = original.name + "(Clone)";
                 return copy;
             }
-            var map = new Dictionary<Object, Object>();
+            var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             var pairs = new List<KeyValuePair<Component, Component>>();
             var root = CloneTree(sourceGo.transform, map, pairs);
             root.name = sourceGo.name + "(Clone)";
@@ -227,8 +227,6 @@ namespace UnityEngine
             var sgo = source.gameObject;
             var go = new GameObject(sgo.name, sgo.mPlaceholder);
             go.mActiveSelf = sgo.mActiveSelf;
-            go.tag = sgo.tag;
-            go.layer = sgo.layer;
             go.hideFlags = sgo.hideFlags;
             map[sgo] = go;
             map[source] = go.transform;
@@ -328,7 +326,7 @@ namespace UnityEngine
             {
                 return Activator.CreateInstance(type);
             }
-            if (value is Events.UnityEventBase)
+            if (value is Events.UnityEvent)
             {
                 // Listeners added at run time are not serialized, so the clone has none.
                 return Activator.CreateInstance(type, true);

@@ -35,7 +35,7 @@ namespace UnityEngine
         private static readonly List<MonoBehaviour> sBehaviours = new List<MonoBehaviour>();
         private static readonly List<Coroutine> sCoroutines = new List<Coroutine>();
         private static readonly List<InvokeEntry> sInvokes = new List<InvokeEntry>();
-        private static readonly List<KeyValuePair<Object, float>> sDestroyQueue = new List<KeyValuePair<Object, float>>();
+        private static readonly List<Object> sDestroyQueue = new List<Object>();
         private static readonly Dictionary<Type, Hooks> sHooks = new Dictionary<Type, Hooks>();
         private static string sPendingScene;
         private static AsyncOperation sPendingOperation;
@@ -419,36 +419,30 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Invoke/SendMessage/StartCoroutine(string): the named method, with no or one argument.</summary>
-        internal static object CallByName(MonoBehaviour mono, string name, object argument)
+        /// <summary>Invoke: the named method of any visibility (looked up on each call, as invokes are few).</summary>
+        private static void CallByName(MonoBehaviour mono, string name)
         {
-            var method = argument == null ? FindMethod(mono.GetType(), name, 0) : null;
-            if (method == null)
-            {
-                method = FindMethod(mono.GetType(), name, 1);
-                return method == null ? null : Call(mono, method, new[] { argument });
-            }
-            return Call(mono, method);
+            Call(mono, FindMethod(mono.GetType(), name, 0));
         }
 
         // ---- destruction ----
 
-        internal static void QueueDestroy(Object obj, float delay)
+        internal static void QueueDestroy(Object obj)
         {
-            sDestroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+            sDestroyQueue.Add(obj);
         }
 
         private static void RunDestroyQueue()
         {
-            var due = sDestroyQueue.Where(e => e.Value <= Time.time).ToList();
-            sDestroyQueue.RemoveAll(e => e.Value <= Time.time);
-            foreach (var entry in due)
+            var due = sDestroyQueue.ToArray();
+            sDestroyQueue.Clear();
+            foreach (var obj in due)
             {
-                DestroyNow(entry.Key);
+                DestroyNow(obj);
             }
         }
 
-        internal static void DestroyNow(Object obj)
+        private static void DestroyNow(Object obj)
         {
             if (obj.mDestroyed)
             {
@@ -564,7 +558,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Runs the coroutine until its next yield; a yielded IEnumerator runs nested.</summary>
+        /// <summary>Runs the coroutine until its next yield; a yielded IEnumerator (also a CustomYieldInstruction) runs nested.</summary>
         private static void Advance(Coroutine c)
         {
             while (!c.mDone)
@@ -637,16 +631,7 @@ namespace UnityEngine
                 return other.mDone;
             }
             var operation = c.mWait as AsyncOperation;
-            if (operation != null)
-            {
-                return operation.isDone;
-            }
-            var custom = c.mWait as CustomYieldInstruction;
-            if (custom != null)
-            {
-                return !custom.keepWaiting;
-            }
-            return true;
+            return operation == null || operation.isDone;
         }
 
         private static void RunCoroutines(bool endOfFrame)
@@ -679,11 +664,6 @@ namespace UnityEngine
             }
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return sInvokes.Any(e => !e.Done && e.Owner == (object)owner && e.Method == method);
-        }
-
         private static void RunInvokes()
         {
             foreach (var entry in sInvokes.Where(e => !e.Done && e.At <= Time.time).ToList())
@@ -705,7 +685,7 @@ namespace UnityEngine
                 {
                     entry.Done = true;
                 }
-                CallByName(entry.Owner, entry.Method, null);
+                CallByName(entry.Owner, entry.Method);
             }
         }
 
@@ -727,7 +707,7 @@ namespace UnityEngine
             if (operation != null)
             {
                 operation.progress = Math.Min(0.9f, operation.progress + 0.45f);
-                if (operation.progress < 0.9f || !operation.allowSceneActivation)
+                if (operation.progress < 0.9f)
                 {
                     return;
                 }
@@ -744,7 +724,6 @@ namespace UnityEngine
             }
             Compact();
             SceneManagement.SceneManager.sActiveScene = scene;
-            Time.sLevelLoadTime = Time.time;
             SceneBuilder?.Invoke(scene);
             if (operation != null)
             {
@@ -762,7 +741,6 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour mOwner;
         internal readonly IEnumerator mRoutine;
-        internal readonly string mMethodName;
         internal readonly Stack<IEnumerator> mStack = new Stack<IEnumerator>();
         internal object mWait;
         internal int mFrame;
@@ -773,12 +751,6 @@ namespace UnityEngine
         {
             mOwner = owner;
             mRoutine = routine;
-            mMethodName = routine.GetType().Name;
-            // Compiler-made iterators are named "<Method>d__N".
-            if (mMethodName.StartsWith("<") && mMethodName.IndexOf('>') > 1)
-            {
-                mMethodName = mMethodName.Substring(1, mMethodName.IndexOf('>') - 1);
-            }
             mStack.Push(routine);
         }
     }
@@ -830,16 +802,12 @@ namespace UnityEngine
     public static class Time
     {
         private static float sTimeScale = 1f;
-        internal static float sLevelLoadTime;
 
         public static float time { get; private set; }
         public static float deltaTime { get; private set; } = 1f / 30f;
         public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; } = 1f / 30f;
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static int frameCount { get; private set; }
+        internal static int frameCount { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float timeSinceLevelLoad { get { return time - sLevelLoadTime; } }
 
         public static float timeScale
         {
@@ -850,7 +818,6 @@ namespace UnityEngine
         internal static void Advance(float step)
         {
             frameCount++;
-            unscaledDeltaTime = step;
             unscaledTime += step;
             deltaTime = step * sTimeScale;
             time += deltaTime;
@@ -862,7 +829,6 @@ namespace UnityEngine
             unscaledTime = 0f;
             frameCount = 0;
             sTimeScale = 1f;
-            sLevelLoadTime = 0f;
             fixedDeltaTime = 0.02f;
         }
     }

@@ -12,20 +12,17 @@ namespace UnityEngine
         Began = 0,
         Moved = 1,
         Stationary = 2,
-        Ended = 3,
-        Canceled = 4
+        Ended = 3
     }
 
     public enum KeyCode
     {
-        None = 0,
         Escape = 27,
         Space = 32
     }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -33,7 +30,7 @@ namespace UnityEngine
     public static class Input
     {
         internal static readonly List<Touch> sTouches = new List<Touch>();
-        internal static bool sMouseDown, sMouseHeld, sMouseUp;
+        internal static bool sMouseDown, sMouseHeld;
         internal static readonly HashSet<KeyCode> sKeysDown = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; internal set; }
@@ -58,11 +55,6 @@ namespace UnityEngine
             return button == 0 && sMouseHeld;
         }
 
-        public static bool GetMouseButtonUp(int button)
-        {
-            return button == 0 && sMouseUp;
-        }
-
         public static bool GetKeyDown(KeyCode key)
         {
             return sKeysDown.Contains(key);
@@ -72,11 +64,6 @@ namespace UnityEngine
         {
             return sKeysDown.Contains(key);
         }
-    }
-
-    public enum ScreenOrientation
-    {
-        Portrait = 1
     }
 
     public static class SleepTimeout
@@ -102,11 +89,10 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize { get; set; } = 5f;
-        public bool orthographic { get; set; } = true;
-
+        /// <summary>The first enabled camera of the scene (the stand-in keeps no tags).</summary>
         public static Camera main
         {
-            get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera")); }
+            get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled); }
         }
 
         private float PixelsPerUnit
@@ -120,7 +106,7 @@ namespace UnityEngine
             return new Vector3(Screen.width / 2f + local.x * PixelsPerUnit, Screen.height / 2f + local.y * PixelsPerUnit, local.z);
         }
 
-        public Vector3 ScreenToWorldPoint(Vector3 position)
+        private Vector3 ScreenToWorldPoint(Vector3 position)
         {
             var local = new Vector3((position.x - Screen.width / 2f) / PixelsPerUnit, (position.y - Screen.height / 2f) / PixelsPerUnit, position.z);
             return transform.position + transform.rotation * local;
@@ -137,7 +123,7 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
 
-        public Bounds bounds
+        internal Bounds bounds
         {
             get
             {
@@ -225,16 +211,15 @@ namespace UnityEngine
             sHeld = null;
             Input.sTouches.Clear();
             Input.sKeysDown.Clear();
-            Input.sMouseDown = Input.sMouseHeld = Input.sMouseUp = false;
+            Input.sMouseDown = Input.sMouseHeld = false;
         }
 
         private static void Press(Vector2 position, TouchPhase phase)
         {
             Input.sTouches.Clear();
-            Input.sTouches.Add(new Touch { fingerId = 0, position = position, phase = phase });
+            Input.sTouches.Add(new Touch { position = position, phase = phase });
             Input.mousePosition = position;
             Input.sMouseDown = phase == TouchPhase.Began;
-            Input.sMouseUp = phase == TouchPhase.Ended;
             Input.sMouseHeld = phase != TouchPhase.Ended;
             sHeld = phase == TouchPhase.Ended ? (Vector2?)null : position;
         }
@@ -242,7 +227,7 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             Input.sTouches.Clear();
-            Input.sMouseDown = Input.sMouseUp = false;
+            Input.sMouseDown = false;
             Input.sMouseHeld = sHeld.HasValue;
             if (sPending.Count > 0)
             {
@@ -250,7 +235,7 @@ namespace UnityEngine
             }
             else if (sHeld.HasValue)
             {
-                Input.sTouches.Add(new Touch { fingerId = 0, position = sHeld.Value, phase = TouchPhase.Stationary });
+                Input.sTouches.Add(new Touch { position = sHeld.Value, phase = TouchPhase.Stationary });
             }
             Input.sKeysDown.Clear();
             Input.sKeysDown.UnionWith(sKeys);

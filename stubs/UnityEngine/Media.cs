@@ -1,9 +1,7 @@
 // Part of the Unity engine stand-in: art, sound and animation. They are blank placeholders that
 // record what was asked of them. The Animator also plays the state a trigger leads to, from a
 // table the start puts on its controller, so code that waits on a state's tag and time runs.
-using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -17,20 +15,14 @@ namespace UnityEngine
 
     public enum TextureFormat
     {
-        RGB24 = 3,
-        RGBA32 = 4
+        RGB24 = 3
     }
 
     public class Texture2D : Object
     {
         public Texture2D(int width, int height, TextureFormat format, bool mipChain)
         {
-            this.width = width;
-            this.height = height;
         }
-
-        public int width { get; private set; }
-        public int height { get; private set; }
 
         public void ReadPixels(Rect source, int destX, int destY)
         {
@@ -49,30 +41,12 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public float length { get; set; } = 1f;
     }
 
     public class AudioSource : Behaviour
     {
         /// <summary>Every clip played on this source, in order (stand-in record).</summary>
         public readonly List<AudioClip> Played = new List<AudioClip>();
-
-        public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
-        public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool isPlaying { get; private set; }
-
-        public void Play()
-        {
-            isPlaying = clip != null;
-            Played.Add(clip);
-        }
-
-        public void Stop()
-        {
-            isPlaying = false;
-        }
 
         public void PlayOneShot(AudioClip clip)
         {
@@ -111,12 +85,7 @@ namespace UnityEngine
         }
 
         public float normalizedTime { get { return mNormalizedTime; } }
-        public float length { get { return mLength; } }
-
-        public bool IsName(string name)
-        {
-            return mName == name;
-        }
+        internal float length { get { return mLength; } }
 
         public bool IsTag(string tag)
         {
@@ -134,7 +103,6 @@ namespace UnityEngine
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public bool applyRootMotion { get; set; }
-        public float speed { get; set; } = 1f;
 
         public void SetTrigger(string name)
         {
@@ -145,10 +113,6 @@ namespace UnityEngine
                 mState = state;
                 mStateStart = Time.time;
             }
-        }
-
-        public void ResetTrigger(string name)
-        {
         }
 
         public void SetBool(string name, bool value)
@@ -173,17 +137,6 @@ namespace UnityEngine
             return mParameters.TryGetValue(name, out v) && v is int ? (int)v : 0;
         }
 
-        public void SetFloat(string name, float value)
-        {
-            mParameters[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            object v;
-            return mParameters.TryGetValue(name, out v) && v is float ? (float)v : 0f;
-        }
-
         /// <summary>The state entered by the last trigger until it has played once, then the default (no name, no tag).</summary>
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
@@ -191,7 +144,7 @@ namespace UnityEngine
             {
                 return mState;
             }
-            float t = (Time.time - mStateStart) * speed / mState.length;
+            float t = (Time.time - mStateStart) / mState.length;
             if (t >= 1f)
             {
                 mState = default(AnimatorStateInfo);

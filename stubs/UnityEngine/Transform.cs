@@ -1,17 +1,10 @@
 // Part of the Unity engine stand-in: Transform (the object tree and its placement) and
 // RectTransform.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space
-    {
-        World = 0,
-        Self = 1
-    }
-
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform mParent;
         internal readonly List<Transform> mChildren = new List<Transform>();
@@ -41,12 +34,6 @@ namespace UnityEngine
             set { mLocalScale = value; }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return mLocalRotation.eulerAngles; }
-            set { mLocalRotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 position
         {
             get { return mParent == null ? mLocalPosition : mParent.TransformPoint(mLocalPosition); }
@@ -65,7 +52,7 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get { return mParent == null ? mLocalScale : Vector3.Scale(mParent.lossyScale, mLocalScale); }
         }
@@ -86,21 +73,16 @@ namespace UnityEngine
             get { return rotation * Vector3.right; }
         }
 
-        public Vector3 TransformPoint(Vector3 point)
+        private Vector3 TransformPoint(Vector3 point)
         {
             return position + rotation * Vector3.Scale(lossyScale, point);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 point)
+        private Vector3 InverseTransformPoint(Vector3 point)
         {
             Vector3 local = Quaternion.Inverse(rotation) * (point - position);
             Vector3 s = lossyScale;
             return new Vector3(s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
-        }
-
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
         }
 
         public Transform parent
@@ -109,7 +91,7 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root
+        internal Transform root
         {
             get
             {
@@ -179,98 +161,16 @@ namespace UnityEngine
             }
         }
 
-        public int GetSiblingIndex()
-        {
-            return mParent == null ? 0 : mParent.mChildren.IndexOf(this);
-        }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (mParent != null)
-            {
-                mParent.mChildren.Remove(this);
-                mParent.mChildren.Insert(Mathf.Clamp(index, 0, mParent.mChildren.Count), this);
-            }
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (var t = this; t != null; t = t.mParent)
-            {
-                if (t == parent)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        /// <summary>A child by name, or by a path of names separated by '/'.</summary>
-        public Transform Find(string n)
-        {
-            var t = this;
-            foreach (var part in n.Split('/'))
-            {
-                t = t.mChildren.Find(c => c.name == part);
-                if (t == null)
-                {
-                    return null;
-                }
-            }
-            return t;
-        }
-
+        /// <summary>Moves along the object's own axes.</summary>
         public void Translate(Vector3 translation)
         {
-            Translate(translation, Space.Self);
+            position += rotation * translation;
         }
 
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        }
-
-        public void Translate(float x, float y, float z)
-        {
-            Translate(new Vector3(x, y, z));
-        }
-
+        /// <summary>Turns about the object's own axes.</summary>
         public void Rotate(Vector3 eulers)
         {
-            Rotate(eulers, Space.Self);
-        }
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self)
-            {
-                mLocalRotation = mLocalRotation * q;
-            }
-            else
-            {
-                rotation = q * rotation;
-            }
-        }
-
-        public void Rotate(float x, float y, float z)
-        {
-            Rotate(new Vector3(x, y, z));
-        }
-
-        public void Rotate(Vector3 axis, float angle)
-        {
-            mLocalRotation = mLocalRotation * Quaternion.AngleAxis(angle, axis);
+            mLocalRotation = mLocalRotation * Quaternion.Euler(eulers);
         }
 
         public void LookAt(Transform target)
@@ -286,28 +186,15 @@ namespace UnityEngine
                 rotation = Quaternion.LookRotation(d);
             }
         }
-
-        public IEnumerator GetEnumerator()
-        {
-            return new List<Transform>(mChildren).GetEnumerator();
-        }
     }
 
     public class RectTransform : Transform
     {
-        public Vector2 sizeDelta;
-        public Vector2 anchoredPosition;
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
+        public Vector2 sizeDelta { get; set; }
+        public Vector2 anchoredPosition { get; set; }
 
         internal RectTransform()
         {
-        }
-
-        public Rect rect
-        {
-            get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); }
         }
     }
 }

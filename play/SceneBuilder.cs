@@ -1,0 +1,143 @@
+using System;
+using System.Collections;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Play
+{
+    /// <summary>
+    /// Does the Unity player's part: there are no scene files, so each scene the game loads is built
+    /// here, in code, from the game's own components, with only what a scene file would set.
+    /// </summary>
+    public static partial class SceneBuilder
+    {
+        /// <summary>
+        /// Starts the game as the player starts it on a phone whose data lives in dataPath.
+        /// </summary>
+        public static void Boot(string dataPath)
+        {
+            EngineLoop.Reset();
+            Application.persistentDataPath = dataPath;
+            Application.version = "1.4";
+            EngineLoop.SceneBuilder = Build;
+            // The first scene of the build settings.
+            SceneManager.LoadScene(global::Scenes.MotionComic.ToString());
+            EngineLoop.Frame();
+        }
+
+        public static void Build(string scene)
+        {
+            switch (scene)
+            {
+                case "MotionComic": MotionComic(); break;
+                case "Intro": Intro(); break;
+                case "Loading": Loading(); break;
+                case "MainGame": MainGame(); break;
+                default: throw new ArgumentException("[SceneBuilder] No such scene: " + scene);
+            }
+        }
+
+        static void MotionComic()
+        {
+            New<MotionComicManager>("MotionComicManager");
+        }
+
+        static void Intro()
+        {
+            var arash = New<ArashCutScene>("Arash", null, a =>
+            {
+                a.ArashAnimator = Add<Animator>(a.gameObject);
+                a.Bullets = Many(5, i => Obj("Arrow" + i, a.gameObject, false));
+            });
+            New<IntroSceneManager>("IntroSceneManager", null, m =>
+            {
+                m.Director = New<CinemaDirector.Cutscene>("Director", null, c => c.Duration = 16f);
+                m.Arash = arash;
+                m.SkipObject = Label("Skip", m.gameObject, "رد کردن");
+                Add<Button>(m.SkipObject).onClick.AddListener(m.LoadNextScene);
+                m.Tutorial = Label("Tutorial", m.gameObject, "برای حمله روی صفحه بزنید");
+                m.loading = Label("Loading", m.gameObject, "در حال بارگذاری");
+            });
+        }
+
+        static void Loading()
+        {
+            // Sandman sits on the object SharedData keeps across scene loads, so the network
+            // callback pump it adds lives on in MainGame.
+            var services = Obj("Services");
+            Add<SharedData>(services, s => s.Server = ServerChoice.Local);
+            Add<Sandman>(services);
+            New<GhostMode>("GhostMode");
+            var login = Obj("Login");
+            var loading = Add<LoadingManager>(login, m => m.MinimumLoadTime = 1f);
+            Add<DataStore>(login);
+            Add<Login>(login, l => l.LoadingManager = loading);
+        }
+
+        #region Helpers
+
+        static GameObject Obj(string name, GameObject parent = null, bool active = true)
+        {
+            var go = new GameObject(name);
+            if (parent != null)
+                go.transform.SetParent(parent.transform, false);
+            if (!active)
+                go.SetActive(false);
+            return go;
+        }
+
+        static GameObject Obj(string name, GameObject parent, float x, float y, float z = 0f)
+        {
+            var go = Obj(name, parent);
+            go.transform.position = new Vector3(x, y, z);
+            return go;
+        }
+
+        /// <summary>
+        /// An object that shows a fixed text, as a label or a button does.
+        /// </summary>
+        static GameObject Label(string name, GameObject parent, string text, bool active = true)
+        {
+            var go = Obj(name, parent, active);
+            New<Text>("Text", go).text = text;
+            return go;
+        }
+
+        static T Add<T>(GameObject go, Action<T> setup = null) where T : Component
+        {
+            return EngineLoop.Add(go, setup);
+        }
+
+        static T New<T>(string name, GameObject parent = null, Action<T> setup = null, bool active = true) where T : Component
+        {
+            return Add(Obj(name, parent, active), setup);
+        }
+
+        /// <summary>
+        /// A prefab: an object tree outside the scene, which the game clones.
+        /// </summary>
+        static T Prefab<T>(string name, Action<T> setup = null) where T : Component
+        {
+            return Add(EngineLoop.NewPrefab(name), setup);
+        }
+
+        static T[] Many<T>(int count, Func<int, T> make)
+        {
+            return Enumerable.Range(0, count).Select(make).ToArray();
+        }
+
+        static Sprite Art(string name)
+        {
+            return new Sprite { name = name };
+        }
+
+        static AudioClip[] Clips(string name, int count)
+        {
+            return Many(count, i => new AudioClip { name = name + i });
+        }
+
+        #endregion
+    }
+}
