@@ -16,8 +16,8 @@ namespace Play
     /// </summary>
     public static class Commands
     {
-        static Dictionary<string, string> sTexts = new Dictionary<string, string>();
-        static string sScene = "";
+        static Dictionary<string, string> mTexts = new Dictionary<string, string>();
+        static string mScene = "";
 
         /// <summary>
         /// Runs one command line; false once the game quits.
@@ -53,22 +53,41 @@ namespace Play
                 case "focus":
                     bool on = words.Length > 1 && words[1] == "on";
                     // Android: focus goes before pause on leaving, and after it on return.
-                    if (on) { EngineLoop.Pause(false); EngineLoop.Focus(true); }
-                    else { EngineLoop.Focus(false); EngineLoop.Pause(true); }
+                    if (on)
+                    {
+                        EngineLoop.Pause(false);
+                        EngineLoop.Focus(true);
+                    }
+                    else
+                    {
+                        EngineLoop.Focus(false);
+                        EngineLoop.Pause(true);
+                    }
                     EngineLoop.Frame();
                     break;
                 case "show":
                     Show();
                     return true;
                 case "quit":
+                    // The player closes the app: it leaves the screen, then the system ends it.
+                    if (!EngineLoop.QuitRequested)
+                    {
+                        EngineLoop.Focus(false);
+                        EngineLoop.Pause(true);
+                    }
                     EngineLoop.Quit();
                     return false;
                 default:
                     Console.WriteLine("unknown command: " + words[0]);
                     return true;
             }
+            if (EngineLoop.QuitRequested)
+            {
+                Console.WriteLine("the game quit");
+                return false;
+            }
             PrintChanges();
-            return !EngineLoop.QuitRequested;
+            return true;
         }
 
         static float Number(string word)
@@ -161,6 +180,13 @@ namespace Play
         /// </summary>
         static void Click(string target, string[] args)
         {
+            // A scene button that does this is pressed, so its other listeners (the tutorial's) hear it.
+            Button button;
+            if (SceneBuilder.Buttons.TryGetValue(string.Join(" ", new[] { target }.Concat(args)), out button) && button != null)
+            {
+                button.onClick.Invoke();
+                return;
+            }
             int dot = target.LastIndexOf('.');
             string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
             int index = 0;
@@ -212,12 +238,18 @@ namespace Play
             return Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
         }
 
+        /// <summary>
+        /// The object's path; among siblings of one name (clones of a prefab) #i tells them apart.
+        /// </summary>
         static string PathOf(Transform t)
         {
-            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+            if (t.parent == null)
+                return t.name;
+            var twins = Enumerable.Range(0, t.parent.childCount).Select(t.parent.GetChild).Where(c => c.name == t.name).ToList();
+            return PathOf(t.parent) + "/" + t.name + (twins.Count > 1 ? "#" + twins.IndexOf(t) : "");
         }
 
-        static Dictionary<string, string> ActiveTexts()
+        public static Dictionary<string, string> ActiveTexts()
         {
             var texts = new Dictionary<string, string>();
             foreach (var go in EngineLoop.AllObjects.Where(go => go.activeInHierarchy && go.transform.parent == null))
@@ -248,25 +280,27 @@ namespace Play
         }
 
         /// <summary>
-        /// The scene, and the texts that are new or changed since the last command.
+        /// The scene, and the texts that are new, changed or gone (-) since the last command.
         /// </summary>
         static void PrintChanges()
         {
             var scene = SceneManager.GetActiveScene().name;
-            if (scene != sScene)
+            if (scene != mScene)
             {
                 Console.WriteLine("scene " + scene);
-                sScene = scene;
-                sTexts.Clear();
+                mScene = scene;
+                mTexts.Clear();
             }
             var texts = ActiveTexts();
             foreach (var text in texts.OrderBy(t => t.Key, StringComparer.Ordinal))
             {
                 string old;
-                if (!sTexts.TryGetValue(text.Key, out old) || old != text.Value)
+                if (!mTexts.TryGetValue(text.Key, out old) || old != text.Value)
                     Console.WriteLine("  " + text.Key + ": " + text.Value);
             }
-            sTexts = texts;
+            foreach (var gone in mTexts.Keys.Where(k => !texts.ContainsKey(k)).OrderBy(k => k, StringComparer.Ordinal))
+                Console.WriteLine("  " + gone + ": -");
+            mTexts = texts;
         }
     }
 }

@@ -1,9 +1,7 @@
-using System.Collections;
 using System.Linq;
 using InputData;
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.Audio;
 using UnityEngine.UI;
 
 namespace Play
@@ -21,18 +19,6 @@ namespace Play
             var camera = Add<Camera>(cameraObj);
             var shake = Add<CameraShake>(cameraObj);
             var door = Obj("Door", null, 0, 0, 0);
-
-            // Script execution order (a project setting): GameManager.Start runs after every other
-            // Start. It is added disabled, so the others' Awake find it, and enabled one frame later.
-            var gm = New<GameManager>("GameManager", null, g =>
-            {
-                g.SaveDataQuota = 3;
-                g.ArashUpgradeBasePrice = 5;
-                g.CameraSahake = shake;
-                g.DoorAnimator = Add<Animator>(door);
-                g.MainCamera = camera;
-                g.enabled = false;
-            });
 
             New<InputManager>("InputManager");
             var player = New<Player>("Player", null, p => p.DefaultPlayerName = "Player");
@@ -130,8 +116,6 @@ namespace Play
                 New<BulletPool>("BulletPool", go, b => { b.Bullet = arrow; b.Count = 5; b.Speed = 60; });
                 return Add<RangeHero>(go);
             });
-            Add<HeroData>(gm.gameObject, h => h.Heroes = Many(heroes.Length, i => HeroInfo(i, heroes[i])));
-
             var perkManager = Obj("PerkManager");
             foreach (var row in PerkTable)
             {
@@ -148,14 +132,6 @@ namespace Play
             var perks = Add<PerkManager>(perkManager);
 
             // The battlefield: enemies run from the spawn points to the door.
-            var backgrounds = Many(3, i => Add<BackGround>(Obj("Background" + i, null, false), b => b.BackImage = Art("Background" + i)).gameObject);
-            New<StageData>("StageData", null, s =>
-            {
-                s.GoldenCart = EnemyPrefab("GoldenCart", 4f, 1f);
-                s.DefaultUnlockedEnemies = new[] { EnemyPrefab("Div", 3f, 1f), EnemyPrefab("Ghoul", 4f, 1f) };
-                s.BigBossOrder = new[] { EnemyPrefab("Zahhak", 3f, 2f) };
-                s.BackGroundsInOrder = backgrounds;
-            });
             New<EnemyManager>("EnemyManager", null, m =>
             {
                 m.Arash = arashObj;
@@ -176,6 +152,55 @@ namespace Play
                 New<Coin>("Coin" + i, coins, null, false);
             Add<CoinPool>(coins, c => { c.MinForce = 1; c.MaxForce = 3; c.AutoCollectTime = 3; });
 
+            var ui = UI(abilities);
+            var tutorial = New<TutorialManager>("TutorialManager", null, t =>
+            {
+                t.ActiveButtonList = mTabButtons.Select(b => b.gameObject).ToArray();
+                t.Sequences = Tutorials();
+            });
+            var specialEvent = New<SpecialEventManager>("SpecialEventManager", null, s => s.Prize = EventPrizes());
+
+            New<DevelopModeScripts>("DevelopMode", null, d =>
+            {
+                d.CoinMultiply = 1000;
+                d.DevelopModePanel = Obj("Panel", d.gameObject);
+                d.FpsText = New<Text>("Fps", d.DevelopModePanel);
+                d.StageGoldText = New<Text>("StageGold", d.DevelopModePanel);
+                d.REsolutionText = New<Text>("Resolution", d.DevelopModePanel);
+            });
+            var tests = Obj("TestManager");
+            Add<TestManager>(tests);
+            Add<Tests.TestArashAttackAndUpgrade>(tests);
+            Add<Tests.TestKamandaranAbility>(tests);
+            Add<Tests.TestMeleeHeroes>(tests);
+            Add<Tests.TestRangeHeroes>(tests);
+            Add<Tests.TestPerks>(tests);
+            Add<Tests.TestPrestige>(tests);
+            Add<Tests.TestTemplate>(tests);
+            New<LogListener>("LogListener");
+
+            // Script execution order (a project setting): GameManager.Start runs after every other
+            // Start it needs, so it is added after their objects. Only the objects whose Awake looks
+            // GameManager up (StageData, FairyRewards, EventManager) and the fairy come after it.
+            var gmObject = Obj("GameManager");
+            Add<HeroData>(gmObject, h => h.Heroes = Many(heroes.Length, i => HeroInfo(i, heroes[i])));
+            var gm = Add<GameManager>(gmObject, g =>
+            {
+                g.SaveDataQuota = 3;
+                g.ArashUpgradeBasePrice = 5;
+                g.CameraSahake = shake;
+                g.DoorAnimator = Add<Animator>(door);
+                g.MainCamera = camera;
+            });
+
+            var backgrounds = Many(3, i => Add<BackGround>(Obj("Background" + i, null, false), b => b.BackImage = Art("Background" + i)).gameObject);
+            New<StageData>("StageData", null, s =>
+            {
+                s.GoldenCart = EnemyPrefab("GoldenCart", 4f, 1f);
+                s.DefaultUnlockedEnemies = new[] { EnemyPrefab("Div", 3f, 1f), EnemyPrefab("Ghoul", 4f, 1f) };
+                s.BigBossOrder = new[] { EnemyPrefab("Zahhak", 3f, 2f) };
+                s.BackGroundsInOrder = backgrounds;
+            });
             var fairyRewards = New<FairyRewards>("FairyRewards", null, f =>
             {
                 f.Kamandaran = abilities[0];
@@ -199,12 +224,6 @@ namespace Play
                 f.FairyReward = fairyRewards;
             });
 
-            var ui = UI(arash, abilities);
-            var tutorial = New<TutorialManager>("TutorialManager", null, t =>
-            {
-                t.ActiveButtonList = sTabButtons.Select(b => b.gameObject).ToArray();
-                t.Sequences = Tutorials();
-            });
             var events = New<EventManager>("EventManager", null, e =>
             {
                 e.EventIcons = Many(3, i => Art("EventIcon" + i));
@@ -225,40 +244,12 @@ namespace Play
                 e.PrizeDetailWindow = Window<UIEventPrizeDetails>("EventPrizeDetails");
             });
             Window<UIEventConditionTable>("EventConditionTable", t => t.EventScoreDetailsPrefab = Prefab<UIEventScoreDetails>("EventScoreDetails").gameObject);
-            var specialEvent = New<SpecialEventManager>("SpecialEventManager", null, s => s.Prize = EventPrizes());
-
-            New<DevelopModeScripts>("DevelopMode", null, d =>
-            {
-                d.CoinMultiply = 1000;
-                d.DevelopModePanel = Obj("Panel", d.gameObject);
-                d.FpsText = New<Text>("Fps", d.DevelopModePanel);
-                d.StageGoldText = New<Text>("StageGold", d.DevelopModePanel);
-                d.REsolutionText = New<Text>("Resolution", d.DevelopModePanel);
-            });
-            var tests = Obj("TestManager");
-            Add<TestManager>(tests);
-            Add<Tests.TestArashAttackAndUpgrade>(tests);
-            Add<Tests.TestKamandaranAbility>(tests);
-            Add<Tests.TestMeleeHeroes>(tests);
-            Add<Tests.TestRangeHeroes>(tests);
-            Add<Tests.TestPerks>(tests);
-            Add<Tests.TestPrestige>(tests);
-            Add<Tests.TestTemplate>(tests);
-            New<LogListener>("LogListener");
 
             // Every IDataClient, named as its save key; Startup runs in this order.
             var nodes = new Component[] { statistics, achievements, player, avatars, artifacts, cosmetics, perks, social }
                 .Concat(abilities).Concat(heroes)
                 .Concat(new Component[] { arash, fairyRewards, gifts, events, specialEvent, tutorial, gm, ui });
             New<DataStore>("DataStore", null, d => d.Nodes = nodes.Select(n => new DataClientInfo { GameObject = n.gameObject }).ToArray());
-
-            gm.StartCoroutine(EnableNextFrame(gm));
-        }
-
-        static IEnumerator EnableNextFrame(Behaviour behaviour)
-        {
-            yield return null;
-            behaviour.enabled = true;
         }
 
         static RuntimeAnimatorController Controller(string trigger, string tag, float length)

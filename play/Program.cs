@@ -23,9 +23,12 @@ namespace Play
             SceneBuilder.Boot(Path.GetFullPath(data));
             var input = file == null ? Console.In : new StreamReader(file);
             string line;
-            while ((line = input.ReadLine()) != null && Commands.Run(line))
+            do
             {
+                // The end of the commands closes the app.
+                line = input.ReadLine() ?? "quit";
             }
+            while (Commands.Run(line));
             // The game's network thread does not end on its own.
             Environment.Exit(0);
             return 0;

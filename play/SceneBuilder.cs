@@ -1,6 +1,7 @@
 using System;
-using System.Collections;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -19,12 +20,34 @@ namespace Play
         public static void Boot(string dataPath)
         {
             EngineLoop.Reset();
+            // Each launch is a new process, so the game's one-time start-up guards begin unset.
+            foreach (var type in new[] { typeof(Sandman), typeof(GooglePlay.Games) })
+                foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    field.SetValue(null, null);
             Application.persistentDataPath = dataPath;
+            // The data folder stands for the phone, so it keeps the phone's own id.
+            var idFile = Path.Combine(Application.persistentDataPath, "device-id");
+            if (!File.Exists(idFile))
+                File.WriteAllText(idFile, Guid.NewGuid().ToString("N"));
+            SystemInfo.deviceUniqueIdentifier = File.ReadAllText(idFile);
             Application.version = "1.4";
             EngineLoop.SceneBuilder = Build;
             // The first scene of the build settings.
             SceneManager.LoadScene(global::Scenes.MotionComic.ToString());
             EngineLoop.Frame();
+        }
+
+        /// <summary>
+        /// True once MainGame is built and GameManager has loaded the player's data. Ask it rather
+        /// than the game's singletons, which would make themselves in another scene.
+        /// </summary>
+        public static bool InGame
+        {
+            get
+            {
+                return SceneManager.GetActiveScene().name == "MainGame" && UnityEngine.Object.FindObjectOfType<GameManager>() != null
+                    && GameManager.CurrentWave != null;
+            }
         }
 
         public static void Build(string scene)
@@ -56,9 +79,9 @@ namespace Play
                 m.Director = New<CinemaDirector.Cutscene>("Director", null, c => c.Duration = 16f);
                 m.Arash = arash;
                 m.SkipObject = Label("Skip", m.gameObject, "رد کردن");
-                Add<Button>(m.SkipObject).onClick.AddListener(m.LoadNextScene);
-                m.Tutorial = Label("Tutorial", m.gameObject, "برای حمله روی صفحه بزنید");
-                m.loading = Label("Loading", m.gameObject, "در حال بارگذاری");
+                Wire(Add<Button>(m.SkipObject), "IntroSceneManager.LoadNextScene", m.LoadNextScene);
+                m.Tutorial = Label("Tutorial", m.gameObject, "برای حمله روی صفحه بزنید", false);
+                m.loading = Label("Loading", m.gameObject, "در حال بارگذاری", false);
             });
         }
 

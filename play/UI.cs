@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -13,16 +14,21 @@ namespace Play
     /// </summary>
     public static partial class SceneBuilder
     {
-        static GameObject sCanvas;
-        static Button[] sTabButtons;
-        static Button sArashUpgradeButton;
+        /// <summary>
+        /// The scene's buttons by what their onClick does, as a click command names it.
+        /// </summary>
+        public static readonly Dictionary<string, Button> Buttons = new Dictionary<string, Button>();
+
+        static GameObject mCanvas;
+        static Button[] mTabButtons;
+        static Button mArashUpgradeButton;
 
         /// <summary>
         /// A closed window under the UI root.
         /// </summary>
         static T Window<T>(string name, Action<T> setup = null) where T : Component
         {
-            return New(name, sCanvas, setup, false);
+            return New(name, mCanvas, setup, false);
         }
 
         static Text[] Texts(GameObject parent, params string[] names)
@@ -35,14 +41,13 @@ namespace Play
             return Many(count, i => prefix + i);
         }
 
-        static UIManager UI(Arash arash, Ability[] abilities)
+        static UIManager UI(Ability[] abilities)
         {
-            sCanvas = Obj("UIManager");
-            var ui = sCanvas;
+            mCanvas = Obj("UIManager");
+            var ui = mCanvas;
 
             var arashTab = New<UIArashWindow>("ArashWindow", ui, null, false);
-            sArashUpgradeButton = New<Button>("UpgradeButton", arashTab.gameObject);
-            sArashUpgradeButton.onClick.AddListener(arashTab.UpgradeArash);
+            mArashUpgradeButton = Wire(New<Button>("UpgradeButton", arashTab.gameObject), "UIArashWindow.UpgradeArash", arashTab.UpgradeArash);
             for (int i = 0; i < abilities.Length; i++)
             {
                 var ability = abilities[i];
@@ -178,13 +183,15 @@ namespace Play
             Window<UICast>("Cast", c => c.Speed = 50);
 
             // The tab buttons: their onClick is the scene's listener on UIManager.WindowSelect.
-            sTabButtons = Many(4, i => New<Button>(new[] { "ArashTab", "HeroesTab", "ArtifactsTab", "ShopTab" }[i], ui));
-            for (int i = 0; i < sTabButtons.Length; i++)
-            {
-                int index = i;
-                sTabButtons[i].onClick.AddListener(() => manager.WindowSelect(index));
-            }
+            mTabButtons = Many(4, i => Wire(New<Button>(new[] { "ArashTab", "HeroesTab", "ArtifactsTab", "ShopTab" }[i], ui), "UIManager.WindowSelect " + i, () => manager.WindowSelect(i)));
             return manager;
+        }
+
+        static Button Wire(Button button, string click, UnityEngine.Events.UnityAction action)
+        {
+            button.onClick.AddListener(action);
+            Buttons[click] = button;
+            return button;
         }
 
         static UISettingButton SettingButton(string name, GameObject parent)
@@ -211,11 +218,11 @@ namespace Play
             return new[]
             {
                 Sequence(TutorialSequences.Shooting, Step("برای تیراندازی روی صفحه بزنید", TutorialStepCondition.GenericClick)),
-                Sequence(TutorialSequences.ArashUpgrade, Step("آرش را ارتقا دهید", TutorialStepCondition.ButtonClick, sTabButtons[0]),
-                    Step("روی ارتقا بزنید", TutorialStepCondition.ButtonClick, sArashUpgradeButton)),
+                Sequence(TutorialSequences.ArashUpgrade, Step("آرش را ارتقا دهید", TutorialStepCondition.ButtonClick, mTabButtons[0]),
+                    Step("روی ارتقا بزنید", TutorialStepCondition.ButtonClick, mArashUpgradeButton)),
                 Sequence(TutorialSequences.FirstBoss, Step("رییس آمد! پیش از تمام شدن زمان او را بکشید", TutorialStepCondition.Timed, null, 3)),
                 Sequence(TutorialSequences.FirsBossKill, Step("آفرین! به مرحله بعد رفتید", TutorialStepCondition.Timed, null, 3)),
-                Sequence(TutorialSequences.BuyAHero, Step("یک قهرمان بخرید", TutorialStepCondition.ButtonClick, sTabButtons[1]),
+                Sequence(TutorialSequences.BuyAHero, Step("یک قهرمان بخرید", TutorialStepCondition.ButtonClick, mTabButtons[1]),
                     Step("قهرمانان خودشان می جنگند", TutorialStepCondition.Timed, null, 3)),
                 Sequence(TutorialSequences.FirstBossLoss, Step("آرش را قوی تر کنید و دوباره بجنگید", TutorialStepCondition.Timed, null, 3)),
             };

@@ -67,10 +67,13 @@ public class BulletPool : MonoBehaviour
 
         bullet.transform.position = transform.position;
         bullet.SetActive(true);
-        while ((target.position - bullet.transform.position).sqrMagnitude > 0)
+        // The arrival is checked right after the move, before the enemy moves on.
+        while (true)
         {
             bullet.transform.LookAt(target.position);
             bullet.transform.position = Vector3.MoveTowards(bullet.transform.position, target.position, Speed * Time.deltaTime);
+            if ((target.position - bullet.transform.position).sqrMagnitude == 0)
+                break;
             yield return null;
         }
 

@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using Play;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one process-wide world: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Plays the game through the start's own scene code and commands, as `play/` does.
+/// </summary>
+static class Game
+{
+    /// <summary>
+    /// A new phone: an empty data folder.
+    /// </summary>
+    public static string NewPhone()
+    {
+        return Directory.CreateTempSubdirectory("arash-").FullName;
+    }
+
+    /// <summary>
+    /// Launches the game on that phone and plays until MainGame runs with the player's data.
+    /// </summary>
+    public static void Launch(string phone)
+    {
+        SceneBuilder.Boot(phone);
+        Assert.True(EngineLoop.WaitFor(() => SceneBuilder.InGame, 60f), "MainGame did not open");
+    }
+
+    /// <summary>
+    /// A new phone whose comic and intro were seen, launched into MainGame.
+    /// </summary>
+    public static string Start()
+    {
+        string phone = NewPhone();
+        SceneBuilder.Boot(phone);
+        PlayerPrefs.SetInt("HasShownComic", 1);
+        PlayerPrefs.SetInt("Intro", 1);
+        PlayerPrefs.Save();
+        Launch(phone);
+        return phone;
+    }
+
+    public static void Run(params string[] lines)
+    {
+        foreach (var line in lines)
+            Commands.Run(line);
+    }
+
+    /// <summary>
+    /// The text of the active Text whose object path ends with name, as `show` prints it.
+    /// </summary>
+    public static string Text(string name)
+    {
+        foreach (var text in Commands.ActiveTexts())
+            if (text.Key.EndsWith(name))
+                return text.Value;
+        return null;
+    }
+}
