@@ -203,6 +203,12 @@ namespace Play
                 return;
             }
             var component = components[index];
+            // click Type.onClick presses the button on that object, whose listener the code added.
+            if (methodName == "onClick" && component.GetComponent<Button>() != null)
+            {
+                component.GetComponent<Button>().onClick.Invoke();
+                return;
+            }
             var method = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
                 .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length >= args.Length
                     && m.GetParameters().Skip(args.Length).All(p => p.IsOptional));

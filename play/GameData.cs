@@ -93,18 +93,21 @@ namespace Play
                 Artifact("Hourglass", "ساعت شنی", ArtifactType.Common, BonusCategory.ArtifactBossTime, 10),
                 Artifact("Ring", "انگشتر", ArtifactType.AvailableRare, BonusCategory.ArtifactCriticalChance, 5),
                 Artifact("Crown", "تاج", ArtifactType.PurchesedRare, BonusCategory.ArtifactStageGold, 20),
+                Artifact("Shield", "سپر", ArtifactType.PurchesedRare, BonusCategory.ArtifactBossGold, 20),
                 Artifact("Grail", "جام جم", ArtifactType.Epic, BonusCategory.ArtifactWaveReduction, 10),
             };
         }
 
-        // Per cosmetic kind: the free one worn at first, one unlocked at stage 10, one bought with gems.
+        // Per cosmetic kind: the free one worn at first, one unlocked at stage 10 (the hat: at one
+        // prestige), one bought with gems (the halo: with tournament points).
         static Cosmetic[] Cosmetics(CosmeticType type, GameObject arash)
         {
+            bool hat = type == CosmeticType.Kolah, halo = type == CosmeticType.HaleNoor;
             return new[]
             {
                 new Cosmetic { ConditionType = ConditionType.None, CosmeticOject = Obj(type + "0", arash), CosmeticImage = Art(type + "0") },
-                new Cosmetic { ConditionType = ConditionType.StageLevel, CosmeticPrice = 10, Percent = 5, CosmeticOject = Obj(type + "1", arash, false), CosmeticImage = Art(type + "1") },
-                new Cosmetic { ConditionType = ConditionType.Gem, CosmeticPrice = 100, Percent = 10, CosmeticOject = Obj(type + "2", arash, false), CosmeticImage = Art(type + "2") },
+                new Cosmetic { ConditionType = hat ? ConditionType.PrestigeCount : ConditionType.StageLevel, CosmeticPrice = hat ? 1 : 10, Percent = 5, CosmeticOject = Obj(type + "1", arash, false), CosmeticImage = Art(type + "1") },
+                new Cosmetic { ConditionType = halo ? ConditionType.TornomentReward : ConditionType.Gem, CosmeticPrice = 100, Percent = 10, CosmeticOject = Obj(type + "2", arash, false), CosmeticImage = Art(type + "2") },
             };
         }
 

@@ -163,6 +163,7 @@ namespace Play
             New<DevelopModeScripts>("DevelopMode", null, d =>
             {
                 d.CoinMultiply = 1000;
+                Add<Animator>(d.gameObject);
                 d.DevelopModePanel = Obj("Panel", d.gameObject);
                 d.FpsText = New<Text>("Fps", d.DevelopModePanel);
                 d.StageGoldText = New<Text>("StageGold", d.DevelopModePanel);
@@ -234,7 +235,7 @@ namespace Play
                 e.Colors = new[] { new Color(1, 0.92f, 0.016f, 1), Color.white, Color.red };
                 e.Particles = Many(3, i => New<ParticleSystem>("Particle" + i, e.gameObject, null, false));
                 e.EventPrizePrefab = Prefab<UIEventPrize>("EventPrize", p => Add<Button>(p.gameObject)).gameObject;
-                e.RegistrationForm = Window<UIEventRegistrationForm>("EventRegistrationForm");
+                e.RegistrationForm = Window<UIEventRegistrationForm>("EventRegistrationForm", f => f.RemainingTime = New<Text>("Time", Obj("Countdown", f.gameObject)));
                 e.InProgressForm = Window<UIEventInProgressForm>("EventInProgressForm", f =>
                 {
                     f.EventScoreDetailsPrefab = Prefab<UIEventScoreDetails>("EventScoreDetails").gameObject;

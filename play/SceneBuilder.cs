@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -24,7 +25,21 @@ namespace Play
             foreach (var type in new[] { typeof(Sandman), typeof(GooglePlay.Games) })
                 foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                     field.SetValue(null, null);
+            // Player keeps the balances in a static array, which a new process starts empty.
+            foreach (var credit in (Currency[])typeof(Player).GetField("mCredits", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))
+                credit.Take(credit.Clone());
             Application.persistentDataPath = dataPath;
+            // A new process also starts without the tournaments, messages and logs that these statics
+            // keep, and reads the messages afresh from the phone's cache.
+            var statics = BindingFlags.Static | BindingFlags.NonPublic;
+            foreach (var field in typeof(Tournaments).GetFields(statics).Where(f => !f.IsLiteral))
+                field.SetValue(null, null);
+            ((List<Dictionary<string, object>>)typeof(LogListener).GetField("mLogs", statics).GetValue(null)).Clear();
+            typeof(Messages).GetField("mOnUpdate", statics).SetValue(null, null);
+            var messages = Messages.All;
+            messages.Clear();
+            foreach (var message in PlayerPrefs.GetString("Messages.Cache", "[]").Parse<List<string>>().Select(Message.Unzip))
+                messages[message.ID] = message;
             // The data folder stands for the phone, so it keeps the phone's own id.
             var idFile = Path.Combine(Application.persistentDataPath, "device-id");
             if (!File.Exists(idFile))

@@ -71,7 +71,8 @@ namespace Play
             var spellBar = Obj("SpellBar", ui);
             var spellButtons = abilities.Select(a => New<UISpellButton>(a.name, spellBar, b => b.Ability = a)).ToArray();
             Add<UISpellManger>(spellBar, s => s.Abilitties = spellButtons);
-            var multiplier = New<UIMultyplierWindow>("MultiplierWindow", ui);
+            // The slider has three stops: 1x, 10x, 100x.
+            var multiplier = New<UIMultyplierWindow>("MultiplierWindow", ui, m => m.Slider = New<Slider>("Slider", m.gameObject, s => s.maxValue = 2));
             New<UICurrencyDroped>("CurrencyDrop", ui);
             New<UIPointerVfxManger>("PointerVfx", ui, p => p.VfxBaseObject = Prefab<UIPointerVfx>("PointerVfx"));
             var cosmeticCamera = Obj("CosmeticCamera", ui);
@@ -88,6 +89,8 @@ namespace Play
                 u.NewForButton = Many(4, i => Obj("TabNew" + i, ui, false));
                 u.DamageText = Many(5, i => New<Text>("DamageText" + i, ui, null, false));
                 u.MultiplierWindow = multiplier.gameObject;
+                u.BossProgress = Obj("BossProgress", ui, false);
+                u.BossTime = New<Text>("BossTime", u.BossProgress);
                 u.UIHeroCart = heroCard;
                 u.UIHeroCartParent = heroList;
                 u.CosmeticCamera = Add<Camera>(cosmeticCamera);
@@ -132,15 +135,21 @@ namespace Play
                     w.PerksGameobject = Many(PerkTable.Length, i => Obj("Perk" + i, w.gameObject, false));
                     w.PerkCount = Texts(w.gameObject, Names("PerkCount", PerkTable.Length));
                 });
-                u.UITuterialManger = New<UITutorialManager>("Tutorial", ui);
+                u.UITuterialManger = New<UITutorialManager>("Tutorial", ui, t =>
+                {
+                    t.Panel = Obj("Panel", t.gameObject, false);
+                    t.ExplanationText = New<Text>("Explanation", t.Panel);
+                    t.StepText = New<Text>("Step", t.Panel);
+                });
                 u.QuestionWindow = Window<UIQuestionWindow>("Question");
                 u.GiftWindow = Window<UIGiftReward>("GiftReward");
                 u.VideoWindow = Window<UIVideoWindow>("Video");
                 u.PrestigeTournoment = Window<UIPrestigeTournoment>("PrestigeTournament");
                 u.Loading = New<UILoading>("Loading", ui, l => l.LoadingContent = Many(2, i => New<UILoadingContent>("Content" + i, l.gameObject, null, false)));
                 u.NewArtifactExplain = Window<UINewArtifactWindow>("NewArtifact", w => w.Panel = Many(2, i => Obj("Panel" + i, w.gameObject, false)));
+                New<UINewArtifact>("ArtifactPopup", ui);
                 u.FxManager = New<UIFXManager>("Fx", ui);
-                u.Transition = New<UItransitions>("Transition", ui);
+                u.Transition = New<UItransitions>("Transition", ui, t => t.BackChange = Obj("BackChange", t.gameObject, false));
                 u.RewardManager = New<UIRewardManager>("Rewards", ui, r =>
                 {
                     r.RewardWindow = Many(3, i => New<RewardWindow>("Reward" + i, r.gameObject, null, false));
@@ -168,7 +177,7 @@ namespace Play
                     w.AvatarItemPrefab = Prefab<UIAvatarItem>("AvatarItem", a => Add<Button>(a.gameObject)).gameObject;
                     w.ContentParent = Obj("Content", w.gameObject);
                 });
-                u.RightBar = New<UIRightBar>("RightBar", ui);
+                u.RightBar = New<UIRightBar>("RightBar", ui, r => r.DailyGift = Label("DailyGift", r.gameObject, "هدیه روزانه", false));
                 u.DailyGift = Window<UIDailyGiftWindow>("DailyGift", w => w.DayTexts = Texts(w.gameObject, Names("Day", GiftTable.Length)));
                 u.EventWindow = Window<UIEventWindow>("SpecialEvent", w =>
                 {
@@ -212,6 +221,7 @@ namespace Play
 
         /// <summary>
         /// The tutorial: its sequences, each step with its text and the condition that ends it.
+        /// BuyAHero comes last: TutorialManager.Refresh lets the fairy fly once it has started.
         /// </summary>
         static TutorialSequence[] Tutorials()
         {
@@ -222,9 +232,9 @@ namespace Play
                     Step("روی ارتقا بزنید", TutorialStepCondition.ButtonClick, mArashUpgradeButton)),
                 Sequence(TutorialSequences.FirstBoss, Step("رییس آمد! پیش از تمام شدن زمان او را بکشید", TutorialStepCondition.Timed, null, 3)),
                 Sequence(TutorialSequences.FirsBossKill, Step("آفرین! به مرحله بعد رفتید", TutorialStepCondition.Timed, null, 3)),
+                Sequence(TutorialSequences.FirstBossLoss, Step("آرش را قوی تر کنید و دوباره بجنگید", TutorialStepCondition.Timed, null, 3)),
                 Sequence(TutorialSequences.BuyAHero, Step("یک قهرمان بخرید", TutorialStepCondition.ButtonClick, mTabButtons[1]),
                     Step("قهرمانان خودشان می جنگند", TutorialStepCondition.Timed, null, 3)),
-                Sequence(TutorialSequences.FirstBossLoss, Step("آرش را قوی تر کنید و دوباره بجنگید", TutorialStepCondition.Timed, null, 3)),
             };
         }
 

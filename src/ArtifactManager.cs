@@ -62,7 +62,7 @@ public class ArtifactManager : Singleton<ArtifactManager>, IDataClient, IStorePu
     {
         // Only Common and AvailableRare artifacts can be bought with relics here.
         Artifact nextArtifact = Singleton<ArtifactManager>.Instance.Artifacts
-        .Where(artifact => !Singleton<ArtifactManager>.Instance.mAvailableArtifacts.Contains(artifact) && artifact.Type != ArtifactType.PurchesedRare && artifact.Type != ArtifactType.Epic).ToList().PickOne();
+        .Where(artifact => !Singleton<ArtifactManager>.Instance.mAvailableArtifacts.Contains(artifact) && artifact.Type != ArtifactType.PurchesedRare && artifact.Type != ArtifactType.Epic).ToList().PickOne(null);
 
         if (nextArtifact == null)
         {

@@ -67,12 +67,14 @@ public class BulletPool : MonoBehaviour
 
         bullet.transform.position = transform.position;
         bullet.SetActive(true);
-        // The arrival is checked right after the move, before the enemy moves on.
+        // The arrival is checked right after the move, before the enemy moves on, on the step itself:
+        // read back through the turning pool, the bullet's place is never exactly the target's.
         while (true)
         {
             bullet.transform.LookAt(target.position);
-            bullet.transform.position = Vector3.MoveTowards(bullet.transform.position, target.position, Speed * Time.deltaTime);
-            if ((target.position - bullet.transform.position).sqrMagnitude == 0)
+            var step = Vector3.MoveTowards(bullet.transform.position, target.position, Speed * Time.deltaTime);
+            bullet.transform.position = step;
+            if (step == target.position)
                 break;
             yield return null;
         }

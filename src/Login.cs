@@ -187,6 +187,8 @@ public class Login : MonoBehaviour
             new GameSaveData.ConflictData(ReadContents(onlineContent));
         SetNewPlayerID(ReadContents(onlineContent).Root.Player.PlayerID);
         bool selection = onlineDataInfo.HasMoreProgressThan(offlineDataInfo);
+        if (selection)
+            StartWithOnlineData(onlineContent);
 
         Log.ef("[Loading] Automatic conflict resolution. PlayerID: {0}, Selecting {1}" +
                "\nOffline data: {2}" +
@@ -310,6 +312,13 @@ public class Login : MonoBehaviour
                         ProjectInfo.ApplicationVersion >= new Version(1, 4))
                     {
                         EventManager.EventCache = jDecoded["event"] as string;
+                    }
+                    // the special event's start and end, and whether the player joined it
+                    if (jDecoded.ContainsKey("sevent"))
+                    {
+                        var specialEvent = jDecoded["sevent"] as List<object>;
+                        SpecialEventManager.AssignEventPeriod(TimeStamp.FromEpochTime((int)specialEvent[0]),
+                            TimeStamp.FromEpochTime((int)specialEvent[1]), (bool)specialEvent[2]);
                     }
                     // got a save override
                     if (jDecoded.ContainsKey("save_override"))

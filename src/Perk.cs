@@ -135,15 +135,16 @@ public abstract class Perk : MonoBehaviour, IDataClient
             {
                 mCharges--;
 
-                // ChangeState already calls ActivatePerk for timed perks, so for those the effect
-                // and the Activated event run twice here.
+                // ChangeState already calls ActivatePerk for timed perks.
                 ChangeState(PerkState.Activated);
-                ActivatePerk();
 
-                // Instant perks are stopped at once so they can be used again with the next
-                // charge.
+                // Instant perks are activated here and stopped at once so they can be used again
+                // with the next charge.
                 if (mActiveDuration == 0)
+                {
+                    ActivatePerk();
                     StopUsing();
+                }
             }
             else
                 Log.e("[Perk] No charges for " + Name);

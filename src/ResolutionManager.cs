@@ -41,8 +41,9 @@ public class ResolutionManager : MonoBehaviour
             {
                 mLowFpsTime++;
                 // After TimeToChangeQualityAuto consecutive slow seconds, a lower quality is
-                // stored for the next launch and checking stops for this session.
-                if (mLowFpsTime > TimeToChangeQualityAuto)
+                // stored for the next launch and checking stops for this session, unless the
+                // player chose the quality.
+                if (mLowFpsTime > TimeToChangeQualityAuto && !mManualSet)
                 {
                     SetGraphicForNextTime(mGraphicQuality);
                     enabled = false;

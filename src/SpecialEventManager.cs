@@ -418,6 +418,7 @@ public class SpecialEventManager : Singleton<SpecialEventManager>, IDataClient
     private void Start()
     {
         Singleton<GameManager>.Instance.OnDailyGiftAvailable += OnDailyGiftAvailable;
+        Singleton<GameManager>.Instance.OnGameStarted += Instance_OnGameStarted;
     }
 
 
@@ -461,7 +462,6 @@ public class SpecialEventManager : Singleton<SpecialEventManager>, IDataClient
             };
         Singleton<GameManager>.Instance.OnPurchesedIAP += OnPurchesedIAP;
 
-        Singleton<GameManager>.Instance.OnGameStarted += Instance_OnGameStarted;
         Singleton<GameManager>.Instance.OnPrestigeDone += () =>
         {
             AddScoreEvent(GetScore(EventScoreForActvity.Prestige));

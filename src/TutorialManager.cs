@@ -12,6 +12,8 @@ public class TutorialManager : Singleton<TutorialManager>, IDataClient
 
 	void Awake()
     {
+		foreach (TutorialSequence seq in Sequences)
+			seq.Initialize();
     }
 
 	public bool IsRunning(TutorialSequences name)
@@ -32,10 +34,14 @@ public class TutorialManager : Singleton<TutorialManager>, IDataClient
 
 	public void SkipTutorial()
 	{
+		// A step on the screen is hidden first.
+		if (GetActiveSequence() != null)
+			UIManager.Instance.UITuterialManger.Destroy();
 		foreach (TutorialSequence seq in Sequences)
 		{
 			// Loading mode marks every sequence finished without running steps.
 			seq.StepFinished(true);
+			seq.StopListening();
 		}
 		CheckAnySequenceRemains();
 	}
@@ -48,9 +54,8 @@ public class TutorialManager : Singleton<TutorialManager>, IDataClient
 	public bool CheckAnySequenceRemains()
 	{
 		Refresh ();
-		// Any sequence in progress keeps the tutorial alive and the fairy grounded.
-		bool temp = Sequences.FirstOrDefault(seq => seq.State == SequenceState.InProgress) != null;
-		Fairy.Instance.FlightPass = !temp;
+		// Any sequence not yet finished keeps the tutorial alive.
+		bool temp = Sequences.FirstOrDefault(seq => seq.State != SequenceState.Finished) != null;
 		// With nothing left, the whole tutorial object is deactivated.
 		if(!temp)
 			TutorialFinished();
@@ -68,8 +73,17 @@ public class TutorialManager : Singleton<TutorialManager>, IDataClient
 				seq.ListenForOpportunity();
 	}
 
+	/// <summary>
+	/// One sequence runs at a time: the others stop listening until it finishes.
+	/// </summary>
 	public void SequenceActivated(TutorialSequence activeSequence)
 	{
+		if (GetActiveSequence() != null)
+			return;
+		foreach (TutorialSequence seq in Sequences)
+			seq.StopListening();
+		activeSequence.Execute();
+		Refresh();
 	}
 	public void Refresh()
 	{

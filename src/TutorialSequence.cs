@@ -49,11 +49,11 @@ public class TutorialSequence
 
 	public void ListenForOpportunity()
 	{
+		StopListening();
 		switch (Name)
 		{
 		case TutorialSequences.Shooting:
 			GameManager.Instance.OnGameStarted += OpportunityArrived;
-			// Each call adds the handler again; StopListening removes only one copy.
 			break;
 		case TutorialSequences.ArashUpgrade:
 			GameManager.Instance.OnCoinChanged += OnCoinChanged;

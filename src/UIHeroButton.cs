@@ -194,10 +194,8 @@ public class UIHeroButton : MonoBehaviour
 
     public void BuyBtn()
     {
-        // The hero is contracted before payment is tried, so a failed payment still leaves
-        // ContractHero already called.
-        if (GameManager.Instance.ContractHero(Hero)
-            && Player.Pay(Currency.CoinSack(Hero.HeroData.BaseCost)))
+        // ContractHero pays the price.
+        if (GameManager.Instance.ContractHero(Hero))
         {
             mAnimator.SetTrigger("Buy");
             SoundManager.Instance.PlayUnlock();

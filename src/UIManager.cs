@@ -496,12 +496,12 @@ public class UIManager : Singleton<UIManager>, IDataClient {
     }
 
     /// <summary>
-    /// Rebuilds cards for every hero not in the Available state; false keeps the new markers off
-    /// while loading.
+    /// Rebuilds cards for every hero that is no longer NotAvailable; false keeps the new markers
+    /// off while loading.
     /// </summary>
     void IDataClient.Startup() {
         foreach(var hero in Singleton<GameManager>.Instance.Heroes) {
-            if(hero.State != HeroState.Available)
+            if(hero.State != HeroState.NotAvailable)
                 CreateHeroCard(hero, false);
         }
     }

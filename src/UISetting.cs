@@ -49,10 +49,10 @@ public class UISetting : UIWindow {
         SoundVolume = (SoundVolume)PlayerPrefs.GetInt("SFX");
     }
 
-    void ChangeQuality(GraphicQuality value)
+    void ChangeQuality(GraphicQuality value, bool manual = false)
     {
         mGraphicQuality = value;
-        ResolutionManager.SetGraphic(value);
+        ResolutionManager.SetGraphic(value, manual);
     }
 
     void ChangeSoundVolume(SoundVolume value)
@@ -98,7 +98,8 @@ public class UISetting : UIWindow {
     public void ChangeQuality()
     {
         GraphicButton.ChangeState();
-       GraphicQuality = (GraphicQuality)GraphicButton.SelectedIndex;
+        // The player's own choice: the frame-rate watcher leaves it alone.
+        ChangeQuality((GraphicQuality)GraphicButton.SelectedIndex, true);
     }
 
     public void ChangeMusic()

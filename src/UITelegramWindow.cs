@@ -7,7 +7,7 @@ public class UITelegramWindow : UIWindow
     {
         SocialContent telegram =  Singleton<SocialNetWorkManager>.Instance.SocialNetworks[1];
         Application.OpenURL(telegram.Url);
-        var sack = Currency.GemSack(telegram.GemReward);
+        var sack = Currency.GemSack(telegram.GetReward());
         Player.AddGem(sack);
         UIManager.ShowReward(RewardType.SuperGem, -1, sack.ToString());
         telegram.Claim();

@@ -59,4 +59,26 @@ static class Game
                 return text.Value;
         return null;
     }
+
+    /// <summary>
+    /// Taps the field, one tap at a time, until done holds or count taps are made; whether it holds.
+    /// </summary>
+    public static bool TapUntil(Func<bool> done, int count = 300)
+    {
+        for (int i = 0; i < count && !done(); i++)
+            Run("tap");
+        return done();
+    }
+
+    /// <summary>
+    /// Edits the newest save of the phone that runs, as the game's JSON tree of its clients' data, and
+    /// writes it back under its name (a debug build saves plain text).
+    /// </summary>
+    public static void EditSave(Action<System.Collections.Generic.Dictionary<string, object>> edit)
+    {
+        string file = System.Linq.Enumerable.Max(Directory.GetFiles(DataStore.SavePath, "*.data"));
+        var save = File.ReadAllText(file).ToDictionary();
+        edit((System.Collections.Generic.Dictionary<string, object>)save["Root"]);
+        File.WriteAllText(file, save.ToJson(true));
+    }
 }

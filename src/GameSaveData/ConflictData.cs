@@ -55,7 +55,7 @@ namespace GameSaveData
 
 			// Only the heroes listed here count toward the sum; a hero missing from this list is
 			// ignored.
-			mHeroLevelSum = list.Sum((hero) => hero.Level);
+			mHeroLevelSum = list.Sum((hero) => hero == null ? 0 : hero.Level);
 		}
 		#endregion
 		#region HasMoreProgressThan

@@ -33,6 +33,7 @@ namespace Tests
 		void ITestCase.Stop()
 		{
 			mStopped = true;
+			CancelInvoke("CheckCreditAndUpgrade");
 		}
 
 		private void CheckCreditAndUpgrade()

@@ -20,6 +20,7 @@ static class Program
     class PlayerRecord
     {
         public int ID;
+        public long Created;
         public string DeviceID, GPID, Save;
         public int Frauds;
         public List<string> Privates = new List<string>();
@@ -199,9 +200,12 @@ static class Program
         return int.TryParse(body, out id) ? Find(id) : null;
     }
 
+    /// <summary>
+    /// data.json bans phones by their device-id.
+    /// </summary>
     static bool Banned(int playerID)
     {
-        return mData["banned"].AsArray().Any(id => (int)id == playerID);
+        return mData["banned"].AsArray().Any(id => (string)id == Find(playerID)?.DeviceID);
     }
 
     static JsonNode SaveRoot(PlayerRecord player)
@@ -276,7 +280,14 @@ static class Program
 
     static JsonNode Event { get { return mData["event"]; } }
 
-    static bool EventInProgress { get { return Now >= mStartTime + (int)Event["start"] && Now <= mStartTime + (int)Event["finish"]; } }
+    /// <summary>
+    /// Each player's event runs from its start to its finish, in seconds after the player registered.
+    /// </summary>
+    static long EventStart(PlayerRecord player) { return player.Created + (int)Event["start"]; }
+
+    static long EventFinish(PlayerRecord player) { return player.Created + (int)Event["finish"]; }
+
+    static bool EventInProgress(PlayerRecord player) { return Now >= EventStart(player) && Now <= EventFinish(player); }
 
     /// <summary>
     /// The amount the event's condition of this EventScoreType gives, and its description.
@@ -315,7 +326,7 @@ static class Program
         player = saved.LastOrDefault(p => gpID != null && p.GPID == gpID) ?? saved.LastOrDefault(p => p.DeviceID == deviceID);
         if (player != null)
             return (player.DeviceID == deviceID ? 208 : 409, player.Save);
-        player = new PlayerRecord { ID = mNextPlayerID++, DeviceID = deviceID, GPID = gpID };
+        player = new PlayerRecord { ID = mNextPlayerID++, Created = Now, DeviceID = deviceID, GPID = gpID };
         foreach (var message in mData["privateMessages"].AsArray())
             player.Privates.Add(Message(message, mNextMessageID++, false));
         mPlayers[player.ID] = player;
@@ -349,11 +360,13 @@ static class Program
         if (mVersion >= new Version(1, 4) && (Int(request, "leid") != (int)Event["id"] || Int(request, "lerev") != (int)Event["rev"]))
         {
             var info = new List<object> { (int)Event["id"], (int)Event["rev"], (string)Event["title"], (string)Event["description"],
-                (int)Event["icon"], mStartTime + (int)Event["start"], mStartTime + (int)Event["finish"] };
-            var conditions = Event["conditions"].AsArray().Select(c => string.Join("|", (int)c["type"], mStartTime + (int)Event["start"], (int)c["amount"], (string)c["description"]));
+                (int)Event["icon"], EventStart(player), EventFinish(player) };
+            var conditions = Event["conditions"].AsArray().Select(c => string.Join("|", (int)c["type"], EventStart(player), (int)c["amount"], (string)c["description"]));
             var prizes = Event["prizes"].AsArray().Select(p => string.Join("|", (int)p["id"], (int)p["icon"], (int)p["score"], (int)p["remaining"], (int)p["tier"], (string)p["description"]));
             reply["event"] = ToJson(new Dictionary<string, object> { { "info", info }, { "cond", conditions.ToList() }, { "prize", prizes.ToList() } });
         }
+        // The special event (SpecialEventManager) runs in the same period: its start, finish and whether the player joined.
+        reply["sevent"] = new List<object> { EventStart(player), EventFinish(player), player.SpecialEventJoined };
 
         // A save put in place of the player's own, from data.json, is given once.
         var overrides = mData["saveOverrides"].AsObject();
@@ -382,7 +395,7 @@ static class Program
             return (404, string.Empty);
         player.Save = body;
         int stage = HighestStage(player);
-        if (player.EventID == (int)Event["id"] && EventInProgress && stage > player.EventStage)
+        if (player.EventID == (int)Event["id"] && EventInProgress(player) && stage > player.EventStage)
         {
             AddEventScore(player, 1, (int)Condition(1)["amount"] * (stage - player.EventStage));
             player.EventStage = stage;
@@ -416,7 +429,7 @@ static class Program
     {
         var players = mPlayers.Values.Where(p => p.DeviceID == body).ToList();
         foreach (var player in players)
-            mPlayers[player.ID] = new PlayerRecord { ID = player.ID, DeviceID = player.DeviceID, GPID = player.GPID };
+            mPlayers[player.ID] = new PlayerRecord { ID = player.ID, Created = player.Created, DeviceID = player.DeviceID, GPID = player.GPID };
         return (players.Count > 0 ? 200 : 404, string.Empty);
     }
 
@@ -552,7 +565,7 @@ static class Program
         }
         var request = Parse(body);
         var player = Find(Int(request, "player-id"));
-        if (player == null || Banned(player.ID) || Int(request, "event-id") != (int)Event["id"] || !EventInProgress)
+        if (player == null || Banned(player.ID) || Int(request, "event-id") != (int)Event["id"] || !EventInProgress(player))
             return (401, string.Empty);
         if (player.EventID != (int)Event["id"])
         {
@@ -565,12 +578,16 @@ static class Program
         return (200, string.Empty);
     }
 
+    /// <summary>
+    /// The players who joined, among those whose special event ran at the same time as the asker's.
+    /// </summary>
     static (int, string) SpecialEventRankings(string body)
     {
         var player = FindByBody(body);
         if (player == null)
             return (404, string.Empty);
-        return Rankings(mPlayers.Values.Where(p => p.SpecialEventJoined && !Banned(p.ID)), SpecialEventScore, player.ID);
+        var together = mPlayers.Values.Where(p => EventStart(p) <= EventFinish(player) && EventStart(player) <= EventFinish(p));
+        return Rankings(together.Where(p => p.SpecialEventJoined && !Banned(p.ID)), SpecialEventScore, player.ID);
     }
 
     /// <summary>
@@ -592,7 +609,7 @@ static class Program
     {
         var request = Parse(body);
         var player = Find(Int(request, "player-id"));
-        if (player == null || player.EventID != (int)Event["id"] || !EventInProgress)
+        if (player == null || player.EventID != (int)Event["id"] || !EventInProgress(player))
             return (403, string.Empty);
         if (!player.RecordedTournaments.Add(Int(request, "tournament-id")))
             return (400, string.Empty);
