@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -35,6 +36,8 @@ namespace Play
             foreach (var field in typeof(Tournaments).GetFields(statics).Where(f => !f.IsLiteral))
                 field.SetValue(null, null);
             ((List<Dictionary<string, object>>)typeof(LogListener).GetField("mLogs", statics).GetValue(null)).Clear();
+            // Nor does it wait for the last launch's server answers.
+            ((IDictionary)typeof(Net).GetField("mCallbacks", statics).GetValue(null)).Clear();
             typeof(Messages).GetField("mOnUpdate", statics).SetValue(null, null);
             var messages = Messages.All;
             messages.Clear();
