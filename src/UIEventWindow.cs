@@ -66,6 +66,9 @@ public class UIEventWindow : UIWindow
         SpecialEventManager.GetRankings((entries, myRank, myScore) =>
         {
             ShowRankings(entries, myRank, myScore);
+            // A second press may have claimed while the rankings were on their way.
+            if (Singleton<SpecialEventManager>.Instance.StateOfEvent != EventState.FinishedNotClaimed)
+                return;
             Singleton<SpecialEventManager>.Instance.Claim();
             Refresh();
         }, ShowError);

@@ -65,15 +65,17 @@ public class UITournomentLeaderBoard : UIWindow
     /// </summary>
     public void LoadStandings(Action done)
     {
+        // Kept, since a claim may end the tournament before its standings come.
+        Tournament tournament = Tournaments.Current;
         var data = new Dictionary<string, object>();
         data["player_id"] = Player.ID;
-        data["tournament_id"] = Tournaments.Current.ID;
+        data["tournament_id"] = tournament.ID;
         Message.text = "در حال دریافت رتبه ها";
         Net.Post(GameServices.TournamentStandings, JSON.ToJson(data), (Response response) =>
         {
             if (response.StatusCode == HttpStatusCode.OK)
             {
-                ShowStandings(JsonConvert.DeserializeObject<List<StandingData>>(response.GetDecodedResponse()));
+                ShowStandings(JsonConvert.DeserializeObject<List<StandingData>>(response.GetDecodedResponse()), tournament);
                 if (done != null)
                     done();
             }
@@ -88,10 +90,10 @@ public class UITournomentLeaderBoard : UIWindow
         });
     }
 
-    void ShowStandings(List<StandingData> standings)
+    void ShowStandings(List<StandingData> standings, Tournament tournament)
     {
         Message.text = string.Empty;
-        string statType = Tournaments.Current.Mode == TournamentMode.StageLevel ? "مرحله " : "سطح ";
+        string statType = tournament.Mode == TournamentMode.StageLevel ? "مرحله " : "سطح ";
         for (int i = standings.Count; i < mLines.Count; i++)
             mLines[i].gameObject.SetActive(false);
         for (int i = 0; i < standings.Count; i++)

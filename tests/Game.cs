@@ -81,4 +81,19 @@ static class Game
         edit((System.Collections.Generic.Dictionary<string, object>)save["Root"]);
         File.WriteAllText(file, save.ToJson(true));
     }
+
+    /// <summary>
+    /// Start() on a phone with that device-id; the server stand-in bans "banned-phone" (data.json).
+    /// </summary>
+    public static string StartOn(string deviceID)
+    {
+        string phone = NewPhone();
+        File.WriteAllText(Path.Combine(phone, "device-id"), deviceID);
+        SceneBuilder.Boot(phone);
+        PlayerPrefs.SetInt("HasShownComic", 1);
+        PlayerPrefs.SetInt("Intro", 1);
+        PlayerPrefs.Save();
+        Launch(phone);
+        return phone;
+    }
 }

@@ -37,7 +37,10 @@ public class TournamentTests
         // The time is up: the claim pays rank 1's row and the gold medal avatar.
         Assert.True(EngineLoop.WaitFor(() => Game.Text("RightBar/TounomentState") == "تمام شد", 25f));
         int gems = Player.Gems.Gems, potions = Player.Potions.Potions;
-        Game.Run("click UITounomentWindow.Claim", "click UITounomentWindow.Claim");
+        // Pressed twice before the standings come: claimed once.
+        var window = Singleton<UIManager>.Instance.UiTornomentWindow;
+        window.Claim();
+        window.Claim();
         Assert.True(EngineLoop.WaitFor(() => Game.Text("Question/QuesestionText") == "امتیاز مسابقه شما ثبت شد.", 5f));
         Game.Run("click UIQuestionWindow.Ok", "wait 3");
         Assert.Equal(gems + 300, Player.Gems.Gems);
