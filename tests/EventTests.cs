@@ -39,7 +39,7 @@ public class EventTests
     [Fact]
     public void EventRegistrationIsRefusedWith401ToABannedPhone()
     {
-        Game.StartOn("banned-phone");
+        Game.Start("banned-phone");
         Game.Run("click EventManager.EventIconClicked", "click EventManager.OnEventRegistrationButtonClicked");
         Assert.True(EngineLoop.WaitFor(() => Game.Text("Question/QuesestionText") == "شما مجاز به شرکت در رویداد نیستید", 5f));
         Assert.False(EventManager.IsPlayerRegistered);

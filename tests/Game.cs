@@ -30,11 +30,14 @@ static class Game
     }
 
     /// <summary>
-    /// A new phone whose comic and intro were seen, launched into MainGame.
+    /// A new phone whose comic and intro were seen, launched into MainGame; deviceID names the phone
+    /// to the server (the server stand-in bans "banned-phone", data.json).
     /// </summary>
-    public static string Start()
+    public static string Start(string deviceID = null)
     {
         string phone = NewPhone();
+        if (deviceID != null)
+            File.WriteAllText(Path.Combine(phone, "device-id"), deviceID);
         SceneBuilder.Boot(phone);
         PlayerPrefs.SetInt("HasShownComic", 1);
         PlayerPrefs.SetInt("Intro", 1);
@@ -80,20 +83,5 @@ static class Game
         var save = File.ReadAllText(file).ToDictionary();
         edit((System.Collections.Generic.Dictionary<string, object>)save["Root"]);
         File.WriteAllText(file, save.ToJson(true));
-    }
-
-    /// <summary>
-    /// Start() on a phone with that device-id; the server stand-in bans "banned-phone" (data.json).
-    /// </summary>
-    public static string StartOn(string deviceID)
-    {
-        string phone = NewPhone();
-        File.WriteAllText(Path.Combine(phone, "device-id"), deviceID);
-        SceneBuilder.Boot(phone);
-        PlayerPrefs.SetInt("HasShownComic", 1);
-        PlayerPrefs.SetInt("Intro", 1);
-        PlayerPrefs.Save();
-        Launch(phone);
-        return phone;
     }
 }

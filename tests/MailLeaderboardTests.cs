@@ -61,7 +61,7 @@ public class MailLeaderboardTests
     [Fact]
     public void LeaderBoardSaysABanAndNoConnection()
     {
-        Game.StartOn("banned-phone");
+        Game.Start("banned-phone");
         Game.Run("click UIMailBox.CloseWindow", "click UIManager.OpenLeaderBoard");
         Assert.True(EngineLoop.WaitFor(() => Game.Text("Question/QuesestionText") == "شما از مشاهده این قسمت محروم هستید", 5f));
 
