@@ -253,10 +253,10 @@ namespace Play
             New<DataStore>("DataStore", null, d => d.Nodes = nodes.Select(n => new DataClientInfo { GameObject = n.gameObject }).ToArray());
         }
 
-        static RuntimeAnimatorController Controller(string trigger, string tag, float length)
+        static RuntimeAnimatorController Controller(string trigger, string tag, float length, string endEvent = null)
         {
             var controller = new RuntimeAnimatorController();
-            controller.TriggerStates[trigger] = new AnimatorStateInfo(trigger, tag, length);
+            controller.TriggerStates[trigger] = new AnimatorStateInfo(trigger, tag, length, endEvent);
             return controller;
         }
 

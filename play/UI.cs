@@ -152,7 +152,9 @@ namespace Play
                 u.Transition = New<UItransitions>("Transition", ui, t => t.BackChange = Obj("BackChange", t.gameObject, false));
                 u.RewardManager = New<UIRewardManager>("Rewards", ui, r =>
                 {
-                    r.RewardWindow = Many(3, i => New<RewardWindow>("Reward" + i, r.gameObject, null, false));
+                    // The fade-out clip's animation event frees the window at its end.
+                    r.RewardWindow = Many(3, i => New<RewardWindow>("Reward" + i, r.gameObject,
+                        w => w.Animator = Add<Animator>(w.gameObject, a => a.runtimeAnimatorController = Controller("FadeOut", null, 0.5f, "Reset")), false));
                     r.Image = Enum.GetNames(typeof(RewardType)).Select(Art).ToArray();
                 });
                 u.UiTornomentWindow = Window<UITounomentWindow>("Tournament");

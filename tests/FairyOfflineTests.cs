@@ -40,6 +40,11 @@ public class FairyOfflineTests
     public void TappingTheFlyingFairyGivesItsReward()
     {
         Game.Start();
+        // Three rewards shown before; each pop-up closes on its own after its fade-out.
+        var popups = Singleton<UIManager>.Instance.RewardManager.RewardWindow;
+        for (int i = 0; i < 3; i++)
+            Game.Run("click DevelopModeScripts.AddCredit", "wait 3");
+        Assert.DoesNotContain(popups, w => w.gameObject.activeSelf);
         var fairy = Singleton<Fairy>.Instance;
         double coins = Player.Coins.Coins, stageReward = GameManager.CurrentWave.StageReward;
         var rewards = new List<RewardType>();
@@ -48,7 +53,10 @@ public class FairyOfflineTests
         Game.Run("click DevelopModeScripts.SkipTutorial", "wait 62");
         Assert.True(fairy.FairyObject.activeSelf);
 
-        Game.Run("tap Fairy", "wait 4");
+        Game.Run("tap Fairy", "wait 1");
+        Assert.Single(popups, w => w.gameObject.activeSelf);
+        Game.Run("wait 3");
+        Assert.DoesNotContain(popups, w => w.gameObject.activeSelf);
         // With an ad ready the first pick is still a free one: three stage rewards of coins, or a gem.
         var reward = Assert.Single(rewards);
         if (reward == RewardType.NormalGold)

@@ -80,7 +80,7 @@ namespace UnityEngine
             return AddComponent(go, type, setup);
         }
 
-        /// <summary>One frame: Start, FixedUpdate, Update, invokes, coroutines, LateUpdate, destruction, end-of-frame coroutines, scene load.</summary>
+        /// <summary>One frame: Start, FixedUpdate, Update, animation events, invokes, coroutines, LateUpdate, destruction, end-of-frame coroutines, scene load.</summary>
         public static void Frame()
         {
             sMainThread = Environment.CurrentManagedThreadId;
@@ -101,6 +101,7 @@ namespace UnityEngine
             CallAll(h => h.FixedUpdate);
             CallAll(h => h.Update);
             AI.NavMeshAgent.MoveAll(Time.deltaTime);
+            Animator.SendEndEvents();
             RunInvokes();
             RunCoroutines(false);
             CallAll(h => h.LateUpdate);
@@ -419,8 +420,8 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Invoke: the named method of any visibility (looked up on each call, as invokes are few).</summary>
-        private static void CallByName(MonoBehaviour mono, string name)
+        /// <summary>Invoke and SendMessage: the named method of any visibility (looked up on each call, as they are few).</summary>
+        internal static void CallByName(MonoBehaviour mono, string name)
         {
             Call(mono, FindMethod(mono.GetType(), name, 0));
         }

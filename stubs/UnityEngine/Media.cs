@@ -1,6 +1,7 @@
 // Part of the Unity engine stand-in: art, sound and animation. They are blank placeholders that
 // record what was asked of them. The Animator also plays the state a trigger leads to, from a
-// table the start puts on its controller, so code that waits on a state's tag and time runs.
+// table the start puts on its controller, so code that waits on a state's tag and time runs, and
+// sends a state's animation event when it has played.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -75,14 +76,17 @@ namespace UnityEngine
         private readonly float mLength;
         internal float mNormalizedTime;
 
-        /// <summary>Stand-in only: a state of the given name, tag and length in seconds.</summary>
-        public AnimatorStateInfo(string name, string tag, float length)
+        /// <summary>Stand-in only: a state of the given name, tag and length in seconds; endEvent is the method its clip's animation event calls at its end.</summary>
+        public AnimatorStateInfo(string name, string tag, float length, string endEvent = null)
         {
             mName = name;
             mTag = tag;
             mLength = length;
             mNormalizedTime = 0f;
+            EndEvent = endEvent;
         }
+
+        internal string EndEvent { get; }
 
         public float normalizedTime { get { return mNormalizedTime; } }
         internal float length { get { return mLength; } }
@@ -98,8 +102,11 @@ namespace UnityEngine
         /// <summary>Every trigger set, in order (stand-in record).</summary>
         public readonly List<string> Triggers = new List<string>();
         private readonly Dictionary<string, object> mParameters = new Dictionary<string, object>();
+        private static readonly List<Animator> sEndEvents = new List<Animator>();
         private AnimatorStateInfo mState;
         private float mStateStart;
+        private string mEndEvent;
+        private float mEndAt;
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public bool applyRootMotion { get; set; }
@@ -112,6 +119,26 @@ namespace UnityEngine
             {
                 mState = state;
                 mStateStart = Time.time;
+                mEndEvent = state.EndEvent;
+                mEndAt = Time.time + state.length;
+                if (mEndEvent != null && !sEndEvents.Contains(this))
+                {
+                    sEndEvents.Add(this);
+                }
+            }
+        }
+
+        /// <summary>Sends each active animator's animation event whose state has played its length.</summary>
+        internal static void SendEndEvents()
+        {
+            sEndEvents.RemoveAll(a => a.mDestroyed);
+            foreach (var animator in sEndEvents.ToArray())
+            {
+                if (animator.mEndAt <= Time.time && animator.gameObject.activeInHierarchy)
+                {
+                    sEndEvents.Remove(animator);
+                    animator.gameObject.SendMessage(animator.mEndEvent);
+                }
             }
         }
 

@@ -279,6 +279,15 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Calls the named method, of any visibility, on each script of this object.</summary>
+        public void SendMessage(string methodName)
+        {
+            foreach (var mono in mComponents.OfType<MonoBehaviour>().ToArray())
+            {
+                EngineLoop.CallByName(mono, methodName);
+            }
+        }
+
         public T GetComponentInParent<T>()
         {
             for (var t = mTransform; t != null; t = t.mParent)
