@@ -40,6 +40,10 @@ public class Arash : Singleton<Arash>, IAttacker, IDataClient, IPrestigeClient
     /// Same shape as HeadshotChance, starting from a 0.03 base.
     /// </summary>
     public float CriticalChance { get { return mCriticalChance * (1f + StatManager.GetStat(BonusCategory.CriticalChance)) * (1f + StatManager.GetStat(BonusCategory.ArtifactCriticalChance)); } }
+    /// <summary>
+    /// Example: a stat of 0.5 and an artifact value of 0.2 give 3.5 × 1.2 = 4.2 times damage.
+    /// </summary>
+    public float CriticalMultiplier { get { return (3 + StatManager.GetStat(BonusCategory.CriticalMultiplier)) * (1 + StatManager.GetStat(BonusCategory.ArtifactCriticalMultyplier)); } }
 
     #region Public API
     public int TapCount { get { return mTapCount; } }
@@ -264,9 +268,7 @@ public class Arash : Singleton<Arash>, IAttacker, IDataClient, IPrestigeClient
         if (criticalRoll <= (CriticalChance + mTirGeranChance)) // %3 base upgradeable by stats & items.
         {
             isCritical = true;
-            // Example: a stat of 0.5 and an artifact value of 0.2 give 3.5 × 1.2 = 4.2 times
-            // damage.
-            damage = damage * ((3 + StatManager.GetStat(BonusCategory.CriticalMultiplier)) * (1 + StatManager.GetStat(BonusCategory.ArtifactCriticalMultyplier)));
+            damage = damage * CriticalMultiplier;
             AchievementManager.RecordProgress(AchievementType.CriticalCount, 1);
             Statistic.Increase(StatisticType.TotalCritical, 1);
         }

@@ -59,7 +59,8 @@ public class InputManager : Singleton<InputManager>
 
 		if (Application.platform == RuntimePlatform.Android || Application.isEditor)
 		{
-			if (Input.GetMouseButtonDown(0))
+			// A touch is also reported as the mouse; it has fired above already.
+			if (Input.GetMouseButtonDown(0) && Input.touchCount == 0)
 			{
 				FireTouchDown(Input.mousePosition);
 			}

@@ -47,6 +47,12 @@ public class LogListener : MonoBehaviour
     {
         if (!hasFocus && !Application.isEditor)
             Detach();
+        else if (!Application.isEditor)
+        {
+            // Attached again on return, once.
+            Application.logMessageReceived -= RecordLog;
+            Application.logMessageReceived += RecordLog;
+        }
     }
 
     private void OnApplicationQuit()

@@ -58,6 +58,13 @@ public class Statistic : Singleton<Statistic>, IDataClient
                 return Number.ToString(mStats[type]);
         }
     }
+    /// <summary>
+    /// Sets a statistic whose value the game keeps elsewhere.
+    /// </summary>
+    public static void Set(StatisticType type, double value)
+    {
+        mStats[type] = value;
+    }
     public static int GetValueInt(StatisticType type)
     {
         return (int)mStats[type];

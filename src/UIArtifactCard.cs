@@ -76,8 +76,8 @@ public class UIArtifactCard : MonoBehaviour {
 
     public void Upgrade()
     {
-        if (Player.Pay(ArtifactManager.GetUpgradeCost(mArtifact, mArtifact.Level)))
-            ArtifactManager.UpgradeArtifact(mArtifact, false);
+        Player.Pay(ArtifactManager.GetUpgradeCost(mArtifact, mArtifact.Level));
+        ArtifactManager.UpgradeArtifact(mArtifact, false);
     }
 
     public void ShowInfo()

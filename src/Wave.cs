@@ -55,6 +55,11 @@ public class Wave
     public int Level { get { return mLevel; } }
 
     /// <summary>
+    /// What the stage-gold bonuses multiply every wave's coins by.
+    /// </summary>
+    public static double GoldMultiplier { get { return 1 + StatManager.GetStat(BonusCategory.StageGold) + StatManager.GetStat(BonusCategory.ArtifactStageGold); } }
+
+    /// <summary>
     /// HP of all the wave's enemies at full health; the wave's health bar is measured against it.
     /// </summary>
     public double WaveHP { get { return mWaveHP; } }
@@ -89,7 +94,7 @@ public class Wave
         var manager = Singleton<EnemyManager>.Instance;
         int count = mType == WaveType.Normal ? manager.EnemiesInWave : 1;
         double enemyHP = BaseEnemyHP * Math.Pow(HPGrowth, mStage.Level - 1);
-        double goldPerHP = GoldPerHP * (1 + StatManager.GetStat(BonusCategory.StageGold) + StatManager.GetStat(BonusCategory.ArtifactStageGold));
+        double goldPerHP = GoldPerHP * GoldMultiplier;
         mStageReward = manager.EnemiesInWave * enemyHP * goldPerHP;
 
         double hp, reward;

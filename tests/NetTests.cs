@@ -27,8 +27,11 @@ public class NetTests
     {
         string phone = Game.Start();
         // The same error from the same place is kept once.
-        foreach (int i in new[] { 0, 1, 2, 3, 4, 5, 6, 0 })
+        foreach (int i in new[] { 0, 1, 2, 3, 4, 5, 0 })
             Debug.LogError("error " + i);
+        // Errors after a return from the background are kept too.
+        Game.Run("focus off", "focus on");
+        Debug.LogError("error 6");
         Game.Run("focus off");
         var kept = LoggedMessages(phone);
         Assert.Equal(1, kept.Count(m => m == "error 0"));

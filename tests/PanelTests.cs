@@ -14,8 +14,11 @@ public class PanelTests
     public void StatisticsWindowShowsWhatPlayGrew()
     {
         Game.Start();
+        Game.Run("click DevelopModeScripts.AddCredit", "wait 5", "click UIManager.WindowSelect 1", "click UIHeroButton#0.BuyBtn", "click UIHeroButton#0.UpgradeHero");
         Game.Run("tap 60", "wait 5", "focus off", "focus on", "click UiStatistic.OpenWindow");
-        Assert.True(int.Parse(Game.Text("Statistic/TotalHit")) >= 60);
+        Assert.Equal("60", Game.Text("Statistic/TotalHit"));
+        // Hero levels, the critical chance in percent, the critical and stage-gold multipliers.
+        Assert.Equal(new[] { "2", "3", "3", "1" }, new[] { "TotalHeroLevel", "CriticalChance", "CriticalMultyplier", "TotalGoldMultiplier" }.Select(s => Game.Text("Statistic/" + s)));
         Assert.True(int.Parse(Game.Text("Statistic/TotalWaveKill")) >= 1);
         Assert.Equal("1", Game.Text("Statistic/AppLunched"));
         Assert.NotEqual("0", Game.Text("Statistic/PlayTime"));

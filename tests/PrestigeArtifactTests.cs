@@ -103,13 +103,13 @@ public class PrestigeArtifactTests
     }
 
     [Fact]
-    public void AnArtifactUpgradeThatIsNotPaidForDoesNothing()
+    public void AnArtifactUpgradeTheRelicsDoNotCoverIsDisabled()
     {
         Game.Start();
         Player.AddCredit(Currency.RelicSack(1));
-        Game.Run("click UIManager.WindowSelect 2", "click UIArtifactWindow.NewArtifact", "click UIArtifactCard.Upgrade");
-        Assert.Equal("1", Game.Text("ArtifactCard(Clone)/LevelText"));
+        Game.Run("click UIManager.WindowSelect 2", "click UIArtifactWindow.NewArtifact");
         Assert.Equal("0", Game.Text("RelicText"));
+        Assert.False(UnityEngine.Object.FindObjectOfType<UIArtifactCard>().UpgardeButton.interactable);
     }
 
     [Fact]

@@ -15,7 +15,10 @@ public class TutorialTests
     {
         string phone = Game.Start();
         Assert.Equal("برای تیراندازی روی صفحه بزنید", Shown);
-        Game.Run("tap 3");
+        // A touch counts once: the step ends on the third.
+        Game.Run("tap 2");
+        Assert.NotNull(Shown);
+        Game.Run("tap");
         Assert.Null(Shown);
 
         // Coins for an upgrade: one sequence at a time, though a hero is affordable too.
