@@ -82,10 +82,11 @@ namespace UnityEngine
             EngineLoop.QuitRequested = true;
         }
 
-        /// <summary>Records the URL in EngineLoop.OpenedUrls.</summary>
+        /// <summary>Records the URL in EngineLoop.OpenedUrls and prints it.</summary>
         public static void OpenURL(string url)
         {
             EngineLoop.OpenedUrls.Add(url);
+            Debug.Log("[Application] open URL " + url);
         }
 
         internal static void ClearLogListeners()

@@ -1,6 +1,6 @@
 // Stand-in for the phone itself: Android's full-screen video player, its share sheet
 // (ACTION_SEND) and the intents the game opens (ACTION_VIEW, ACTION_EDIT, ACTION_DIAL).
-// It records what was played, shared or opened; every video is reported watched to the end.
+// It records and prints what was played, shared or opened; every video is reported watched to the end.
 using System;
 using System.Collections.Generic;
 
@@ -16,16 +16,19 @@ public static class AndroidDevice
     public static void PlayVideo(string file, string skipLabel, Action<bool> done)
     {
         PlayedVideos.Add(file);
+        UnityEngine.Debug.Log("[Device] video " + file);
         done(false);
     }
 
     public static void Share(string file, string text)
     {
         Shares.Add((file, text));
+        UnityEngine.Debug.Log("[Device] share " + file + ": " + text);
     }
 
     public static void OpenIntent(string action, string uri)
     {
         Intents.Add((action, uri));
+        UnityEngine.Debug.Log("[Device] intent " + action + " " + uri);
     }
 }

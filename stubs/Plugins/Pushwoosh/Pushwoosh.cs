@@ -1,5 +1,5 @@
 // Stand-in for the Pushwoosh push SDK: registering answers a token, and local notifications are kept in
-// a list (LocalNotifications) instead of being handed to the phone. Only the members that Pushwoosher
+// a list (LocalNotifications) and printed instead of being handed to the phone. Only the members that Pushwoosher
 // and the PushNotifications* subclasses use.
 using System;
 using System.Collections.Generic;
@@ -53,11 +53,13 @@ public class Pushwoosh
     {
         mLastId++;
         LocalNotifications.Add(new LocalNotification { Id = mLastId, Message = message, Seconds = seconds });
+        UnityEngine.Debug.Log("[Pushwoosh] notification " + mLastId + " in " + seconds + " s: " + message);
         return mLastId;
     }
 
     public void ClearLocalNotification(int id)
     {
         LocalNotifications.RemoveAll(n => n.Id == id);
+        UnityEngine.Debug.Log("[Pushwoosh] notification " + id + " cancelled");
     }
 }
