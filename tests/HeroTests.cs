@@ -67,6 +67,10 @@ public class HeroTests
         var card = Card(kaveh);
 
         kaveh.Die();
+        // Job 28: the phone is to tell when he is back, unless he is bought back first.
+        var revive = Pushwoosh.Instance.LocalNotifications.Last();
+        Assert.Contains("کاوه", revive.Message);
+        Assert.InRange(revive.Seconds, kaveh.TotalDeathDuration - 2, kaveh.TotalDeathDuration);
         Game.Run("wait 1");
         Assert.Equal(HeroState.Killed, kaveh.State);
         Assert.False(kaveh.gameObject.activeSelf);
@@ -81,6 +85,7 @@ public class HeroTests
         Assert.True(kaveh.Contracted && kaveh.gameObject.activeSelf);
         Assert.Equal(89, Player.Gems.Gems);
         Assert.False(card.Die.activeSelf);
+        Assert.DoesNotContain(Pushwoosh.Instance.LocalNotifications, n => n.Id == revive.Id);
 
         // A revive-time bonus of 97% leaves a 4 s timer, after which he comes back by himself.
         StatManager.AddStat(this, BonusCategory.ArtifactReviveTimeBonus, 97);

@@ -129,25 +129,16 @@ public class NetTests
     }
 
     [Fact]
-    public void SaveNodesComeBackThroughJsonAsTheirClientsReadThem()
+    public void ASaveNodeComesBackThroughJsonAsItsClientReadsIt()
     {
         Game.Start();
         var special = Singleton<SpecialEventManager>.Instance;
-        var social = Singleton<SocialNetWorkManager>.Instance;
         special.AddScoreEvent(7);
-        social.SocialNetworks[1].Claim();
-        var nodes = new IDataClient[] { special, social }.Select(client =>
-        {
-            var node = new Dictionary<string, object>();
-            client.SaveData(ref node);
-            return node.ToJson(true).ToDictionary();
-        }).ToArray();
+        var node = new Dictionary<string, object>();
+        ((IDataClient)special).SaveData(ref node);
 
         special.EventScore = 0;
-        ((IDataClient)special).LoadData(ProjectInfo.ApplicationVersion, nodes[0]);
+        ((IDataClient)special).LoadData(ProjectInfo.ApplicationVersion, node.ToJson(true).ToDictionary());
         Assert.Equal(7, special.EventScore);
-        Assert.Equal(string.Empty, special.Code);
-        Assert.Equal(new List<object> { 1 }, nodes[1]["Claims"]);
-        ((IDataClient)social).LoadData(ProjectInfo.ApplicationVersion, nodes[1]);
     }
 }

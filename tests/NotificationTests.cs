@@ -3,12 +3,13 @@ using Xunit;
 
 /// <summary>
 /// Job 28: notifications go through Notification to the Pushwoosher backend. The tournament ones
-/// come with the tournament registration (TournamentTests).
+/// come with the tournament registration (TournamentTests), the hero-revive ones with a hero's
+/// death (HeroTests).
 /// </summary>
 public class NotificationTests
 {
     [Fact]
-    public void AwayNotificationsAreScheduledOnceEachStartAndHeroReviveOnesUntilTheHeroRevives()
+    public void AwayNotificationsAreScheduledOnceEachStart()
     {
         string phone = Game.Start();
         var scheduled = Pushwoosh.Instance.LocalNotifications;
@@ -23,16 +24,5 @@ public class NotificationTests
                 Game.Launch(phone);
             }
         }
-
-        Game.Run("click DevelopModeScripts.AddCredit", "wait 4", "click UIHeroButton.BuyBtn");
-        var kaveh = GameManager.Instance.Heroes[0];
-        Assert.Equal(HeroState.Contracted, kaveh.State);
-        kaveh.Die();
-        var revive = scheduled.Single(n => n.Message.Contains("کاوه"));
-        Assert.InRange(revive.Seconds, kaveh.TotalDeathDuration - 2, kaveh.TotalDeathDuration);
-
-        Game.Run("click DevelopModeScripts.AddGem", "wait 1.5", "click UIHeroButton.RebornButton");
-        Assert.Equal(HeroState.Contracted, kaveh.State);
-        Assert.DoesNotContain(scheduled, n => n.Message.Contains("کاوه"));
     }
 }

@@ -21,7 +21,7 @@ public class PanelTests
         Assert.Equal(new[] { "2", "3", "3", "1" }, new[] { "TotalHeroLevel", "CriticalChance", "CriticalMultyplier", "TotalGoldMultiplier" }.Select(s => Game.Text("Statistic/" + s)));
         Assert.True(int.Parse(Game.Text("Statistic/TotalWaveKill")) >= 1);
         Assert.Equal("1", Game.Text("Statistic/AppLunched"));
-        Assert.NotEqual("0", Game.Text("Statistic/PlayTime"));
+        Assert.Matches("[1-9]", Game.Text("Statistic/PlayTime"));
     }
 
     [Fact]

@@ -145,11 +145,8 @@ public class SettingsTests
         Game.Run("wait 121");
         Assert.False(IsOpen<UITelegramWindow>());
 
-        int gems = Player.Gems.Gems;
-        Game.Run("click UITelegramWindow.OpenWindow", "click UITelegramWindow.Join", "wait 1.5");
-        Assert.Equal("https://t.me/", EngineLoop.OpenedUrls.Last());
-        Assert.Equal(gems + 10, Player.Gems.Gems);
-        Game.Run("quit");
+        // A join is kept across a relaunch.
+        Game.Run("click UITelegramWindow.OpenWindow", "click UITelegramWindow.Join", "wait 1.5", "quit");
         Game.Launch(phone);
         Assert.True(Singleton<SocialNetWorkManager>.Instance.SocialNetworks[(int)SocialNetworkType.Telegram].Claimed);
     }

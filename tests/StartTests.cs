@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Play;
 using UnityEngine;
@@ -10,9 +11,10 @@ using Xunit;
 public class StartTests
 {
     [Fact]
-    public void FirstLaunchPlaysComicThenIntroThenLoads()
+    public void FirstLaunchPlaysComicThenIntroThenLoadsAndALaterOneGoesStraightToLoading()
     {
-        SceneBuilder.Boot(Game.NewPhone());
+        string phone = Game.NewPhone();
+        SceneBuilder.Boot(phone);
         Assert.True(EngineLoop.WaitFor(() => SceneManager.GetActiveScene().name == "Intro", 10f));
         Assert.Contains("Comic.mp4", AndroidDevice.PlayedVideos);
 
@@ -23,6 +25,15 @@ public class StartTests
 
         Assert.True(EngineLoop.WaitFor(() => SceneManager.GetActiveScene().name == "Loading", 30f));
         Assert.True(EngineLoop.WaitFor(() => SceneBuilder.InGame, 60f));
+
+        // The second launch plays neither the comic nor the intro.
+        Game.Run("quit");
+        int videos = AndroidDevice.PlayedVideos.Count;
+        SceneBuilder.Boot(phone);
+        var scenes = new List<string>();
+        Assert.True(EngineLoop.WaitFor(() => { scenes.Add(SceneManager.GetActiveScene().name); return SceneBuilder.InGame; }, 60f));
+        Assert.DoesNotContain("Intro", scenes);
+        Assert.Equal(videos, AndroidDevice.PlayedVideos.Count);
     }
 
     [Fact]
@@ -34,11 +45,7 @@ public class StartTests
         Assert.Equal("1", Game.Text("StageNumberText"));
         Game.Run("quit");
 
-        // The second launch skips the comic and the intro.
-        SceneBuilder.Boot(phone);
-        Assert.Equal(1, PlayerPrefs.GetInt("HasShownComic"));
-        Assert.True(EngineLoop.WaitFor(() => SceneManager.GetActiveScene().name == "Loading", 5f));
-        Assert.True(EngineLoop.WaitFor(() => SceneBuilder.InGame, 60f));
+        Game.Launch(phone);
         Assert.Equal(id, Player.ID);
     }
 }
