@@ -23,7 +23,7 @@ public class SaveTests
         Game.Run("click DevelopModeScripts.AddCredit", "click DevelopModeScripts.AddRelic", "wait 3", "click UIManager.WindowSelect 0",
             "click UIArashWindow.UpgradeArash", "click UIArashWindow.UpgradeArash", "click UIArashWindow.UpgradeArash", "click UIArashWindow.UpgradeArash",
             "click ArashSpellCard#0.UpgradeSpell", "click UIHeroButton.BuyBtn", "click DevelopModeScripts.AddPerkCount",
-            "click UIManager.WindowSelect 2", "click UIArtifactWindow.NewArtifact", "click UIManager.WindowSelect 0");
+            "click UIManager.WindowSelect 2", "click UIArtifactWindow.NewArtifact", "click UIManager.WindowSelect 0", "wait 1");
         Assert.True(Game.TapUntil(() => Game.Text("WaveNumberText") == "2/5"));
         var shown = new[] { "CoinText", "RelicText", "ArashWindow/LevelText", "SpellCard0/SpellLevelText", "HeroesDPS", "StageNumberText", "WaveNumberText" };
         var before = shown.Select(Game.Text).ToArray();
