@@ -174,8 +174,8 @@ public abstract class Ability : MonoBehaviour, IDataClient, IPrestigeClient
     {
         AbilityState oldState = mState;
         mState = state;
-        // When restoring, the saved timestamp is kept, and no watch is started because Startup has
-        // already started one with the remaining time.
+        // When restoring, the start time of the restored state is kept, and no watch is started
+        // because Startup has already started one with the remaining time.
         mStateChangeTime = overrideTime ? mStateToLoadTime : TimeStamp.NowFromEpoch;
 
         if (!overrideTime)
@@ -308,9 +308,10 @@ public abstract class Ability : MonoBehaviour, IDataClient, IPrestigeClient
         // Indexed by AbilityState value, so its order must match the enum.
         int[] seconds = new int[] { 0, 0, (int)ChargeDuration, -1, (int)FireDuration };
         int result;
-        // Advances the saved state by the time elapsed since mStateToLoadTime. A positive result
-        // is the seconds left in the timed state reached.
-        StateMachineSimulator.SimulateStateChangesWithTime(seconds, ref mStateToLoad, mStateToLoadTime, out result);
+        // Advances the saved state by the time elapsed since mStateToLoadTime, and moves
+        // mStateToLoadTime to the start of the state reached. A positive result is the seconds
+        // left in the timed state reached.
+        StateMachineSimulator.SimulateStateChangesWithTime(seconds, ref mStateToLoad, ref mStateToLoadTime, out result);
         if (result > 0)
         {
             StartWatch(mStateToLoad == (int)AbilityState.Firing ? FireDuration : ChargeDuration, result);

@@ -121,8 +121,9 @@ public class ArtifactManager : Singleton<ArtifactManager>, IDataClient, IStorePu
         {
             var rand = UnityEngine.Random.Range(0, 100);
             // Range(0,100) gives 0..99 and the test is inclusive, so with no specials owned there
-            // is still a 1% epic chance; each special adds 10 points.
-            type = rand <= GetEpicChance() ? ArtifactType.Epic : ArtifactType.PurchesedRare;
+            // is still a 1% epic chance; each special adds 10 points. With every purchased rare
+            // owned, an epic is the only choice left.
+            type = rand <= GetEpicChance() || GetAvailableArtifactsOfType(ArtifactType.PurchesedRare).Count == Artifacts.Count(artifact => artifact.Type == ArtifactType.PurchesedRare) ? ArtifactType.Epic : ArtifactType.PurchesedRare;
         }
         var nextArtifact = Singleton<ArtifactManager>.Instance.Artifacts
         .Where(artifact => !Singleton<ArtifactManager>.Instance.mAvailableArtifacts.Contains(artifact) && artifact.Type == type).ToList().PickOne();

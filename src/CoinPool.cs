@@ -88,8 +88,7 @@ public class CoinPool : Singleton<CoinPool>
 			for (int i = 0; i < Singleton<CoinPool>.Instance.mCoins.Length; i++)
 			{
 				// Drops at most mCoinNumber coins, and fewer if not enough are in the pool. The
-				// whole reserve is still cleared afterwards, so the shares of coins that could not
-				// drop are lost.
+				// shares of coins that could not drop stay in the reserve.
 				if (Singleton<CoinPool>.Instance.mCoins[i].CoinState == CoinState.InPool && num + 1 <= Singleton<CoinPool>.Instance.mCoinNumber)
 				{
 					num++;
@@ -97,7 +96,7 @@ public class CoinPool : Singleton<CoinPool>
 					Singleton<CoinPool>.Instance.CoinInScene++;
 				}
 			}
-			Singleton<CoinPool>.Instance.mReservedCoin = Currency.CoinSack(0.0);
+			Singleton<CoinPool>.Instance.mReservedCoin = Currency.CoinSack(worth.Coins * (Singleton<CoinPool>.Instance.mCoinNumber - num));
 		}
 	}
 

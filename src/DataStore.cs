@@ -26,7 +26,7 @@ public class DataClientInfo
             if (mClient == null)
             {
                 mClient = GameObject.GetComponent<IDataClient>();
-                mValidator = Client as IDataValidator;
+                mValidator = mClient as IDataValidator;
             }
             return mClient;
         }
@@ -314,7 +314,7 @@ public class DataStore : MonoBehaviour
 
             string oldPath = Path.Combine(Application.persistentDataPath, "DataStore");
 
-            foreach (var file in Directory.GetFiles(oldPath, "*.data"))
+            foreach (var file in Directory.Exists(oldPath) ? Directory.GetFiles(oldPath, "*.data") : new string[0])
             {
                 string newPath = Path.Combine(SavePath, Path.GetFileName(file));
                 // An existing file at the destination is replaced by the one from the old
@@ -342,11 +342,11 @@ public class DataStore : MonoBehaviour
         }
     }
     /// <summary>
-    /// Load must run first, since this reads mLastLoadedData. Failures accumulate across calls
-    /// because the list is never cleared.
+    /// Load must run first, since this reads mLastLoadedData. Each call starts a fresh failure list.
     /// </summary>
     public bool ValidateData()
     {
+        mFailedValidators.Clear();
         Version lastVersion = new Version((string)mLastLoadedData[VERSION]);
         var dict = mLastLoadedData[ROOT] as Dictionary<string, object>;
         foreach (var node in Nodes)

@@ -298,14 +298,14 @@ public class EnemyManager : Singleton<EnemyManager>
 			return null;
 		}
 
-		// If even the largest reserve is zero, all HP is claimed and that enemy is returned
-		// anyway.
+		// If even the largest reserve is zero, all HP is claimed and the enemy with the most HP
+		// is returned.
 		if (targets.First().ReservedHP > 0)
 		{
 			return mTargets[targets.First().Enemy];
 		}
 
-		targets.Sort(TargetEntry.ReverseCompareReserve);
+		targets.Sort(TargetEntry.ReverseCompareHp);
 		return mTargets[targets.First().Enemy];
 	}
 

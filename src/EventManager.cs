@@ -78,7 +78,7 @@ public class EventManager : MonoBehaviour, IDataClient
   /// registration read as unregistered.
   /// </summary>
   public static bool IsPlayerRegistered { get { return Data.mRegisteredEvent == LastEventID; } }
-  public static bool IsEventInProgress { get { return TimeStamp.Between (DateTime.Now, Data.mEventStart, Data.mEventFinish); } }
+  public static bool IsEventInProgress { get { return TimeStamp.Between (DateTime.UtcNow, Data.mEventStart, Data.mEventFinish); } }
   /// <summary>
   /// Visible from two days before the start until two days after the finish. MinValue start marks
   /// "no event", set when the cache is empty.
@@ -97,12 +97,12 @@ public class EventManager : MonoBehaviour, IDataClient
         return true;
 
       // two days to the event start?
-      if ( TimeStamp.Between (DateTime.Now, time_to_last_two_days, Data.mEventFinish) )
+      if ( TimeStamp.Between (DateTime.UtcNow, time_to_last_two_days, Data.mEventFinish) )
         return true;
 
       var post_finish_two_days = Data.mEventFinish + new TimeSpan (2, 0, 0, 0);
       // are we within two days after event finish, and is a prize available?
-      if ( DateTime.Now <= post_finish_two_days && IsPrizeAvailable )
+      if ( DateTime.UtcNow <= post_finish_two_days && IsPrizeAvailable )
         return true;
 
       return false;
@@ -210,7 +210,7 @@ public class EventManager : MonoBehaviour, IDataClient
   void UpdateTimeToStartText ()
   {
     if (RightBarIconNormalText.gameObject.activeSelf)
-      RightBarIconNormalText.text = MathHelper.GetTimeString ((float) ( mEventStart - DateTime.Now ).TotalSeconds);
+      RightBarIconNormalText.text = MathHelper.GetTimeString ((float) ( mEventStart - DateTime.UtcNow ).TotalSeconds);
 
   }
 
@@ -222,7 +222,7 @@ public class EventManager : MonoBehaviour, IDataClient
       // Not in progress while still available means it has finished, because the pre-start case
       // shows the normal-text countdown instead.
       RightBarIconRtlText.text = !IsEventInProgress ? "تمام شد" : ( IsPlayerRegistered ? CachedScore.ToString () : "ورود" );
-      RightBarIconNormalText.gameObject.SetActive (DateTime.Now < mEventStart);
+      RightBarIconNormalText.gameObject.SetActive (DateTime.UtcNow < mEventStart);
       // Exactly one of the two labels is shown: the countdown before start, the RTL status after.
       RightBarIconRtlText.gameObject.SetActive (!RightBarIconNormalText.gameObject.activeSelf);
       RightBarEventIcon.sprite = EventIcons [mEventIconIndex];
@@ -296,7 +296,8 @@ public class EventManager : MonoBehaviour, IDataClient
   static void SetupStageSaver ()
   {
     mLastHighestStage = Statistic.GetValueInt (StatisticType.HighestStage);
-    GameManager.Instance.OnStageChanged += delegate (Stage prevStage, Stage newStage)
+    GameManager.Instance.OnStageChanged -= mStageChangedCallback;
+    mStageChangedCallback = delegate (Stage prevStage, Stage newStage)
     {
       if ( newStage.Level > mLastHighestStage )
       {
@@ -308,6 +309,7 @@ public class EventManager : MonoBehaviour, IDataClient
       // recorded it.
       EventManager.Data.Invoke ( "UpdateScoreFromServer", 2 );
     };
+    GameManager.Instance.OnStageChanged += mStageChangedCallback;
   }
 
   void UpdateScoreFromServer ()

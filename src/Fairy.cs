@@ -87,6 +87,7 @@ public class Fairy : Singleton<Fairy>
             }
             yield return new WaitForEndOfFrame();
         }
+        CollectColider.enabled = false;
         mAinmator.SetTrigger("Out");
         // Gives the Out animation time to play before the object is hidden and the next cycle
         // starts.

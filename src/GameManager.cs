@@ -526,12 +526,13 @@ public class GameManager : Singleton<GameManager>, IDataClient, IPrestigeClient 
     // If the next save needs to be reliable, do that 
     private void SaveDataOnline(DataSnapshot snapshot)
     {
-        // A reliable save posts and reports its result; the flag clears only when the response
-        // arrives, so every save until then also posts.
+        // A reliable save posts and reports its result; the flag clears when the response arrives
+        // (so every save until then also posts), or at once for an unregistered player.
         if (mReliableOnlineSaveRequested)
         {
             if (!Player.Registered)
             {
+                mReliableOnlineSaveRequested = false;
                 FireOnlineSaveEvent(OnlineSaveState.NotRegistered);
                 return;
             }
@@ -575,9 +576,10 @@ public class GameManager : Singleton<GameManager>, IDataClient, IPrestigeClient 
         {
             StartTimer();
             mDataStore.PopulateSnapshots();
-            // Index 0 is read without a length check, so an empty snapshot list throws here.
-            DataSnapshot lastSnapshot = mDataStore.GetSnapshots(sortOnDate: true)[0];
-            OfflineEarnMoney(lastSnapshot);
+            // With no snapshot saved yet there is no time away to pay for.
+            DataSnapshot lastSnapshot = mDataStore.GetSnapshots(sortOnDate: true).FirstOrDefault();
+            if (lastSnapshot != null)
+                OfflineEarnMoney(lastSnapshot);
         }
     }
 
@@ -686,10 +688,10 @@ public class GameManager : Singleton<GameManager>, IDataClient, IPrestigeClient 
         // magic is -1 when there is no last stage, so the big boss branch below never runs on the
         // initial load and lastStage is not dereferenced.
         var magic = lastStage == null ? -1 : lastStage.Level % 5;
-        // Only on stages that are multiples of 5; magic is 0 here, so BigBossOrder[0] is the index
-        // unlocked, while the bound check uses Level / 5.
+        // Only on stages that are multiples of 5; the entry unlocked is BigBossOrder[Level / 5],
+        // the index the bound check guards.
         if (magic == 0 && lastStage.Level / 5 < mStageData.BigBossOrder.Length)
-            Singleton<EnemyManager>.Instance.UnlockEnemyForPooling(mStageData.BigBossOrder[magic]);
+            Singleton<EnemyManager>.Instance.UnlockEnemyForPooling(mStageData.BigBossOrder[lastStage.Level / 5]);
 
         // From stage 80 on, every tenth stage grants one relic.
         if (lastStage != null && lastStage.Level % 10 == 0 && lastStage.Level >= 80)
@@ -700,7 +702,7 @@ public class GameManager : Singleton<GameManager>, IDataClient, IPrestigeClient 
         // The backdrop advances on the first load and then once every 10 stages.
         if (lastStage == null || lastStage.Level % 10 == 0)
             UnlockNewBackground();
-        if (lastStage != null && lastStage.Level >= 120)
+        if (lastStage != null && lastStage.Level >= 150)
             Singleton<AvatarManager>.Instance.UnlockAvatarWithType(AvatarClaimConditionsType.StageReach150);
 
         Singleton<EnemyManager>.Instance.UpdateNumberOfWaves();

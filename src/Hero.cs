@@ -309,17 +309,20 @@ public abstract class Hero : MonoBehaviour, IAttacker, IDataClient, IPrestigeCli
 			// delay instead of losing DPS.
 			double dmg = mDPS * ( 1f + GhoreshGhoulAsaFactor) * (now - lastAttackTime) / mHeroData.AttackInterval;
 			Enemy target = attack.Enemy == null ? GetPreferedEnemy() : attack.Enemy;
+			Enemy lastEnemy = attack.Enemy;
 			attack = Singleton<EnemyManager>.Instance.Attack(this, dmg, TargetLimb.Max, target);
 			if (attack.Valid)
 			{
-				// Once this target dies the hero drops it and picks a new one next round.
-				attack.Enemy.OnKilled += (killedEnemy) => 
-				{
-					if (attack.Enemy == killedEnemy)
+				// Once this target dies the hero drops it and picks a new one next round; the
+				// handler is added once per new target, not on every hit.
+				if (attack.Enemy != lastEnemy)
+					attack.Enemy.OnKilled += (killedEnemy) => 
 					{
-						attack = Attack.Fake;
-					}
-				};
+						if (attack.Enemy == killedEnemy)
+						{
+							attack = Attack.Fake;
+						}
+					};
 
 				lastAttackTime = now;
 				StartCoroutine(AttackImp(attack));
@@ -449,14 +452,21 @@ public abstract class Hero : MonoBehaviour, IAttacker, IDataClient, IPrestigeCli
 
 	#region IPrestigeClient
 	/// <summary>
-	/// Prestige reset: level and state go back to the start and abilities return to pending, but
-	/// the abilities list keeps its entries.
+	/// Prestige reset: level and state go back to the start, a running resurrection timer and its
+	/// notification are cancelled, and abilities return to pending, but the abilities list keeps
+	/// its entries.
 	/// </summary>
 	void IPrestigeClient.GetReady()
 	{
 		mLevel = 1;
 		this.mState = HeroState.NotAvailable;
 		mDeathTime = -1;
+		if (mResurrectionWatch != null)
+		{
+			mResurrectionWatch.Cancel();
+			mResurrectionWatch = null;
+			Notification.Cancel(NotificationKey);
+		}
 
 		Abilities.ForEach( (x)=>{ x.Drop(); } );
 

@@ -75,9 +75,8 @@ public class InputManager : Singleton<InputManager>
 				mIsTouching = true;
 			}
 		}
-		// GetKey fires on every frame the key is held, so a held back button can show the dialog
-		// more than once.
-		if( Input.GetKey(KeyCode.Escape))
+		// GetKeyDown fires once per press, so a held back button shows the dialog once.
+		if( Input.GetKeyDown(KeyCode.Escape))
 		{
 			Dialog.Show( DialogType.Question, "ایا میخواهید از بازی خارج شوید؟" , ()=>{
 				DataStore ds = FindObjectOfType<DataStore>();

@@ -49,7 +49,7 @@ public class LoadingManager : MonoBehaviour
             Title.text = "شروع بازی";
         }
         else
-            Slider.value = 0.2f + (mLoadOperation.progress / 0.8f);
+            Slider.value = 0.2f + (mLoadOperation.progress * 0.8f);
 
     }
 

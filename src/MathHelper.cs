@@ -23,12 +23,12 @@ public static class MathHelper
 
         if (hours > 0)
         {
-            return string.Format("{0}:{1:00}':{2:00}\"", hours, mins, seconds);
+            return string.Format("{0}:{1:00}'{2:00}\"", hours, mins, seconds);
         }
         
         if (mins > 0)
         {
-            return string.Format("{0:00}':{1:00}\"", mins, seconds);
+            return string.Format("{0:00}'{1:00}\"", mins, seconds);
         }
         return string.Format("{0}\"", seconds);
   }

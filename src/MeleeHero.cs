@@ -87,7 +87,7 @@ public class MeleeHero : Hero
 	}
 	/// <summary>
 	/// Picks the closest enemy by squared distance; it runs every frame while not fighting and
-	/// subscribes to OnKilled each time.
+	/// moves the OnKilled subscription from the previous target to the one picked.
 	/// </summary>
 	bool SelectTarget()
 	{
@@ -99,6 +99,8 @@ public class MeleeHero : Hero
 
 		float minDistance = (enemies[0].transform.position - this.transform.position).sqrMagnitude;
 
+		if (mTarget != null)
+			mTarget.OnKilled -= Target_OnKilled;
 		mTarget = enemies[0];
 		for (int i = 1; i < enemies.Count; i++)
 		{

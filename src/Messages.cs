@@ -115,5 +115,7 @@ public static class Messages
 
         // Saves even after a failure, so any messages already merged are kept.
         Save();
+        if (mOnUpdate != null)
+            mOnUpdate();
     }
 }

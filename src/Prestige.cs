@@ -111,6 +111,7 @@ public class Prestige : MonoBehaviour
     /// </summary>
     public static void Execute()
     {
+        onPrestigeDone = null;
         mLoadingIndex = Loading.Start("در حال بررسی");
 
         CheckPrestigeOnline((connected, frauds) =>

@@ -57,7 +57,7 @@ public class Sandman : Singleton<Sandman>, IUndestructible
 
 					if (result == null)
 					{
-						Debug.LogError("(Dreams) Could not instantiate script plugin: " + name);
+						Debug.LogError("(Dreams) Could not instantiate script plugin: " + type);
 					}
 					else
 						if (!Application.isEditor)
@@ -65,9 +65,9 @@ public class Sandman : Singleton<Sandman>, IUndestructible
 						Debug.Log("[Dreams] Scene plugin installed: " + type.ToString());
 					}
 				}
-				catch
+				catch (Exception e)
 				{
-					Debug.LogError("(Dreams) Type error for script plugin: " + name);
+					Debug.LogError("(Dreams) Type error for script plugin: " + type + "\n" + e);
 				}
 			}
 		}

@@ -30,6 +30,7 @@ public static class Share
         var photoFile = System.IO.Path.Combine(AndroidHelpers.GlobalPicturesPath, "نجات قلعه.jpg");
         // Writes to the same file name each time, replacing the previous screenshot.
         System.IO.File.WriteAllBytes(photoFile, texture1.EncodeToJPG());
+        Object.Destroy(texture1);
         Dreams.GameServices.SharePhoto(photoFile, "نجات قلعه رو نصب کن و بازی کن! خیلی حال میده!");
     }
 }

@@ -225,8 +225,8 @@ public class SpecialEventManager : Singleton<SpecialEventManager>, IDataClient
         EventState newState;
 
 
-        double endDays = (DateTime.Now - mEventEnd.Value).TotalDays;
-        double startDays = (DateTime.Now - mEventStart.Value).TotalDays;
+        double endDays = (DateTime.UtcNow - mEventEnd.Value).TotalDays;
+        double startDays = (DateTime.UtcNow - mEventStart.Value).TotalDays;
 
 
         if (startDays<-7)
@@ -234,7 +234,7 @@ public class SpecialEventManager : Singleton<SpecialEventManager>, IDataClient
         else if (startDays<0)
         {
             newState = EventState.Pending;
-            mRemainingTime =(int) (mEventStart.Value - DateTime.Now).TotalSeconds;
+            mRemainingTime =(int) (mEventStart.Value - DateTime.UtcNow).TotalSeconds;
         }
 
         else if (endDays<=0)
@@ -244,7 +244,7 @@ public class SpecialEventManager : Singleton<SpecialEventManager>, IDataClient
             else
                 newState = EventState.ReadyToSubmit;
 
-            mRemainingTime = (int)(mEventEnd.Value - DateTime.Now).TotalSeconds;
+            mRemainingTime = (int)(mEventEnd.Value - DateTime.UtcNow).TotalSeconds;
 
         }
         else if(endDays<=10)
@@ -439,6 +439,13 @@ public class SpecialEventManager : Singleton<SpecialEventManager>, IDataClient
         mSharingCount = 0;
     }
 
+    AchievementManager.AchievementRewardedCallback mOnAchievementRewarded;
+
+    private void OnDestroy()
+    {
+        AchievementManager.OnAchievementRewarded -= mOnAchievementRewarded;
+    }
+
     private void Register()
     {
         Singleton<GameManager>.Instance.OnHeroUpgraded += OnHeroUpgraded;
@@ -456,10 +463,12 @@ public class SpecialEventManager : Singleton<SpecialEventManager>, IDataClient
         Singleton<ArtifactManager>.Instance.OnArtifactAcquired += OnArtifactAcquired;
         Singleton<ArtifactManager>.Instance.OnArtifactUpgraded += OnArtifactUpgraded;
 
-        AchievementManager.OnAchievementRewarded += (AchievementType type) =>
+        // Kept so that OnDestroy can remove it from the static event.
+        mOnAchievementRewarded = (AchievementType type) =>
             {
                 AddScoreEvent(GetScore(EventScoreForActvity.AchivmentClaim));
             };
+        AchievementManager.OnAchievementRewarded += mOnAchievementRewarded;
         Singleton<GameManager>.Instance.OnPurchesedIAP += OnPurchesedIAP;
 
         Singleton<GameManager>.Instance.OnPrestigeDone += () =>
@@ -510,8 +519,9 @@ public class SpecialEventManager : Singleton<SpecialEventManager>, IDataClient
         {
             mDailyGiftAvailable = available;
         }
-        else
+        else if (!available)
         {
+            mDailyGiftAvailable = false;
             AddScoreEvent(GetScore(EventScoreForActvity.DailyGiftClaim));
         }
     }
@@ -533,7 +543,7 @@ public class SpecialEventManager : Singleton<SpecialEventManager>, IDataClient
         while (mTotalArashLevel >= 25)
         {
             mTotalArashLevel -= 25;
-            AddScoreEvent(GetScore(EventScoreForActvity.ForEach50HeroUpgrade));
+            AddScoreEvent(GetScore(EventScoreForActvity.ForEach25ArashLevelUp));
         }
     }
 

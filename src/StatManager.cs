@@ -72,7 +72,7 @@ public class StatManager : Singleton<StatManager>
         var stats = Instance.mActiveStats;
         foreach (var statList in stats)
         {
-            foreach (var stat in statList.Value)
+            foreach (var stat in statList.Value.ToList())
             {
                 Log.df("Owner: {0}, {1}: {2}", stat.Owner, statList.Key, stat.Stat);
                 yield return new WaitForEndOfFrame();

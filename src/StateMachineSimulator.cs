@@ -9,13 +9,14 @@ public static class StateMachineSimulator
         if (state == totalCount) state = 0;
     }
 
-    public static void SimulateStateChangesWithTime(int[] stateDurations, ref int state, int time, out int remainingTime)
+    public static void SimulateStateChangesWithTime(int[] stateDurations, ref int state, ref int time, out int remainingTime)
     {
         remainingTime = 0;
         var epochNow = TimeStamp.NowFromEpoch;
         var timePastAfterState = epochNow - time;
         while (timePastAfterState > 0 && stateDurations[state] >= 0)
         {
+            int consumed = stateDurations[state];
             if (timePastAfterState >= stateDurations[state])
             {
                 time += stateDurations[state];
@@ -25,7 +26,7 @@ public static class StateMachineSimulator
             {
                 remainingTime = stateDurations[state] - timePastAfterState;
             }
-            timePastAfterState = Math.Max(timePastAfterState - stateDurations[state], 0);
+            timePastAfterState = Math.Max(timePastAfterState - consumed, 0);
             while (stateDurations[state] == 0) AdvanceState(ref state, stateDurations.Length);
 
         }

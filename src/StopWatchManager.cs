@@ -30,9 +30,12 @@ public class StopWatchManager : Singleton<StopWatchManager>, IUndestructible
         var durationInSecs = (tickCount - mLastUpdate) * 0.001f;
         mLastUpdate = tickCount;
 
-        for (int i = 0; i < mWatches.Count; ++i)
+        // A copy is walked, since a watch that finishes removes itself; one cancelled meanwhile is
+        // skipped.
+        foreach (var watch in mWatches.ToArray())
         {
-            mWatches[i].UpdateProgress(durationInSecs);
+            if (mWatches.Contains(watch))
+                watch.UpdateProgress(durationInSecs);
         }
     }
 

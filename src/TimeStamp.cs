@@ -16,7 +16,7 @@ public static class TimeStamp
 
     public static DateTime FromEpochTime(string epochSeconds)
     {
-        return EPOCH.AddSeconds(float.Parse(epochSeconds));
+        return EPOCH.AddSeconds(double.Parse(epochSeconds));
     }
 
     public static int NowFromEpoch { get { return DateTime.Now.ToEpochTime(); } }

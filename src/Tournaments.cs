@@ -113,7 +113,7 @@ public static class Tournaments
 			// Next is the earliest tournament with a future deadline that is neither finished nor
 			// the one joined.
 			return mTournaments
-                .Where(t => t.Deadline > DateTime.Now)
+                .Where(t => t.Deadline > DateTime.UtcNow)
                 .Where(t => !t.Finished) //it must not be finished
                 .OrderBy(t => t.Deadline).Where(t => t != mCurrent) //it must not be current
                 .FirstOrDefault(); }
@@ -175,10 +175,10 @@ public static class Tournaments
 				Log.e("[Tournaments] Could not create a tournament with exception " + e);
 			}
 		}
-		// Arms the watch so listeners refresh when the next deadline passes; a later SetWatchFor
-		// replaces it.
-		if(Next != null && Next.Deadline > DateTime.Now)
-			SetWatchFor((float)(Next.Deadline - DateTime.Now).TotalSeconds, NextTournamentDeadlinePassed);
+		// Arms the watch so listeners refresh when the next deadline passes, unless the joined
+		// tournament's finish is being timed; a later SetWatchFor replaces it.
+		if(mCurrent == null && Next != null && Next.Deadline > DateTime.UtcNow)
+			SetWatchFor((float)(Next.Deadline - DateTime.UtcNow).TotalSeconds, NextTournamentDeadlinePassed);
 		// saveNow is false while loading from the cache, which avoids rewriting what was just
 		// read.
 		if(saveNow)
@@ -255,17 +255,18 @@ public static class Tournaments
 		
 		Dictionary<string, object> data = new Dictionary<string, object>();
 		data["player_id"] = Player.ID;
-		// The tournament id is taken before prestige; Next is read again after the server replies.
-		data["tournament_id"] = Next.ID;
+		// The tournament is taken before prestige and kept for the server's reply.
+		Tournament next = Next;
+		data["tournament_id"] = next.ID;
 		
 		Prestige.Execute(()=>{
 			Net.Post(GameServices.RegisterInTournament, JSON.ToJson(data), delegate(Response response) 
 			         {
 				if (response.StatusCode == HttpStatusCode.OK)
 				{
-					mTournamentID = Next.ID;
+					mTournamentID = next.ID;
 					mLastRegistration = DateTime.Now;
-				mCurrent = Next;
+				mCurrent = next;
             // This watch replaces the deadline watch, so only the joined tournament's end is
             // timed.
             SetWatchFor(Current.Duration, () => ParticipatingTournamentFinished());

@@ -88,11 +88,11 @@ public class TutorialManager : Singleton<TutorialManager>, IDataClient
 	public void Refresh()
 	{
 
+		// Reset once; only BuyAHero being started or done turns it back on.
+		Fairy.Instance.FlightPass = false ;
 		foreach (TutorialSequence seq in Sequences) 
 		{
 			print(seq.Name + ":   " + seq.State);
-			// Reset on every pass; only BuyAHero being started or done turns it back on.
-			Fairy.Instance.FlightPass = false ;
 			if (seq.Name == TutorialSequences.Shooting) 
 			{
 				if(seq.State == SequenceState.InProgress)

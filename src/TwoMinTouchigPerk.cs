@@ -18,12 +18,12 @@ public class TwoMinTouchigPerk : Perk
         enabled = false;
     }
 
-    float mStartTouchTime;
+    int mStartTouchTime;
     int mCount;
     void Instance_OnTouchDown(Vector2 pos)
     {
         // Each new touch restarts the shot count from zero.
-        mStartTouchTime = Environment.TickCount * 0.001f;
+        mStartTouchTime = Environment.TickCount;
         mCount = 0;
     }
 
@@ -45,7 +45,7 @@ public class TwoMinTouchigPerk : Perk
         if (!InputManager.IsTouching)
             return;
 
-        var timeDelta = Environment.TickCount * 0.001f - mStartTouchTime;
+        var timeDelta = (Environment.TickCount - mStartTouchTime) * 0.001f;
         // Fires at 30 shots per held second; only the shots not yet fired since the last frame are
         // added, e.g. count 45 after 1.5 s with mCount 30 gives 15 shots.
         var count = (int)(timeDelta * 30);

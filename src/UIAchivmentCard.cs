@@ -81,15 +81,23 @@ public class UIAchivmentCard : MonoBehaviour {
 
 	#region Privates
 
+	AchievementManager.AchievementReadyCallback mOnAchievementReady;
+
 	void Start()
 	{
-        // Anonymous handler, so it cannot be removed; it redraws only for this card's own
-        // achievement type.
-        AchievementManager.OnAchievementReady += delegate (AchievementType type, bool isLoading)
+        // Kept so that OnDestroy can remove it; it redraws only for this card's own achievement
+        // type.
+        mOnAchievementReady = delegate (AchievementType type, bool isLoading)
         {
             if (type == Achievement)
                 UpdateInformation();
         };
+        AchievementManager.OnAchievementReady += mOnAchievementReady;
+	}
+
+	void OnDestroy()
+	{
+		AchievementManager.OnAchievementReady -= mOnAchievementReady;
 	}
 	#endregion
 }

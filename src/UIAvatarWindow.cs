@@ -108,7 +108,7 @@ public class UIAvatarWindow : UIWindow {
 
 	internal void AvatarSelected(UIAvatarItem avatarItem)
 	{
-		if (mCurrentSelection > -1)
+		if (mCurrentSelection > -1 && mAvatarItems[mCurrentSelection] != avatarItem)
 			mAvatarItems[mCurrentSelection].UnSelect();
 
 		mCurrentSelection = mAvatarItems.IndexOf(avatarItem);

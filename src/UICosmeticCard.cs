@@ -23,23 +23,35 @@ public class UICosmeticCard : MonoBehaviour {
 	#region Private Fields
 
 	Cosmetic mCosmetic;
+	CosmeticManager mCosmeticManager;
 
     Animator mCameraAnimate;
 	#endregion
 
 	#region MonoBehaviour Functions	
+
+	void OnDestroy()
+	{
+		if (mCosmeticManager != null)
+		{
+			mCosmeticManager.OnUnlocked -= OnItemUnlocked;
+			mCosmeticManager.OnEquipped -= OnCosmeticEquipped;
+		}
+	}
 	#endregion
 
 	#region Public Functions
 
 	/// <summary>
-	/// Subscribes to manager events each time it is called, so AttachTo should run once per card.
+	/// Subscribes to manager events each time it is called, so AttachTo should run once per card;
+	/// OnDestroy removes them.
 	/// </summary>
 	private void SetData()
 	{
         mCameraAnimate = Singleton<UIManager>.Instance.CosmeticCamera.GetComponent<Animator>();
-        Singleton<CosmeticManager>.Instance.OnUnlocked += OnItemUnlocked;
-        Singleton<CosmeticManager>.Instance.OnEquipped += OnCosmeticEquipped;
+        mCosmeticManager = Singleton<CosmeticManager>.Instance;
+        mCosmeticManager.OnUnlocked += OnItemUnlocked;
+        mCosmeticManager.OnEquipped += OnCosmeticEquipped;
         Icon.sprite = mCosmetic.CosmeticImage;
 
         Title.text = mCosmetic.Percent + " % " +mCosmetic.Type.GetDescription();

@@ -20,6 +20,6 @@ public class UIEventConditionTable : UIWindow
     new_size.y = EventManager.Data.Conditions.Length * 46; // the height of the conditions
     content.sizeDelta = new_size;
     // Resets the scroll content to the top after resizing.
-    content.position = new Vector3 (content.position.x, 0, content.position.z);
+    content.anchoredPosition = new Vector2 (content.anchoredPosition.x, 0);
   }
 }

@@ -53,7 +53,7 @@ public class UIEventInProgressForm : UIWindow
 
   void UpdateRemainingTime ()
   {
-    var remaining_time = ( EventManager.Data.EventFinish - DateTime.Now ).TotalSeconds;
+    var remaining_time = ( EventManager.Data.EventFinish - DateTime.UtcNow ).TotalSeconds;
     // Negative remaining time means the event has ended.
     Remaining.text = remaining_time >= 0 ? MathHelper.GetTimeString ((float) remaining_time) : "تمام";
   }

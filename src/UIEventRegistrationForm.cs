@@ -23,7 +23,7 @@ public class UIEventRegistrationForm : UIWindow
     RegistrationAvailableParticles.SetActive (is_available);
 
     // if the event has already begun
-    if (DateTime.Now > EventManager.Data.EventStart)
+    if (DateTime.UtcNow > EventManager.Data.EventStart)
       RemainingTime.transform.parent.gameObject.SetActive(false);
 
     else InvokeRepeating ( "UpdateRemainingTime", 0, 1 );
@@ -32,6 +32,11 @@ public class UIEventRegistrationForm : UIWindow
   void UpdateRemainingTime ()
   {
     RemainingTime.text = MathHelper.GetTimeString ((float) ( EventManager.Data.EventStart
-      - System.DateTime.Now ).TotalSeconds);
+      - System.DateTime.UtcNow ).TotalSeconds);
+  }
+
+  void OnDisable ()
+  {
+    CancelInvoke ( "UpdateRemainingTime" );
   }
 }

@@ -32,8 +32,10 @@ public class UILeaderBoardLine : MonoBehaviour {
         this.Stage.text = statType + stat;
         if (Avatar != null)
         {
-            // An avatar ID not in the list makes FirstOrDefault return null and throws here.
-            Avatar.sprite = AvatarManager.Instance.Avatars.FirstOrDefault(ava => ava.ID == avatarID).Image;
+            // An avatar ID not in the list leaves the sprite as it was.
+            PlayerAvatar avatar = AvatarManager.Instance.Avatars.FirstOrDefault(ava => ava.ID == avatarID);
+            if (avatar != null)
+                Avatar.sprite = avatar.Image;
         }
     }
 

@@ -29,7 +29,7 @@ public class UIMailBox : UIWindow {
     // Each message row is given 39 units of height, and the size never drops below what the layout
     // already had.
     transform.sizeDelta = new Vector2(transform.sizeDelta.x, Mathf.Max(39 * Messages.All.Count, transform.sizeDelta.y));
-    transform.position = new Vector3(transform.position.x, 0, transform.position.z);
+    transform.anchoredPosition = new Vector2(transform.anchoredPosition.x, 0);
 
     // Opens the first important unseen message automatically; Values order is not by ID.
     Message message = messages.FirstOrDefault(msg => msg.IsImportant && !msg.IsSeen);
@@ -64,10 +64,15 @@ public class UIMailBox : UIWindow {
   }
 
   /// <summary>
-  /// Needs a message opened first; mCurrentMessage is null until ShowMessageContents runs.
+  /// With no message opened yet (mCurrentMessage is null until ShowMessageContents runs), it only closes.
   /// </summary>
   public void ButtonClick()
   {
+    if (mCurrentMessage == null)
+    {
+      CloseWindow();
+      return;
+    }
     if (mCurrentMessage.Type == MessageTypes.IntentView)
     {
       AndroidGameServices.OpenIntent(mCurrentMessage.URI, AndroidGameServices.Actions.View);

@@ -149,9 +149,13 @@ public class UIManager : Singleton<UIManager>, IDataClient {
         Singleton<CosmeticManager>.Instance.OnUnlocked += ItemOnUnlocked;
         ItemShop.SetData();
         UIPurchaseAction.Setup();
-        AchievementManager.OnAchievementReady += ((type, loading) => UpdateNewAchievementIcon());
-        AchievementManager.OnAchievementRewarded += (type => UpdateNewAchievementIcon());
-        Messages.OnUpdate += () => { MailBoxNotification.SetActive(Messages.HasUnseenMessage);};
+        // Kept so that OnDestroy can remove them from the static events.
+        mOnAchievementReady = (type, loading) => UpdateNewAchievementIcon();
+        mOnAchievementRewarded = type => UpdateNewAchievementIcon();
+        mOnMessagesUpdate = () => { MailBoxNotification.SetActive(Messages.HasUnseenMessage);};
+        AchievementManager.OnAchievementReady += mOnAchievementReady;
+        AchievementManager.OnAchievementRewarded += mOnAchievementRewarded;
+        Messages.OnUpdate += mOnMessagesUpdate;
         UpdateNewAchievementIcon();
         StartCoroutine(UiLeaderBoardWindow.PreloadRows());
         StartCoroutine(GlobalLeaderBoardWindow.PreloadRows());
@@ -474,6 +478,16 @@ public class UIManager : Singleton<UIManager>, IDataClient {
         GameManager.CurrentWave.Cancel();
     }
     #endregion
+
+    AchievementManager.AchievementReadyCallback mOnAchievementReady;
+    AchievementManager.AchievementRewardedCallback mOnAchievementRewarded;
+    Action mOnMessagesUpdate;
+
+    void OnDestroy() {
+        AchievementManager.OnAchievementReady -= mOnAchievementReady;
+        AchievementManager.OnAchievementRewarded -= mOnAchievementRewarded;
+        Messages.OnUpdate -= mOnMessagesUpdate;
+    }
 
     private void UpdateNewAchievementIcon() {
         if(NewAchievementIcon != null) {

@@ -19,9 +19,8 @@ public class UIOfferWindow : UIWindow, IStorePurchaseAction
     private Offer mOffer;
     
     /// <summary>
-    /// The frame widens only for more than two perks. Perk slots are switched on but never off
-    /// here. Each open adds another event handler, and the purchase is registered under the offer's
-    /// IAP title.
+    /// The frame widens only for more than two perks. Only the offer's perk slots are shown. The
+    /// event handler is added once, and the purchase is registered under the offer's IAP title.
     /// </summary>
     public void OpenOfferWindow(Offer offer) {
         OpenWindow();
@@ -29,6 +28,7 @@ public class UIOfferWindow : UIWindow, IStorePurchaseAction
         mOffer = offer;
 
         GemImage.sprite = mOffer.GemImage;
+        Singleton<GameManager>.Instance.OnSpecialEventStatChanged -= OnSpecialEventStatChanged;
         Singleton<GameManager>.Instance.OnSpecialEventStatChanged += OnSpecialEventStatChanged;
         GemCount.text = mOffer.GemPrize.ToString() + " الماس";
         Cost.text = string.Format("فقط {0} تومان",MathHelper.NumberSpilit(mOffer.OfferPrize));
@@ -37,6 +37,8 @@ public class UIOfferWindow : UIWindow, IStorePurchaseAction
             Frame.sizeDelta = new Vector2(467, 409);
         else
             Frame.sizeDelta = new Vector2(328, 409);
+        foreach(var perk in PerksGameobject)
+            perk.SetActive(false);
         for(int i = 0; i < mOffer.PerkRewards.Length; i++) {
             PerksGameobject[i].SetActive(true);
             PerkCount[i].text = mOffer.PerkRewards[i].Count.ToString();

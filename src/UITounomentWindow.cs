@@ -64,7 +64,7 @@ public class UITounomentWindow : UIWindow
     void UpdateRemainingTime()
     {
         // Before joining, the countdown runs to the registration deadline; afterwards to the end.
-        float seconds = Tournaments.Current != null ? Tournaments.RemainingTime : (float)(mTournament.Deadline - DateTime.Now).TotalSeconds;
+        float seconds = Tournaments.Current != null ? Tournaments.RemainingTime : (float)(mTournament.Deadline - DateTime.UtcNow).TotalSeconds;
         RemainingTime.text = MathHelper.GetTimeStringWithoutTicks(seconds);
     }
 }

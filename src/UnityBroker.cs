@@ -22,10 +22,13 @@ public class UnityBroker {
 			mSubUnityCalls.AddRange(mUnityCalls);
 			mUnityCalls.Clear();
 		}
-		foreach (var unityCall in mSubUnityCalls) {
-			unityCall.Invoke();
+		try {
+			foreach (var unityCall in mSubUnityCalls) {
+				unityCall.Invoke();
+			}
+		} finally {
+			mSubUnityCalls.Clear();
 		}
-		mSubUnityCalls.Clear();
 	}
 
 	public static void PostToUnity(Action action) {

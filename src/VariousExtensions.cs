@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -53,7 +54,7 @@ public static class VariousExtensions
 
     public static string Serialize(this Vector3 self)
     {
-        return string.Join(",", new[] { self.x.ToString(), self.y.ToString(), self.z.ToString() });
+        return string.Join(",", new[] { self.x.ToString(CultureInfo.InvariantCulture), self.y.ToString(CultureInfo.InvariantCulture), self.z.ToString(CultureInfo.InvariantCulture) });
     }
 
     public static Vector3 DeserializeVector(string literal)
@@ -61,7 +62,7 @@ public static class VariousExtensions
         try
         {
             var components = literal.Split(',');
-            return new Vector3(float.Parse(components[0]), float.Parse(components[1]), float.Parse(components[2]));
+            return new Vector3(float.Parse(components[0], CultureInfo.InvariantCulture), float.Parse(components[1], CultureInfo.InvariantCulture), float.Parse(components[2], CultureInfo.InvariantCulture));
         }
         catch (Exception e)
         {

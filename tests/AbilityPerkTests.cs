@@ -30,6 +30,10 @@ public class AbilityPerkTests
         Assert.Equal(2, kamandaran.Level);
         Assert.Equal(coins - price, Player.Coins.Coins, 6);
         Assert.Equal("2", Game.Text("SpellCard0/SpellLevelText"));
+        // Its info shows the 600 s charge as minutes and seconds.
+        Game.Run("click ArashSpellCard#0.ShowInfo");
+        Assert.Equal("10'00\"", Game.Text("SpellInfo/ChargTime"));
+        Game.Run("click UISpellInfo.CloseWindow");
 
         int hits = 0;
         Singleton<EnemyManager>.Instance.OnAttacksHit += list => hits += list.FindAll(a => a.AttackerType == AttackerType.Spell).Count;

@@ -22,6 +22,12 @@ public class EventTests
         // In progress: the score list, then the prize of score 0, asked for once.
         Game.Run("click UIQuestionWindow.Ok", "click EventManager.EventIconClicked");
         Assert.True(EngineLoop.WaitFor(() => Game.Text("EventInProgressForm/Score") == "0", 5f));
+        // Its conditions open scrolled to the top.
+        var content = Singleton<UIManager>.Instance.gameObject.GetComponentsInChildren<UIEventConditionTable>(true).Single().ParentLayout.GetComponent<RectTransform>();
+        content.anchoredPosition = new Vector2(0, 120);
+        Game.Run("click UIEventConditionTable.OpenWindow", "wait 0.1");
+        Assert.Equal(0, content.anchoredPosition.y);
+        Game.Run("click UIEventConditionTable.CloseWindow");
         Game.Run("click UIEventPrize#1.onClick", "click UIEventPrizeDetails.Click", "click UIQuestionWindow.Ok");
         Assert.True(EngineLoop.WaitFor(() => Game.Text("Question/QuesestionText")?.StartsWith("تبریک!") == true, 5f));
         Game.Run("click UIQuestionWindow.Ok");

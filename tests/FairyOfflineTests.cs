@@ -50,8 +50,8 @@ public class FairyOfflineTests
         var rewards = new List<RewardType>();
         fairy.OnFairyCollected += (type, duration) => rewards.Add(type);
         // The fairy flies once no tutorial runs and a minute has passed.
-        Game.Run("click DevelopModeScripts.SkipTutorial", "wait 62");
-        Assert.True(fairy.FairyObject.activeSelf);
+        Game.Run("click DevelopModeScripts.SkipTutorial");
+        Assert.True(EngineLoop.WaitFor(() => fairy.FairyObject.activeSelf, 30f), "the fairy did not fly");
 
         Game.Run("tap Fairy", "wait 1");
         Assert.Single(popups, w => w.gameObject.activeSelf);
@@ -64,6 +64,11 @@ public class FairyOfflineTests
         else
             Assert.Equal((RewardType.NormalGem, 1), (reward, Player.Gems.Gems));
         Assert.False(fairy.FairyObject.activeSelf);
+
+        // A tap after the next flight's time has run out, while it flies off, gives nothing.
+        Assert.True(EngineLoop.WaitFor(() => fairy.FairyObject.activeSelf, 30f), "the fairy did not fly again");
+        Game.Run("wait 10.5", "tap Fairy", "wait 1");
+        Assert.Single(rewards);
     }
 
     [Fact]
@@ -120,6 +125,15 @@ public class FairyOfflineTests
     public void CoinsWhileAwayNeedThirtySecondsAndStopGrowingAfterThreeDays()
     {
         Game.Start();
+        // A return before the first save has nothing to pay and fails nothing.
+        var errors = new List<string>();
+        Application.logMessageReceived += (message, stack, type) =>
+        {
+            if (type == LogType.Error || type == LogType.Exception)
+                errors.Add(message);
+        };
+        Game.Run("focus on");
+        Assert.Empty(errors);
         HireKaveh();
         var offers = new List<double>();
         Singleton<GameManager>.Instance.OnEarnMoney += offers.Add;

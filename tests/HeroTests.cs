@@ -52,6 +52,9 @@ public class HeroTests
         var place = kaveh.transform.position;
         Assert.True(EngineLoop.WaitFor(() => hits > 0, 10f), "the melee hero hit nothing");
         Assert.NotEqual(place, kaveh.transform.position);
+        // He follows one enemy's death at a time, however long he walked to it.
+        var killed = typeof(Enemy).GetField("OnKilled", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+        Assert.InRange(EnemyManager.GetEnemies().Sum(e => ((System.Delegate)killed.GetValue(e))?.GetInvocationList().Count(h => h.Target == kaveh) ?? 0), 0, 1);
         Game.Run("click UIHeroButton#1.BuyBtn");
         Assert.True(saam.Contracted);
         var pool = saam.GetComponentInChildren<BulletPool>();

@@ -22,7 +22,7 @@ public class MailLeaderboardTests
     [Fact]
     public void MailboxShowsServerMessagesMarksThemSeenAndActsOnThem()
     {
-        Game.Start();
+        string phone = Game.Start();
         Game.Run("wait 1");
         var ui = Singleton<UIManager>.Instance;
         // The unseen important gift opens by itself; the rest keep the new-mail mark on.
@@ -44,6 +44,11 @@ public class MailLeaderboardTests
         Act("خوش آمدید", "خب");
         Assert.False(ui.MailBoxNotification.activeSelf);
         Assert.All(Messages.All.Values, m => Assert.True(m.IsSeen));
+
+        // With all seen, the next launch opens none; its button, with no message open, closes the box.
+        Game.Launch(phone);
+        Game.Run("click UIManager.OpenMailbox", "click UIMailBox.ButtonClick");
+        Assert.False(Singleton<UIManager>.Instance.MailBoxWindow.gameObject.activeSelf);
     }
 
     [Fact]

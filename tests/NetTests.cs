@@ -59,10 +59,10 @@ public class NetTests
     }
 
     /// <summary>
-    /// A loopback listener on a free port: it drops the first connections, as many as drops,, then answers each
-    /// call with its body, encrypted under the call's secret as the server does.
+    /// A loopback listener on a free port: it drops the first connections, as many as drops, inside their reply, then answers each
+    /// call with its body, encrypted under the call's secret as the server does (chunked: with no length).
     /// </summary>
-    static (HttpListener, Func<int>) Listen(int drops)
+    static (HttpListener, Func<int>) Listen(int drops, bool chunked = false)
     {
         var socket = new TcpListener(IPAddress.Loopback, 0);
         socket.Start();
@@ -79,6 +79,9 @@ public class NetTests
                 var context = listener.GetContext();
                 if (++calls <= drops)
                 {
+                    // Cut off one byte into a reply of ten.
+                    context.Response.ContentLength64 = 10;
+                    context.Response.OutputStream.Write(new byte[1], 0, 1);
                     context.Response.Abort();
                     continue;
                 }
@@ -86,7 +89,10 @@ public class NetTests
                 var memory = new MemoryStream();
                 context.Request.InputStream.CopyTo(memory);
                 var reply = Crypt.Encrypt(Crypt.Decrypt(memory.ToArray(), secret), secret);
-                context.Response.ContentLength64 = reply.Length;
+                if (chunked)
+                    context.Response.SendChunked = true;
+                else
+                    context.Response.ContentLength64 = reply.Length;
                 context.Response.OutputStream.Write(reply, 0, reply.Length);
                 context.Response.Close();
             }
@@ -121,11 +127,30 @@ public class NetTests
             Assert.Equal((HttpStatusCode)0, answers.Single().StatusCode);
             Assert.Equal(3, calls());
             listener.Stop();
+
+            // A reply without a length is read to its end.
+            (listener, calls) = Listen(0, true);
+            answer = null;
+            Net.Post(GameServices.Log, "{\"logs\":[1]}", r => answer = r);
+            Assert.True(EngineLoop.WaitFor(() => answer != null, 10f));
+            Assert.Equal("{\"logs\":[1]}", answer.GetDecodedResponse());
+            listener.Stop();
         }
         finally
         {
             Redirect.Target = null;
         }
+    }
+
+    [Fact]
+    public void AnActionPostedFromTheNetworkThatThrowsRunsOnceAndLeavesTheOthersToRunOnce()
+    {
+        Game.Start();
+        int runs = 0;
+        UnityBroker.PostToUnity(() => runs++);
+        UnityBroker.PostToUnity(() => throw new InvalidOperationException("posted"));
+        Game.Run("wait 1");
+        Assert.Equal(1, runs);
     }
 
     [Fact]

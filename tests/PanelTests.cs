@@ -96,6 +96,13 @@ public class PanelTests
         Assert.True(Object.FindObjectOfType<DevelopModeScripts>().GetComponent<Animator>().GetBool("Press"));
         Assert.Null(Game.Text("Tutorial/Panel/Explanation"));
 
+        // Samples taken after the profiler data was sent go to the next report.
+        Dreams.ProfileSample report = null;
+        Dreams.Profiler.BeginSample("after");
+        Dreams.Profiler.EndSample();
+        Dreams.Profiler.RequestData(root => report = root);
+        Assert.Equal("after", Assert.Single(report.Children).Name);
+
         Game.Run("click DevelopModeScripts.CallFairy");
         Assert.NotNull(Object.FindObjectOfType<UIVideoWindow>());
         Assert.Empty(errors);

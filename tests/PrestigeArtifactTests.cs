@@ -26,6 +26,11 @@ public class PrestigeArtifactTests
     {
         Game.Start();
         GameManager.CurrentStage.ForceLevelForTesting(150);
+        // A hero dead at the prestige is not brought back, and the cards of a window seen are let go.
+        Game.Run("click DevelopModeScripts.AddCredit", "wait 5", "click UIManager.WindowSelect 1", "click UIHeroButton#0.BuyBtn",
+            "click UIAchivmentWindow.OpenWindow");
+        Singleton<GameManager>.Instance.Heroes[0].Die();
+        var revive = Pushwoosh.Instance.LocalNotifications.Last();
         Game.Run("click UIPrestigeWindow.OpenWindow");
         Assert.True(EngineLoop.WaitFor(() => Game.Text("Prestige/AllRelic") != null, 10f), "no answer from the fraud check");
         Assert.Equal("15", Game.Text("Prestige/AllRelic"));
@@ -34,6 +39,12 @@ public class PrestigeArtifactTests
         Assert.Equal("15", Game.Text("RelicText"));
         Assert.Equal("1", Game.Text("StageNumberText"));
         Assert.Equal(1, AchievementManager.GetProgress(AchievementType.PrestigeCount));
+        Assert.DoesNotContain(Pushwoosh.Instance.LocalNotifications, n => n.Id == revive.Id);
+        foreach (var name in new[] { "OnAchievementReady", "OnAchievementRewarded" })
+        {
+            var handlers = (Delegate)typeof(AchievementManager).GetField(name, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+            Assert.DoesNotContain(handlers.GetInvocationList(), h => h.Target is UnityEngine.Object o && o == null);
+        }
     }
 
     [Fact]

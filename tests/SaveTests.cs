@@ -109,6 +109,30 @@ public class SaveTests
     }
 
     [Fact]
+    public void AnAbilitySavedWhileFiringIsChargingForTheTimeLeftAfterEachLoad()
+    {
+        string phone = Game.Start();
+        // A save node whose object holds no data client has none.
+        Assert.Null(new DataClientInfo { GameObject = new GameObject("Empty") }.Client);
+        Game.Run("focus off");
+        // Cast 40 s ago: its 30 s of fire are over and 10 s of its 600 s charge have passed.
+        Game.EditSave(root => root["Kamandaran"] = new Dictionary<string, object>
+        {
+            { "Level", 1 }, { "State", (int)AbilityState.Firing }, { "StateChangeTime", TimeStamp.NowFromEpoch - 40 }
+        });
+        Game.Launch(phone);
+        var kamandaran = UnityEngine.Object.FindObjectOfType<Kamandaran>();
+        Assert.Equal(AbilityState.Charging, kamandaran.State);
+        Assert.InRange(kamandaran.RemainingTime, 588, 590);
+
+        Game.Run("focus off");
+        Game.Launch(phone);
+        kamandaran = UnityEngine.Object.FindObjectOfType<Kamandaran>();
+        Assert.Equal(AbilityState.Charging, kamandaran.State);
+        Assert.InRange(kamandaran.RemainingTime, 585, 590);
+    }
+
+    [Fact]
     public void AnAvatarUnlockedByArtifactsLastsAcrossASaveAndLoad()
     {
         string phone = Game.Start();

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Play;
 using UnityEngine;
@@ -55,10 +56,24 @@ public class TournamentTests
     [Fact]
     public void TournamentIsRefusedWithoutAPrestige()
     {
-        Game.Start();
-        Game.Run("click UIMailBox.CloseWindow", "click UIRightBar.OpenTournomentWindow", "click UITounomentWindow.Register", "wait 1");
-        Assert.Equal("برای شرکت در مسابقات حداقل یکبار باید رستگار شوید.", Game.Text("Question/QuesestionText"));
-        Assert.Null(Tournaments.Current);
-        Assert.NotNull(Tournaments.Next);
+        // A phone in Tehran counts down to the server's deadline all the same.
+        Environment.SetEnvironmentVariable("TZ", "Asia/Tehran");
+        TimeZoneInfo.ClearCachedData();
+        try
+        {
+            Game.Start();
+            Game.Run("click UIMailBox.CloseWindow", "click UIRightBar.OpenTournomentWindow", "wait 1");
+            int hours = (int)(Tournaments.Next.Deadline - DateTime.UtcNow).TotalHours;
+            Assert.InRange(int.Parse(Game.Text("Tournament/RemainingTime").Split(':')[0]), hours, hours + 1);
+            Game.Run("click UITounomentWindow.Register", "wait 1");
+            Assert.Equal("برای شرکت در مسابقات حداقل یکبار باید رستگار شوید.", Game.Text("Question/QuesestionText"));
+            Assert.Null(Tournaments.Current);
+            Assert.NotNull(Tournaments.Next);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", null);
+            TimeZoneInfo.ClearCachedData();
+        }
     }
 }

@@ -156,6 +156,15 @@ public class WaveRulesTests
         dropped[0].CollectCoin();
         Assert.Equal(balance + 10.0 / dropped.Length, Player.Coins.Coins, 6);
         Assert.Equal(dropped.Length - 1, pool.CoinInScene);
+
+        // The shares of coins that find the pool empty wait for the next drop.
+        for (int i = 0; i < 3; i++)
+            Player.AddCoin(Currency.CoinSack(100));
+        Assert.DoesNotContain(coins, c => c.CoinState == CoinState.InPool);
+        Game.Run("wait 5");
+        Player.AddCoin(Currency.CoinSack(1));
+        Game.Run("wait 5");
+        Assert.Equal(balance + 311, Player.Coins.Coins, 6);
     }
 
     [Fact]

@@ -143,8 +143,12 @@ namespace Dreams
 							catch (WebException ex)
 							{
 								// A WebException for an HTTP error status still carries a
-								// response, so its status and body are read like a success.
-								ProcessNetworkStream(result, (HttpWebResponse)ex.Response, startTicks, tag, callback);
+								// response, so its status and body are read like a success; one
+								// without a response (no connection) is reported as the failure.
+								if (ex.Response == null)
+									ResolveFailure(result, ex, startTicks, tag, callback);
+								else
+									ProcessNetworkStream(result, (HttpWebResponse)ex.Response, startTicks, tag, callback);
 							}
 						}, null);
 					}
@@ -156,12 +160,12 @@ namespace Dreams
 				}, null);
 
 				// Only the request-stream phase is timed: if it does not complete within 3000 ms,
-				// a TimeoutException failure is reported once.
+				// the request is aborted, and the aborted request reports its failure once.
 				ThreadPool.RegisterWaitForSingleObject(handle.AsyncWaitHandle, (state, triggerred) =>
 				{
 					if (triggerred)
 					{
-						ResolveFailure(result, new TimeoutException(), startTicks, tag, callback);
+						request.Abort();
 					}
 
 				}, null, 3000, true);
@@ -178,12 +182,19 @@ namespace Dreams
 			{
 				var bytesRead = 0;
                 // The buffer is sized from Content-Length; a stream that ends early is reported as
-                // truncated instead of returning partial data.
+                // truncated instead of returning partial data. Without a Content-Length (-1) the
+                // body is read to its end.
                 var totalSize = (int)response.ContentLength;
-				var buffer = new byte[totalSize];
+				var buffer = new byte[Math.Max(totalSize, 0)];
 
 				using (var stream = response.GetResponseStream())
 				{
+					if (totalSize < 0)
+					{
+						var memory = new System.IO.MemoryStream();
+						stream.CopyTo(memory);
+						buffer = memory.ToArray();
+					}
 					while (bytesRead < totalSize)
 					{
 						var temp = stream.Read(buffer, bytesRead, totalSize - bytesRead);

@@ -119,6 +119,9 @@ namespace Dreams
 
 			// The old tree belongs to the callback; later samples go to a new root.
 			mRoot = new ProfileSample("Root");
+			mSampleStack.Clear();
+			mSampleStack.Push(mRoot);
+			mActiveSample = mRoot;
 		}
 
 		public static void RequestData(DataPopulatedCallback callback)
