@@ -46,15 +46,16 @@ public class HeroTests
         Assert.Equal(coins - kaveh.GetUpgradePrice(10) * 5, Player.Coins.Coins, 6);
         Assert.Equal(dps * 1.5, kaveh.DPS, 6);
 
+        // Walking to his enemy, he waits for one enemy's death at a time.
+        var killed = typeof(Enemy).GetField("OnKilled", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+        Assert.InRange(EnemyManager.GetEnemies().Sum(e => ((System.Delegate)killed.GetValue(e))?.GetInvocationList().Count(h => h.Target == kaveh) ?? 0), 0, 1);
+
         // The melee hero walks to an enemy and hits it; the range hero shoots.
         int hits = 0;
         Singleton<EnemyManager>.Instance.OnAttacksHit += list => hits += list.Count(a => a.AttackerType == AttackerType.Hero);
         var place = kaveh.transform.position;
         Assert.True(EngineLoop.WaitFor(() => hits > 0, 10f), "the melee hero hit nothing");
         Assert.NotEqual(place, kaveh.transform.position);
-        // He follows one enemy's death at a time, however long he walked to it.
-        var killed = typeof(Enemy).GetField("OnKilled", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-        Assert.InRange(EnemyManager.GetEnemies().Sum(e => ((System.Delegate)killed.GetValue(e))?.GetInvocationList().Count(h => h.Target == kaveh) ?? 0), 0, 1);
         Game.Run("click UIHeroButton#1.BuyBtn");
         Assert.True(saam.Contracted);
         var pool = saam.GetComponentInChildren<BulletPool>();

@@ -46,6 +46,7 @@ public class MailLeaderboardTests
         Assert.All(Messages.All.Values, m => Assert.True(m.IsSeen));
 
         // With all seen, the next launch opens none; its button, with no message open, closes the box.
+        Game.Run("focus off");
         Game.Launch(phone);
         Game.Run("click UIManager.OpenMailbox", "click UIMailBox.ButtonClick");
         Assert.False(Singleton<UIManager>.Instance.MailBoxWindow.gameObject.activeSelf);

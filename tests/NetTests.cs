@@ -150,6 +150,8 @@ public class NetTests
         UnityBroker.PostToUnity(() => runs++);
         UnityBroker.PostToUnity(() => throw new InvalidOperationException("posted"));
         Game.Run("wait 1");
+        UnityBroker.PostToUnity(() => { });
+        Game.Run("wait 1");
         Assert.Equal(1, runs);
     }
 
