@@ -126,12 +126,7 @@ public class FairyOfflineTests
     {
         Game.Start();
         // A return before the first save has nothing to pay and fails nothing.
-        var errors = new List<string>();
-        Application.logMessageReceived += (message, stack, type) =>
-        {
-            if (type == LogType.Error || type == LogType.Exception)
-                errors.Add(message);
-        };
+        var errors = Game.Errors();
         Game.Run("focus on");
         Assert.Empty(errors);
         HireKaveh();

@@ -46,6 +46,20 @@ static class Game
         return phone;
     }
 
+    /// <summary>
+    /// The errors and exceptions logged from now on.
+    /// </summary>
+    public static System.Collections.Generic.List<string> Errors()
+    {
+        var errors = new System.Collections.Generic.List<string>();
+        Application.logMessageReceived += (message, stack, type) =>
+        {
+            if (type == LogType.Error || type == LogType.Exception)
+                errors.Add(message);
+        };
+        return errors;
+    }
+
     public static void Run(params string[] lines)
     {
         foreach (var line in lines)

@@ -68,12 +68,7 @@ public class PanelTests
         Assert.Equal("33.3 ms (30 fps)", Game.Text("DevelopMode/Panel/Fps"));
         Assert.Equal("1080:1920", Game.Text("DevelopMode/Panel/Resolution"));
         Assert.Equal("Stage Gold 4", Game.Text("DevelopMode/Panel/StageGold"));
-        var errors = new List<string>();
-        Application.logMessageReceived += (message, stack, type) =>
-        {
-            if (type == LogType.Error || type == LogType.Exception)
-                errors.Add(message);
-        };
+        var errors = Game.Errors();
 
         // Skipped mid-step: the step goes and no sequence starts later.
         Game.Run("click DevelopModeScripts.SkipTutorial");

@@ -57,6 +57,7 @@ public class TournamentTests
     public void TournamentIsRefusedWithoutAPrestige()
     {
         // A phone in Tehran counts down to the server's deadline all the same.
+        string zone = Environment.GetEnvironmentVariable("TZ");
         Environment.SetEnvironmentVariable("TZ", "Asia/Tehran");
         TimeZoneInfo.ClearCachedData();
         try
@@ -72,7 +73,7 @@ public class TournamentTests
         }
         finally
         {
-            Environment.SetEnvironmentVariable("TZ", null);
+            Environment.SetEnvironmentVariable("TZ", zone);
             TimeZoneInfo.ClearCachedData();
         }
     }
