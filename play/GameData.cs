@@ -177,7 +177,7 @@ namespace Play
         {
             var gems = new[] { 300, 200, 150, 120, 100, 80, 60, 40, 30, 20, 10 };
             var titles = new[] { "1", "2", "3", "4", "5", "6-10", "11-20", "21-50", "51-100", "101-160", "161-200" };
-            return Many(11, i => new TournomentRank { TitleName = titles[i], GemReward = gems[i], TounomentReward = gems[i] / 10, PerestigePotion = i < 3 ? 3 - i : 0 });
+            return Many(gems.Length, i => new TournomentRank { TitleName = titles[i], GemReward = gems[i], TounomentReward = gems[i] / 10, PerestigePotion = i < 3 ? 3 - i : 0 });
         }
     }
 }

@@ -266,7 +266,7 @@ namespace Play
         static GameObject EnemyPrefab(string name, float speed, float multiplier)
         {
             var go = EngineLoop.NewPrefab(name);
-            var limbs = Many(4, i => Obj(((TargetLimb)i).ToString(), go).transform);
+            var limbs = Many((int)TargetLimb.Max, i => Obj(((TargetLimb)i).ToString(), go).transform);
             for (int i = 0; i < limbs.Length; i++)
                 limbs[i].localPosition = new Vector3(0, 2 - 0.5f * i, 0);
             var healthBars = Obj("AllHealthBar", go);
