@@ -805,7 +805,7 @@ namespace UnityEngine
         private static float sTimeScale = 1f;
 
         public static float time { get; private set; }
-        public static float deltaTime { get; private set; } = 1f / 30f;
+        public static float deltaTime { get; private set; } = EngineLoop.Step;
         public static float unscaledTime { get; private set; }
         internal static int frameCount { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
