@@ -92,16 +92,14 @@ namespace Dreams
 
 		public static void Post(Callback callback, string url, byte[] body, string contentType, object tag)
 		{
-			var startTicks = Environment.TickCount;
-
 			// When offline, the request is never queued; the callback runs at once on the calling
 			// thread with status 0, a null body and a null exception.
 			if (Application.internetReachability == NetworkReachability.NotReachable)
 			{
-				var nospaceResponse = new Response(url, contentType, body);
-				nospaceResponse.Resolve((HttpStatusCode)0, contentType, null, null, 0.0f, tag);
+				var offlineResponse = new Response(url, contentType, body);
+				offlineResponse.Resolve((HttpStatusCode)0, contentType, null, null, 0.0f, tag);
 
-				callback.Invoke(nospaceResponse);
+				callback.Invoke(offlineResponse);
 				return;
 			}
 
@@ -161,9 +159,9 @@ namespace Dreams
 
 				// Only the request-stream phase is timed: if it does not complete within 3000 ms,
 				// the request is aborted, and the aborted request reports its failure once.
-				ThreadPool.RegisterWaitForSingleObject(handle.AsyncWaitHandle, (state, triggerred) =>
+				ThreadPool.RegisterWaitForSingleObject(handle.AsyncWaitHandle, (state, timedOut) =>
 				{
-					if (triggerred)
+					if (timedOut)
 					{
 						request.Abort();
 					}
@@ -197,14 +195,14 @@ namespace Dreams
 					}
 					while (bytesRead < totalSize)
 					{
-						var temp = stream.Read(buffer, bytesRead, totalSize - bytesRead);
-						if (temp == 0)
+						var read = stream.Read(buffer, bytesRead, totalSize - bytesRead);
+						if (read == 0)
 						{						
 							ResolveFailure(result, new Exception("Input truncated at " + bytesRead + " while expecting " + totalSize), startTicks, tag, callback);
 							return;
 						}
 
-						bytesRead += temp;
+						bytesRead += read;
 					}
 				}
 
