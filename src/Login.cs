@@ -204,7 +204,7 @@ public class Login : MonoBehaviour
 
     const string OfflineFraudKey = "OFCSLL";
     const string FraudAlertCountKey = "FAC";
-    static int OFCSLL
+    static int OfflineFraudCount
     {
         get { return SecureInt.Decrypt(PlayerPrefs.GetInt(OfflineFraudKey, SecureInt.Zero)); }
         set
@@ -245,7 +245,7 @@ public class Login : MonoBehaviour
     }
     void RecordFraud()
     {
-        ++OFCSLL;
+        ++OfflineFraudCount;
         FraudAlertCount = Math.Abs(FraudAlertCount) + 1;
         if (FraudAlertCount > 1)
         {
@@ -281,7 +281,7 @@ public class Login : MonoBehaviour
         // creating json data
         Dictionary<string, object> data = new Dictionary<string, object>();
         data["player-id"] = mPlayerID;
-        data["ofcsll"] = OFCSLL;
+        data["ofcsll"] = OfflineFraudCount;
         data["localts"] = ((long)(DateTime.UtcNow - EPOCH).TotalSeconds);
         data["market"] = Markets.CafeBazaar.ToString();
         data["ltid"] = Tournaments.LastCachedID;
@@ -297,7 +297,7 @@ public class Login : MonoBehaviour
             {
                 try
                 {
-                    OFCSLL = 0;
+                    OfflineFraudCount = 0;
                     var jDecoded = Net.GetDecodedResponse(response).ToDictionary();
                     // update version
                     CheckedOnlineVersion = new Version(jDecoded[ONLINE_VERSION_KEY] as string);
