@@ -19,7 +19,7 @@ public class IntroSceneManager : MonoBehaviour
 	public ArashCutScene Arash;
 	public Text HealtText;
 	public Slider BossSlider;
-	bool mAttacable = false;
+	bool mAttackable = false;
 
 	/// <summary>
 	/// Timeline: the cutscene runs 16 s, the boss bar drains from then on, taps deal damage for 9 s
@@ -39,11 +39,11 @@ public class IntroSceneManager : MonoBehaviour
 		yield return new WaitForSeconds(16f);
 		StartCoroutine(StartBossTime());
 		yield return new WaitForSeconds(3f);
-		mAttacable = true;
+		mAttackable = true;
 		Tutorial.SetActive(true);
 		SkipObject.SetActive(false);
 		yield return new WaitForSeconds(9f);
-		mAttacable = false;
+		mAttackable = false;
 		Tutorial.SetActive(false);
 		yield return new WaitForSecondsRealtime(6f);
 		loading.SetActive(true);
@@ -60,7 +60,7 @@ public class IntroSceneManager : MonoBehaviour
 	float mHealth = 676.567f;
 	public void Touch()
 	{
-		if (!mAttacable)
+		if (!mAttackable)
 		{
 			// Outside the attack window, a fourth tap shows the skip button for 3 seconds.
 			mTouch += 1;
