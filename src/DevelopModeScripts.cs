@@ -16,7 +16,7 @@ public class DevelopModeScripts : MonoBehaviour
     public Text StageGoldText;
     public Text REsolutionText;
     [Header("Debug Call")]
-    bool mIn;
+    bool mPanelOpen;
 
     #region Unity Methods
     /// <summary>
@@ -158,8 +158,8 @@ public class DevelopModeScripts : MonoBehaviour
     public void OpenDebugPanel()
     {
         // Each call toggles the panel animation between open and closed.
-        mIn = !mIn;
-        GetComponent<Animator>().SetBool("Press", mIn);
+        mPanelOpen = !mPanelOpen;
+        GetComponent<Animator>().SetBool("Press", mPanelOpen);
     }
     #endregion
 
@@ -180,8 +180,8 @@ public class DevelopModeScripts : MonoBehaviour
         // The fairy is only called when a video ad is available.
         if (Advertisement.Has(Dreams.AdType.Video))
         {
-            var rwards = new RewardType[] { RewardType.GanjeGharoon, RewardType.SuperGem, RewardType.SuperGold };
-            Fairy.Instance.FairyReward.Reward(VariousExtensions.PickOne(rwards));
+            var rewards = new RewardType[] { RewardType.GanjeGharoon, RewardType.SuperGem, RewardType.SuperGold };
+            Fairy.Instance.FairyReward.Reward(VariousExtensions.PickOne(rewards));
         }
         else Dialog.Show(DialogType.Dialog, "تبلیغی برای نمایش وجود ندارد.");
             
