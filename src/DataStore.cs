@@ -494,9 +494,7 @@ public class DataStore : MonoBehaviour
         DataSnapshot snapshot;
         try
         {
-            var now = DateTime.Now;
-
-            snapshot = new DataSnapshot(ProjectInfo.ApplicationVersion, now, mLastLoadedData.ToJson(true));
+            snapshot = new DataSnapshot(ProjectInfo.ApplicationVersion, DateTime.Now, mLastLoadedData.ToJson(true));
             snapshot.SaveLocal();
         }
         catch (Exception e)
