@@ -25,7 +25,7 @@ public class ResolutionManager : MonoBehaviour
 
     void Update()
     {
-        float elpasedTime = Time.unscaledTime;
+        float now = Time.unscaledTime;
 
         // Exponential moving average: each frame moves 10% toward the new delta, so one slow frame
         // barely shifts the fps estimate.
@@ -33,9 +33,9 @@ public class ResolutionManager : MonoBehaviour
         float fps = 1.0f / mDeltaTime;
         // Sampled once per unscaled second, so mLowFpsTime counts seconds below 15 fps, not
         // frames.
-        if (elpasedTime - mLastCheckTime >= 1)
+        if (now - mLastCheckTime >= 1)
         {
-            mLastCheckTime = elpasedTime;
+            mLastCheckTime = now;
 
             if (fps < 15)
             {
@@ -86,7 +86,7 @@ public class ResolutionManager : MonoBehaviour
     /// Level is in eighths of the max resolution: 8 gives full size, 6 gives 75%, e.g. 1920x1080
     /// becomes 1440x810.
     /// </summary>
-    static void SetResolotion(float Level)
+    static void SetResolution(float Level)
     {
         float part = Level / 8;
 
@@ -100,15 +100,15 @@ public class ResolutionManager : MonoBehaviour
         switch (quality)
         {
             case GraphicQuality.High:
-                SetResolotion(8);
+                SetResolution(8);
                 QualitySettings.SetQualityLevel((int)QualityState.High);
                 break;
             case GraphicQuality.Medium:
-                SetResolotion(7);
+                SetResolution(7);
                 QualitySettings.SetQualityLevel((int)QualityState.Medium);
                 break;
             case GraphicQuality.low:
-                SetResolotion(6);
+                SetResolution(6);
                 QualitySettings.SetQualityLevel((int)QualityState.Low);
                 break;
         }
