@@ -148,7 +148,7 @@ public class ResolutionManager : MonoBehaviour
     {
         SetMaxResolution();
         mGraphicQuality = (GraphicQuality)PlayerPrefs.GetInt("Quality");
-        mManualSet = PlayerPrefs.GetInt("ManualGraphic", 0) == 1 ? true : false;
+        mManualSet = PlayerPrefs.GetInt("ManualGraphic", 0) == 1;
         // A manual choice turns off the fps watcher so the player's setting is never overridden.
         enabled = !mManualSet;
         SetGraphic(mGraphicQuality);
