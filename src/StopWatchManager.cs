@@ -39,9 +39,9 @@ public class StopWatchManager : Singleton<StopWatchManager>, IUndestructible
         }
     }
 
-    private void OnApplicationPause(bool focused)
+    private void OnApplicationPause(bool paused)
     {
-        mApplicationPaused = focused;
+        mApplicationPaused = paused;
     }
     /// <summary>
     /// Helper method for StopWatch class to subscribe to event ticker
