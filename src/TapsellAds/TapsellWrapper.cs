@@ -22,9 +22,9 @@ namespace TapsellAds
             // NotAvailable.
             if (!IsOnAndroid) yield break;
 
-            string filePath = Resources.Load<TextAsset>("Dreams/Tapsell").text;
+            string json = Resources.Load<TextAsset>("Dreams/Tapsell").text;
 
-            TapsellData assetData = JsonConvert.DeserializeObject<TapsellData>(filePath);
+            TapsellData assetData = JsonConvert.DeserializeObject<TapsellData>(json);
 
             Tapsell.initialize(assetData.APIKey);
             Tapsell.setDebugMode(true);
