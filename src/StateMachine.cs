@@ -90,19 +90,13 @@ public class StateMachine
 		// Every handler receives this machine as its only argument.
 		mExecutionParams = new object[] { this };
 
-		try
+		if (mDebugMode)
 		{
-			if (mDebugMode)
-			{
-				Log.d("[StateMachine] Setting initial state to " + initialState);
-			}
+			Log.d("[StateMachine] Setting initial state to " + initialState);
+		}
 
-			// The initial handler runs inside the constructor, before Setup returns.
-			ChangeState(initialState);
-		}
-		finally
-		{
-		}
+		// The initial handler runs inside the constructor, before Setup returns.
+		ChangeState(initialState);
 	}
 
 	public Context Data { get { return mContext; } }
