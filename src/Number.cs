@@ -135,7 +135,7 @@ public class Number
             string[] realAndOrder = token.Split(',');
             double realPart = double.Parse(realAndOrder[0]);
             int orderPart = int.Parse(realAndOrder[1]);
-            return orderPart >= 0 ? realPart * Math.Pow(10, orderPart) : realPart * Math.Pow(10, orderPart);
+            return realPart * Math.Pow(10, orderPart);
         }
         catch (Exception e)
         {
