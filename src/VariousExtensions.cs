@@ -44,7 +44,7 @@ public static class VariousExtensions
 
     public static Vector3 Rotate2D(this Vector3 self, float angleInDegrees)
     {
-        var angleInRadians = 0.017453292f * angleInDegrees; // PI / 180;
+        var angleInRadians = Mathf.Deg2Rad * angleInDegrees;
         var cosine = Mathf.Cos(angleInRadians);
         var sine = Mathf.Sin(angleInRadians);
         return new Vector3(self.x,

@@ -312,7 +312,7 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        internal const float Deg2Rad = (float)Math.PI / 180f;
+        public const float Deg2Rad = (float)Math.PI / 180f;
         internal const float Rad2Deg = 180f / (float)Math.PI;
 
         public static float Sin(float f) { return (float)Math.Sin(f); }
