@@ -148,12 +148,12 @@ public class Player : Singleton<Player>, IDataClient, IPrestigeClient
     /// Grants tournament rewards and unlocks the medal avatar for ranks 1 to 3; other ranks get no
     /// avatar.
     /// </summary>
-    public static void RewardTournament(int Worth,int gem,int potion,int rank )
+    public static void RewardTournament(int tournamentPoints,int gem,int potion,int rank )
     {
-        AddGem(Currency.GemSack(gem)); AddPotion(Currency.PotionSack(potion)); AddTournamentPoint(Currency.TournamentPointSack(Worth));
+        AddGem(Currency.GemSack(gem)); AddPotion(Currency.PotionSack(potion)); AddTournamentPoint(Currency.TournamentPointSack(tournamentPoints));
         Singleton<CosmeticManager>.Instance.CheckForNewCosmetics();
         Singleton<UIManager>.Instance.BigReward.ShowReward(RewardType.PrestigePotion, potion,null);
-        Singleton<UIManager>.Instance.BigReward.ShowReward(RewardType.TournomentPoint, Worth, null);
+        Singleton<UIManager>.Instance.BigReward.ShowReward(RewardType.TournomentPoint, tournamentPoints, null);
         Singleton<UIManager>.Instance.BigReward.ShowReward(RewardType.SuperGem, gem, null);
         if (rank == 1)
         {
