@@ -53,7 +53,7 @@ public class SoundManager : Singleton<SoundManager> {
         UIAudioSource.PlayOneShot(CloseWindow);
     }
 
-    public void PlayChnageTab()
+    public void PlayChangeTab()
     {
         UIAudioSource.PlayOneShot(TabSelect);
     }

@@ -453,7 +453,7 @@ public class UIManager : Singleton<UIManager>, IDataClient {
         mLastIndexButton = index;
         Buttons[mLastIndexButton].SetActive(true);
         Windows[mLastIndexButton].SetActive(true);
-        Singleton<SoundManager>.Instance.PlayChnageTab();
+        Singleton<SoundManager>.Instance.PlayChangeTab();
         NewForButton[mLastIndexButton].SetActive(false);
 
     }
