@@ -67,7 +67,7 @@ public class Player : Singleton<Player>, IDataClient, IPrestigeClient
         set { PlayerPrefs.SetInt("DNShowTW", value ? 1 : 0); PlayerPrefs.Save(); }
     }
 
-    public static int PromoionWindowCount
+    public static int PromotionWindowCount
     {
         get { return PlayerPrefs.GetInt("ShowPWC", 0); }
         set { PlayerPrefs.SetInt("ShowPWC", value); PlayerPrefs.Save(); }

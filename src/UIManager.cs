@@ -191,21 +191,21 @@ public class UIManager : Singleton<UIManager>, IDataClient {
         // becomes 2 and 2 becomes 3, so the third game after a prompt shows it again. The counter
         // is not bumped here when the prompt is scheduled.
         if(Statistic.GetValueInt(StatisticType.AppLunched) >= 3 && !Player.Rated) {
-            if(Player.PromoionWindowCount == 0 || Player.PromoionWindowCount % 3 == 0) {
+            if(Player.PromotionWindowCount == 0 || Player.PromotionWindowCount % 3 == 0) {
                 Invoke("OpenRateUs",120);                
             }
             else {
-                Player.PromoionWindowCount++;
+                Player.PromotionWindowCount++;
             }
         }
         // The Telegram prompt only comes after the player has rated and has not claimed or
         // dismissed it. It shares the same counter, so within one start both branches can bump it.
         if(!Singleton<SocialNetWorkManager>.Instance.SocialNetworks[(int)SocialNetworkType.Telegram].Claimed && Player.Rated && !Player.DoNotShowTelegramWindow) {
-            if(Player.PromoionWindowCount == 0 || Player.PromoionWindowCount % 3 == 0) {
+            if(Player.PromotionWindowCount == 0 || Player.PromotionWindowCount % 3 == 0) {
                 Invoke("OpenTlegramwindow", 120);
             }
             else {
-                Player.PromoionWindowCount++;
+                Player.PromotionWindowCount++;
             }
         }
     }

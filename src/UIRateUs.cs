@@ -8,11 +8,11 @@ public class UIRateUs : UIWindow {
         MarketInfo.OpenRatingPage();
         Player.Rated = true;
         CloseWindow();
-        Player.PromoionWindowCount++;
+        Player.PromotionWindowCount++;
     }
     public void DontRate() {
        
         CloseWindow();
-        Player.PromoionWindowCount++;
+        Player.PromotionWindowCount++;
     }
 }

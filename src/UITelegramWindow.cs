@@ -16,7 +16,7 @@ public class UITelegramWindow : UIWindow
     public void NotNow()
     {
         CloseWindow();
-        Player.PromoionWindowCount++;
+        Player.PromotionWindowCount++;
     }
 
     public void No()
