@@ -48,15 +48,14 @@ public class CoinPool : Singleton<CoinPool>
 		if (type == RewardType.GanjeGharoon)
 		{
 			this.mOneCoin = true;
-			base.StartCoroutine(this.OneGem(duration));
+			base.StartCoroutine(this.EndOneCoinAfter(duration));
 		}
 	}
 
-	private IEnumerator OneGem(float time)
+	private IEnumerator EndOneCoinAfter(float time)
 	{
 		yield return new WaitForSeconds(time);
 		this.mOneCoin = false;
-		yield break;
 	}
 
 	private void OnWaveChanged(Wave prevWave, Wave newWave)
@@ -83,7 +82,7 @@ public class CoinPool : Singleton<CoinPool>
 			Singleton<CoinPool>.Instance.HowManyCoin(Singleton<CoinPool>.Instance.mReservedCoin);
 			// Each pooled coin carries an equal share of the reserve. For example, a reserve of 12
 			// split into 5 coins makes each coin worth 2.4.
-			Currency worth = Currency.CoinSack(Singleton<CoinPool>.Instance.mReservedCoin.Coins / (double)Singleton<CoinPool>.Instance.mCoinNumber);
+			Currency worth = Currency.CoinSack(Singleton<CoinPool>.Instance.mReservedCoin.Coins / Singleton<CoinPool>.Instance.mCoinNumber);
 			int num = 0;
 			for (int i = 0; i < Singleton<CoinPool>.Instance.mCoins.Length; i++)
 			{
