@@ -20,11 +20,11 @@ public class Fairy : Singleton<Fairy>
     public float FairyNormalTime;
     public float InSceneTime;
 
-    private Animator mAinmator;
+    private Animator mAnimator;
     private FairyState mFairyState;
     private RewardType mRewardType;
-    private int mAddChance;
-    private int mFreeChnace;
+    private int mAdChance;
+    private int mFreeChance;
     private int mSpellCount;
     private int mCurrencyAmount;
     public Collider CollectColider;
@@ -34,8 +34,8 @@ public class Fairy : Singleton<Fairy>
     private void Start()
     {
         // The ad weight starts at 0, so the first pick with a video ready always comes out free.
-        mFreeChnace = 4;
-        mAinmator = FairyObject.GetComponent<Animator>();
+        mFreeChance = 4;
+        mAnimator = FairyObject.GetComponent<Animator>();
         BackToIdle();
     }
 
@@ -61,12 +61,12 @@ public class Fairy : Singleton<Fairy>
         // The reward is fixed at the start of the wait, so FairyRequest can still replace it
         // before the character flies.
         mRewardType = GetReward(Advertisement.Has(AdType.Video));
-        var WaitTime = Time.time;
+        var waitStart = Time.time;
         while (mFairyState == FairyState.Wait)
         {
             // Both conditions are needed: the normal wait time must have passed and FlightPass
             // must be true, otherwise the character keeps waiting.
-            if (Time.time - WaitTime >= FairyNormalTime && FlightPass)
+            if (Time.time - waitStart >= FairyNormalTime && FlightPass)
             {
                 mFairyState = FairyState.Fly;
             }
@@ -74,21 +74,21 @@ public class Fairy : Singleton<Fairy>
         }
         CollectColider.enabled = true;
         FairyObject.SetActive(true);
-        mAinmator.SetTrigger("Fly");
+        mAnimator.SetTrigger("Fly");
         print("Startmove,Fly");
-        var avalableTime = Time.time;
+        var flyStart = Time.time;
         // This loop also ends when FairyCollect sets the state to Collect, so a tap cuts the
         // flight short.
         while (mFairyState == FairyState.Fly)
         {
-            if (Time.time - avalableTime >= InSceneTime)
+            if (Time.time - flyStart >= InSceneTime)
             {
                 mFairyState = FairyState.Wait;
             }
             yield return new WaitForEndOfFrame();
         }
         CollectColider.enabled = false;
-        mAinmator.SetTrigger("Out");
+        mAnimator.SetTrigger("Out");
         // Gives the Out animation time to play before the object is hidden and the next cycle
         // starts.
         yield return new WaitForSeconds(3f);
@@ -100,7 +100,7 @@ public class Fairy : Singleton<Fairy>
         mFairyState = FairyState.Collect;
         // If the chosen ability is already firing, the reward falls back to NormalGold so a
         // running power-up is not granted again.
-        if (AbilityExcuteChek(mRewardType))
+        if (IsAbilityFiring(mRewardType))
         {
             mRewardType = RewardType.NormalGold;
         }
@@ -125,13 +125,13 @@ public class Fairy : Singleton<Fairy>
 
     /// <summary>
     /// Overrides the next reward only when a video ad is ready and both mCurrencyAmount and
-    /// mFreeChnace are above 3. With type2 set, each type has a one-in-two chance.
+    /// mFreeChance are above 3. With type2 set, each type has a one-in-two chance.
     /// </summary>
     public static void FairyRequest(RewardType type, RewardType type2 = RewardType.None)
     {
         if (Advertisement.Has(AdType.Video))
         {
-            if(Singleton<Fairy>.Instance.mCurrencyAmount > 3 && Singleton<Fairy>.Instance.mFreeChnace > 3)
+            if(Singleton<Fairy>.Instance.mCurrencyAmount > 3 && Singleton<Fairy>.Instance.mFreeChance > 3)
             {
                 if (type2 != RewardType.None)
                 {
@@ -149,15 +149,15 @@ public class Fairy : Singleton<Fairy>
 
 
     /// <summary>
-    /// Weighted pick between ad (index 0) and free (index 1), using mAddChance and mFreeChnace as
+    /// Weighted pick between ad (index 0) and free (index 1), using mAdChance and mFreeChance as
     /// weights. For example, weights 2 and 2 give bounds [2, 4], so a roll of 2.5 picks free. Each
     /// pick moves one point from the chosen side to the other, which keeps the two sides balanced.
     /// </summary>
-    private RewardType GetReward(bool addAvailable)
+    private RewardType GetReward(bool adAvailable)
     {
-        int[] chances = { mAddChance, mFreeChnace };
+        int[] chances = { mAdChance, mFreeChance };
         int activeChance = -1;
-        if (addAvailable)
+        if (adAvailable)
         {
             List<int> uppBounds = new List<int>();
             int totalChance = 0;
@@ -199,14 +199,14 @@ public class Fairy : Singleton<Fairy>
                     type = Random.Range(0, 2);
                     mCurrencyAmount++;
                 }
-                mAddChance++;
-                mFreeChnace--;
+                mAdChance++;
+                mFreeChance--;
                 return (RewardType)type;
             case 0:
                 // Ad rewards are RewardType values 6 to 8, the upper bound being excluded.
                 var rew = Random.Range(6, 9);
-                mAddChance--;
-                mFreeChnace++;
+                mAdChance--;
+                mFreeChance++;
                 return (RewardType)rew;
             default:
                 mCurrencyAmount++;
@@ -214,7 +214,7 @@ public class Fairy : Singleton<Fairy>
         }
      }
 
-    private bool AbilityExcuteChek(RewardType type)
+    private bool IsAbilityFiring(RewardType type)
     {
         switch (type)
         {
