@@ -171,7 +171,7 @@ public class Arash : Singleton<Arash>, IAttacker, IDataClient, IPrestigeClient
     /// Allows exactly one Shoot per pass through a "Shooting" state. It is re-armed when the
     /// animator leaves that state.
     /// </summary>
-    private bool mShootDebuger = true;
+    private bool mShootArmed = true;
     public void ArashAnim()
     {
         if (Anim.GetCurrentAnimatorStateInfo(0).IsTag("Shooting"))
@@ -181,17 +181,17 @@ public class Arash : Singleton<Arash>, IAttacker, IDataClient, IPrestigeClient
             if (Anim.GetCurrentAnimatorStateInfo(0).normalizedTime >= 0.7f)
             {
                 //shooting at the right time
-                if (mShootDebuger == true)
+                if (mShootArmed == true)
                 {
                     Shoot();
-                    mShootDebuger = false;
+                    mShootArmed = false;
                 }
             }
         }
         //disabling shot at the right time
         if (!Anim.GetCurrentAnimatorStateInfo(0).IsTag("Shooting"))
         {
-            mShootDebuger = true;
+            mShootArmed = true;
             mAnimReadyToShoot = false;
         }
     }
