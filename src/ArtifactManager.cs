@@ -7,7 +7,7 @@ public class ArtifactManager : Singleton<ArtifactManager>, IDataClient, IStorePu
 {
     public delegate void ArtifactAcquiredCallback(Artifact artifact, bool isLoading);
     public delegate void ArtifactUpgradedCallback(Artifact artifact, bool isLoading);
-    public delegate void ArtifacSalvageCallback(Artifact artfact);
+    public delegate void ArtifacSalvageCallback(Artifact artifact);
 
     public event ArtifactAcquiredCallback OnArtifactAcquired;
     public event ArtifactUpgradedCallback OnArtifactUpgraded;
@@ -45,7 +45,7 @@ public class ArtifactManager : Singleton<ArtifactManager>, IDataClient, IStorePu
         mAvailableArtifacts.Add(artifact);
 
         StatManager.AddStat(artifact, BonusCategory.ArtifactAllDamage, artifact.AllDamageBasePerecnt);
-        StatManager.AddStat(artifact, (BonusCategory)artifact.UniqueStat.Category, artifact.UniqueStat.Amount);
+        StatManager.AddStat(artifact, artifact.UniqueStat.Category, artifact.UniqueStat.Amount);
         if (mAvailableArtifacts.Count > AchievementManager.GetProgress(AchievementType.ArtifactCount))
             AchievementManager.SetProgress(AchievementType.ArtifactCount, mAvailableArtifacts.Count);
         // While loading, attack parameters are not recalculated per artifact.
@@ -149,7 +149,7 @@ public class ArtifactManager : Singleton<ArtifactManager>, IDataClient, IStorePu
 
     public static int NextRareArtifactCost()
     {
-        print((SpecialArtifctsCount()));
+        print(SpecialArtifctsCount());
         // The index is the count of owned specials, so the price array needs at least SpecialCap+1
         // entries.
         return rareArtifactsPrices[SpecialArtifctsCount()];
@@ -175,12 +175,12 @@ public class ArtifactManager : Singleton<ArtifactManager>, IDataClient, IStorePu
         }
         else if (artifact.Type == ArtifactType.PurchesedRare || artifact.Type == ArtifactType.Epic)
         {
-            int rarePealsCount = pAc + eAc;
+            int specialCount = pAc + eAc;
             // Cubic in the owned special count; e.g. 1 owned gives 985/3 - 1730 + 9035/3 - 1580,
             // which rounds to 20.
-            double rarePealsCost = (985d * Math.Pow(rarePealsCount, 3) / 3) - (1730d * Math.Pow(rarePealsCount, 2)) + (9035f * rarePealsCount / 3) - 1580;
+            double specialCost = (985d * Math.Pow(specialCount, 3) / 3) - (1730d * Math.Pow(specialCount, 2)) + (9035f * specialCount / 3) - 1580;
             sum.Add(
-                (int)(rarePealsCost + 0.5));
+                (int)(specialCost + 0.5));
 
         }
         else
@@ -204,7 +204,7 @@ public class ArtifactManager : Singleton<ArtifactManager>, IDataClient, IStorePu
     {
         artifact.Level++;
         StatManager.AddStat(artifact, BonusCategory.ArtifactAllDamage, artifact.AllDamageUpgradePerecnt);
-        StatManager.AddStat(artifact, (BonusCategory)artifact.UniqueStat.Category, artifact.UniqueStat.Amount);
+        StatManager.AddStat(artifact, artifact.UniqueStat.Category, artifact.UniqueStat.Amount);
         Singleton<GameManager>.Instance.UpdateAttackParameters();
         if (Singleton<ArtifactManager>.Instance.OnArtifactUpgraded != null)
             Singleton<ArtifactManager>.Instance.OnArtifactUpgraded(artifact, isloading);
@@ -212,17 +212,17 @@ public class ArtifactManager : Singleton<ArtifactManager>, IDataClient, IStorePu
 
     public static Currency BuyNewArtifact(int count)
     {
-        float BaseCoeffcienet = (float)(count + 1);
+        float baseCoefficient = count + 1;
         // E.g. count 2 gives 3 × 1.35³, about 7.38, rounded to 7 relics.
-        float Exponent = Mathf.Pow(1.35f, (float)(count + 1));
-        return Currency.RelicSack(Mathf.RoundToInt(BaseCoeffcienet * Exponent));
+        float power = Mathf.Pow(1.35f, count + 1);
+        return Currency.RelicSack(Mathf.RoundToInt(baseCoefficient * power));
     }
     public static Currency GetUpgradeCost(Artifact artifact, int level)
     {
-        float BaseCoeffcienet = artifact.PriceCoefficient;
+        float baseCoefficient = artifact.PriceCoefficient;
         // Cost for upgrading from level to level+1 is PriceCoefficient × (level+1)^PricePower.
-        float Exponent = Mathf.Pow(level + 1, artifact.PricePower);
-        return Currency.RelicSack(Mathf.RoundToInt(BaseCoeffcienet * Exponent));
+        float power = Mathf.Pow(level + 1, artifact.PricePower);
+        return Currency.RelicSack(Mathf.RoundToInt(baseCoefficient * power));
     }
 
     #region IDataClient Implementation

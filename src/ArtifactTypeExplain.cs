@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 public static class ArtifactTypeExplain
 {
-    static Dictionary<ArtifactType, string> TypeTranslatoins = new Dictionary<ArtifactType, string>()
+    static Dictionary<ArtifactType, string> TypeTranslations = new Dictionary<ArtifactType, string>()
     {
         { ArtifactType.Common, "عتیقه معمولی" },
         { ArtifactType.AvailableRare, "عتیقه کمیاب" },
@@ -15,7 +15,7 @@ public static class ArtifactTypeExplain
     /// </summary>
     public static string TypeDescription(this ArtifactType self)
     {
-        return TypeTranslatoins[self];
+        return TypeTranslations[self];
     }
 
 }
