@@ -70,7 +70,7 @@ public class ArtifactManager : Singleton<ArtifactManager>, IDataClient, IStorePu
         }
         
         // Price depends on how many normal artifacts are owned; nothing is added if payment fails.
-        if (!Player.Pay(BuyNewArtifact(GetAvailableArtifactsOfType(ArtifactType.Common).Count + GetAvailableArtifactsOfType(ArtifactType.AvailableRare).Count)))
+        if (!Player.Pay(NewArtifactCost(GetAvailableArtifactsOfType(ArtifactType.Common).Count + GetAvailableArtifactsOfType(ArtifactType.AvailableRare).Count)))
         {
             return false;
         }
@@ -170,7 +170,7 @@ public class ArtifactManager : Singleton<ArtifactManager>, IDataClient, IStorePu
         if (artifact.Type == ArtifactType.AvailableRare || artifact.Type == ArtifactType.Common)
         {
             sum.Add(
-                BuyNewArtifact(cAc + raAc - 1));
+                NewArtifactCost(cAc + raAc - 1));
 
         }
         else if (artifact.Type == ArtifactType.PurchesedRare || artifact.Type == ArtifactType.Epic)
@@ -210,7 +210,7 @@ public class ArtifactManager : Singleton<ArtifactManager>, IDataClient, IStorePu
             Singleton<ArtifactManager>.Instance.OnArtifactUpgraded(artifact, isloading);
     }
 
-    public static Currency BuyNewArtifact(int count)
+    public static Currency NewArtifactCost(int count)
     {
         float baseCoefficient = count + 1;
         // E.g. count 2 gives 3 × 1.35³, about 7.38, rounded to 7 relics.

@@ -132,7 +132,7 @@ public class UIArtifactWindow : MonoBehaviour{
     /// </summary>
     void RefreshInfo()
     {
-        Currency restricCost = ArtifactManager.BuyNewArtifact(ArtifactManager.GetAvailableArtifactsOfType(ArtifactType.Common).Count + ArtifactManager.GetAvailableArtifactsOfType(ArtifactType.AvailableRare).Count);
+        Currency restricCost = ArtifactManager.NewArtifactCost(ArtifactManager.GetAvailableArtifactsOfType(ArtifactType.Common).Count + ArtifactManager.GetAvailableArtifactsOfType(ArtifactType.AvailableRare).Count);
 
         NewRareBut.interactable = RareInfoButton.interactable = !ArtifactManager.RareRestricton();
 

@@ -226,7 +226,7 @@ public class UIManager : Singleton<UIManager>, IDataClient {
         RelicText.text = newCredit.Relics.ToString();
         // Marks the artifact tab new once the relics cover the price of the next artifact, priced
         // by the current artifact count.
-        if(Player.Relics.Covers(ArtifactManager.BuyNewArtifact(ArtifactManager.AvailableArtifacts.Count)))
+        if(Player.Relics.Covers(ArtifactManager.NewArtifactCost(ArtifactManager.AvailableArtifacts.Count)))
             NewForButton[2].SetActive(true);
     }
 
