@@ -45,9 +45,9 @@ public abstract class Ability : MonoBehaviour, IDataClient, IPrestigeClient
     private int mStateToLoad;
     private int mStateToLoadTime;
 
-    protected Ability(Abilities name)
+    protected Ability(Abilities type)
     {
-        AbilityType = name;
+        AbilityType = type;
         mLevel = 0;
         mState = AbilityState.Invalid;
         mForcedExecution = false;
