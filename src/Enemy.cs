@@ -27,7 +27,7 @@ public class Enemy : MonoBehaviour
 	private Hero mHeroTarget;
 	private float mHeroAttackStartTime;
 	private ActionState mState;
-	private AudioSource mAudioSorce;
+	private AudioSource mAudioSource;
 	private double mTotalHP;
 	private double mHP;
 	private Currency mKillReward = Currency.CoinSack(0);
@@ -99,7 +99,7 @@ public class Enemy : MonoBehaviour
 			mForceQuickDeath = false;
 		}
 
-		mAudioSorce = GetComponent<AudioSource>();
+		mAudioSource = GetComponent<AudioSource>();
 		mTotalHP = totalHP;
 		mHP = hp;
 		// Health bar scales along local z, e.g. 50 of 200 HP gives 0.25.
@@ -215,7 +215,7 @@ public class Enemy : MonoBehaviour
 			{
 				Anim.SetInteger("Hit", 2);
 			}
-			mAudioSorce.PlayOneShot(SoundManager.Instance.EnemyHitEffect[UnityEngine.Random.Range(0, SoundManager.Instance.EnemyHitEffect.Length)]);
+			mAudioSource.PlayOneShot(SoundManager.Instance.EnemyHitEffect[UnityEngine.Random.Range(0, SoundManager.Instance.EnemyHitEffect.Length)]);
 		}
 	}
 
@@ -250,7 +250,7 @@ public class Enemy : MonoBehaviour
 			Anim.SetInteger("Death", UnityEngine.Random.Range(4, 9));
 		}
 
-		mAudioSorce.PlayOneShot(SoundManager.Instance.EnemyDieEffect[UnityEngine.Random.Range(0, SoundManager.Instance.EnemyDieEffect.Length)]);
+		mAudioSource.PlayOneShot(SoundManager.Instance.EnemyDieEffect[UnityEngine.Random.Range(0, SoundManager.Instance.EnemyDieEffect.Length)]);
 		
 		// Removed from targeting at once, but in-flight attacks are left to land and are dropped
 		// by RegisterAttackHit.
