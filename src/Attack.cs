@@ -33,7 +33,7 @@ public class Attack
         mActualDamage = actualDamage;
         mLimb = limb;
         // The fake attack has no attacker and reads as Arash's, the first member.
-        mAttackerType = attacker == null ? default(AttackerType) : attacker.GetAttackerType();
+        mAttackerType = attacker == null ? AttackerType.Arash : attacker.GetAttackerType();
     }
 
     /// <summary>
