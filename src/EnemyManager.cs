@@ -316,11 +316,6 @@ public class EnemyManager : Singleton<EnemyManager>
 			return SelectNewTarget();
 		}
 
-		if (preferedEnemy == null)
-		{
-			return SelectNewTarget();
-		}
-
 		if (!mTargets.ContainsKey(preferedEnemy))
 		{
 			return SelectNewTarget();
