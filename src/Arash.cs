@@ -214,11 +214,11 @@ public class Arash : Singleton<Arash>, IAttacker, IDataClient, IPrestigeClient
     public double GetAttackUpgradePrice(int level)
     {
             //PriceDetermineFormula
-        double result= Math.Min(25, Singleton<GameManager>.Instance.ArashUpgradeBasePrice + level - 2);
+        double basePrice= Math.Min(25, Singleton<GameManager>.Instance.ArashUpgradeBasePrice + level - 2);
         // Example: a base price of 5 at level 10 gives min(25, 13) = 13, times 1.0747^8 ≈ 1.78, ≈
         // 23.1 before the reduction.
         double growth = Math.Pow(1.0747, level - 2);
-        return result * growth * (1 - StatManager.GetStat(BonusCategory.ArtifactUpgradeCostReduction));
+        return basePrice * growth * (1 - StatManager.GetStat(BonusCategory.ArtifactUpgradeCostReduction));
     }
 	#endregion
 
