@@ -243,10 +243,10 @@ public class CosmeticManager : Singleton<CosmeticManager>, IDataClient
 
             if (equippedDic.ContainsKey(type.ToString()))
             {
-                Cosmetic equipedCosmetic = mCosmetics[type].FirstOrDefault(c => c.Name == (string)equippedDic[type.ToString()]);
+                Cosmetic equippedCosmetic = mCosmetics[type].FirstOrDefault(c => c.Name == (string)equippedDic[type.ToString()]);
                 // With no match, the earlier cached choice for this type is kept.
-                if (equipedCosmetic != null) {
-                    mCachedAppliedCosmetic[type] = equipedCosmetic;
+                if (equippedCosmetic != null) {
+                    mCachedAppliedCosmetic[type] = equippedCosmetic;
                 }
             }
         }

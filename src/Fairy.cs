@@ -159,19 +159,19 @@ public class Fairy : Singleton<Fairy>
         int activeChance = -1;
         if (adAvailable)
         {
-            List<int> uppBounds = new List<int>();
+            List<int> upperBounds = new List<int>();
             int totalChance = 0;
             for (int i = 0; i < chances.Length; i++)
             {
                 totalChance = totalChance + chances[i];
-                uppBounds.Add(totalChance);
+                upperBounds.Add(totalChance);
             }
             // If both weights sum to 0 or less, no bound can match, activeChance stays -1, and the
             // default case gives NormalGold.
             float result = Random.Range(0f, totalChance);
-            for (int i = 0; i < uppBounds.Count; i++)
+            for (int i = 0; i < upperBounds.Count; i++)
             {
-                if (result < uppBounds[i])
+                if (result < upperBounds[i])
                 {
                     activeChance = i;
                     break;
