@@ -29,8 +29,6 @@ public class ArtifactManager : Singleton<ArtifactManager>, IDataClient, IStorePu
             UIPurchaseAction.Register("Rare_" + i, this);
         }
 
-        rareArtifactsPrices = new int[_rareArtifactsPrices.Length];
-        // The array just created is discarded; the static then refers to the same inspector array.
         rareArtifactsPrices = _rareArtifactsPrices;
     }
     public static List<Artifact> AvailableArtifacts
