@@ -171,7 +171,7 @@ public class Arash : Singleton<Arash>, IAttacker, IDataClient, IPrestigeClient
     /// Allows exactly one Shoot per pass through a "Shooting" state. It is re-armed when the
     /// animator leaves that state.
     /// </summary>
-    private bool mShootDebuger = true;
+    private bool mShootArmed = true;
     public void ArashAnim()
     {
         if (Anim.GetCurrentAnimatorStateInfo(0).IsTag("Shooting"))
@@ -181,17 +181,17 @@ public class Arash : Singleton<Arash>, IAttacker, IDataClient, IPrestigeClient
             if (Anim.GetCurrentAnimatorStateInfo(0).normalizedTime >= 0.7f)
             {
                 //shooting at the right time
-                if (mShootDebuger == true)
+                if (mShootArmed == true)
                 {
                     Shoot();
-                    mShootDebuger = false;
+                    mShootArmed = false;
                 }
             }
         }
         //disabling shot at the right time
         if (!Anim.GetCurrentAnimatorStateInfo(0).IsTag("Shooting"))
         {
-            mShootDebuger = true;
+            mShootArmed = true;
             mAnimReadyToShoot = false;
         }
     }
@@ -214,11 +214,11 @@ public class Arash : Singleton<Arash>, IAttacker, IDataClient, IPrestigeClient
     public double GetAttackUpgradePrice(int level)
     {
             //PriceDetermineFormula
-        double result= Math.Min(25, Singleton<GameManager>.Instance.ArashUpgradeBasePrice + level - 2);
+        double basePrice= Math.Min(25, Singleton<GameManager>.Instance.ArashUpgradeBasePrice + level - 2);
         // Example: a base price of 5 at level 10 gives min(25, 13) = 13, times 1.0747^8 ≈ 1.78, ≈
         // 23.1 before the reduction.
         double growth = Math.Pow(1.0747, level - 2);
-        return result * growth * (1 - StatManager.GetStat(BonusCategory.ArtifactUpgradeCostReduction));
+        return basePrice * growth * (1 - StatManager.GetStat(BonusCategory.ArtifactUpgradeCostReduction));
     }
 	#endregion
 

@@ -7,7 +7,7 @@ public class ArtifactManager : Singleton<ArtifactManager>, IDataClient, IStorePu
 {
     public delegate void ArtifactAcquiredCallback(Artifact artifact, bool isLoading);
     public delegate void ArtifactUpgradedCallback(Artifact artifact, bool isLoading);
-    public delegate void ArtifacSalvageCallback(Artifact artfact);
+    public delegate void ArtifacSalvageCallback(Artifact artifact);
 
     public event ArtifactAcquiredCallback OnArtifactAcquired;
     public event ArtifactUpgradedCallback OnArtifactUpgraded;
@@ -29,8 +29,6 @@ public class ArtifactManager : Singleton<ArtifactManager>, IDataClient, IStorePu
             UIPurchaseAction.Register("Rare_" + i, this);
         }
 
-        rareArtifactsPrices = new int[_rareArtifactsPrices.Length];
-        // The array just created is discarded; the static then refers to the same inspector array.
         rareArtifactsPrices = _rareArtifactsPrices;
     }
     public static List<Artifact> AvailableArtifacts
@@ -45,7 +43,7 @@ public class ArtifactManager : Singleton<ArtifactManager>, IDataClient, IStorePu
         mAvailableArtifacts.Add(artifact);
 
         StatManager.AddStat(artifact, BonusCategory.ArtifactAllDamage, artifact.AllDamageBasePerecnt);
-        StatManager.AddStat(artifact, (BonusCategory)artifact.UniqueStat.Category, artifact.UniqueStat.Amount);
+        StatManager.AddStat(artifact, artifact.UniqueStat.Category, artifact.UniqueStat.Amount);
         if (mAvailableArtifacts.Count > AchievementManager.GetProgress(AchievementType.ArtifactCount))
             AchievementManager.SetProgress(AchievementType.ArtifactCount, mAvailableArtifacts.Count);
         // While loading, attack parameters are not recalculated per artifact.
@@ -70,7 +68,7 @@ public class ArtifactManager : Singleton<ArtifactManager>, IDataClient, IStorePu
         }
         
         // Price depends on how many normal artifacts are owned; nothing is added if payment fails.
-        if (!Player.Pay(BuyNewArtifact(GetAvailableArtifactsOfType(ArtifactType.Common).Count + GetAvailableArtifactsOfType(ArtifactType.AvailableRare).Count)))
+        if (!Player.Pay(NewArtifactCost(GetAvailableArtifactsOfType(ArtifactType.Common).Count + GetAvailableArtifactsOfType(ArtifactType.AvailableRare).Count)))
         {
             return false;
         }
@@ -149,7 +147,7 @@ public class ArtifactManager : Singleton<ArtifactManager>, IDataClient, IStorePu
 
     public static int NextRareArtifactCost()
     {
-        print((SpecialArtifctsCount()));
+        print(SpecialArtifctsCount());
         // The index is the count of owned specials, so the price array needs at least SpecialCap+1
         // entries.
         return rareArtifactsPrices[SpecialArtifctsCount()];
@@ -170,17 +168,17 @@ public class ArtifactManager : Singleton<ArtifactManager>, IDataClient, IStorePu
         if (artifact.Type == ArtifactType.AvailableRare || artifact.Type == ArtifactType.Common)
         {
             sum.Add(
-                BuyNewArtifact(cAc + raAc - 1));
+                NewArtifactCost(cAc + raAc - 1));
 
         }
         else if (artifact.Type == ArtifactType.PurchesedRare || artifact.Type == ArtifactType.Epic)
         {
-            int rarePealsCount = pAc + eAc;
+            int specialCount = pAc + eAc;
             // Cubic in the owned special count; e.g. 1 owned gives 985/3 - 1730 + 9035/3 - 1580,
             // which rounds to 20.
-            double rarePealsCost = (985d * Math.Pow(rarePealsCount, 3) / 3) - (1730d * Math.Pow(rarePealsCount, 2)) + (9035f * rarePealsCount / 3) - 1580;
+            double specialCost = (985d * Math.Pow(specialCount, 3) / 3) - (1730d * Math.Pow(specialCount, 2)) + (9035f * specialCount / 3) - 1580;
             sum.Add(
-                (int)(rarePealsCost + 0.5));
+                (int)(specialCost + 0.5));
 
         }
         else
@@ -204,25 +202,25 @@ public class ArtifactManager : Singleton<ArtifactManager>, IDataClient, IStorePu
     {
         artifact.Level++;
         StatManager.AddStat(artifact, BonusCategory.ArtifactAllDamage, artifact.AllDamageUpgradePerecnt);
-        StatManager.AddStat(artifact, (BonusCategory)artifact.UniqueStat.Category, artifact.UniqueStat.Amount);
+        StatManager.AddStat(artifact, artifact.UniqueStat.Category, artifact.UniqueStat.Amount);
         Singleton<GameManager>.Instance.UpdateAttackParameters();
         if (Singleton<ArtifactManager>.Instance.OnArtifactUpgraded != null)
             Singleton<ArtifactManager>.Instance.OnArtifactUpgraded(artifact, isloading);
     }
 
-    public static Currency BuyNewArtifact(int count)
+    public static Currency NewArtifactCost(int count)
     {
-        float BaseCoeffcienet = (float)(count + 1);
+        float baseCoefficient = count + 1;
         // E.g. count 2 gives 3 × 1.35³, about 7.38, rounded to 7 relics.
-        float Exponent = Mathf.Pow(1.35f, (float)(count + 1));
-        return Currency.RelicSack(Mathf.RoundToInt(BaseCoeffcienet * Exponent));
+        float power = Mathf.Pow(1.35f, count + 1);
+        return Currency.RelicSack(Mathf.RoundToInt(baseCoefficient * power));
     }
     public static Currency GetUpgradeCost(Artifact artifact, int level)
     {
-        float BaseCoeffcienet = artifact.PriceCoefficient;
+        float baseCoefficient = artifact.PriceCoefficient;
         // Cost for upgrading from level to level+1 is PriceCoefficient × (level+1)^PricePower.
-        float Exponent = Mathf.Pow(level + 1, artifact.PricePower);
-        return Currency.RelicSack(Mathf.RoundToInt(BaseCoeffcienet * Exponent));
+        float power = Mathf.Pow(level + 1, artifact.PricePower);
+        return Currency.RelicSack(Mathf.RoundToInt(baseCoefficient * power));
     }
 
     #region IDataClient Implementation
