@@ -164,7 +164,7 @@ public class GameManager : Singleton<GameManager>, IDataClient, IPrestigeClient 
     private int mUpgradeMultiplier;
     // The amount which should be purchased on hero upgrade
 
-    private int mTimeToStartGame; //Timer to calculate play time
+    private int mSessionStartTime; //Timer to calculate play time
     #endregion
 
     #region mainGameOffset
@@ -346,7 +346,7 @@ public class GameManager : Singleton<GameManager>, IDataClient, IPrestigeClient 
 
     void StartTimer()
     {
-        mTimeToStartGame = TimeStamp.ToEpochTime(DateTime.Now);
+        mSessionStartTime = TimeStamp.ToEpochTime(DateTime.Now);
     }
 
     void SaveGame()
@@ -356,8 +356,8 @@ public class GameManager : Singleton<GameManager>, IDataClient, IPrestigeClient 
 
     void StopTimer()
     {
-        int elpsedTime = TimeStamp.ToEpochTime(DateTime.Now) - mTimeToStartGame;
-        Statistic.Increase(StatisticType.PlayTime, elpsedTime);
+        int elapsedTime = TimeStamp.ToEpochTime(DateTime.Now) - mSessionStartTime;
+        Statistic.Increase(StatisticType.PlayTime, elapsedTime);
     }
 
     // Select the save state, either using PlayerPrefs or online data
@@ -643,11 +643,11 @@ public class GameManager : Singleton<GameManager>, IDataClient, IPrestigeClient 
         if (OnHeroContracted != null)
             OnHeroContracted(hero);
 
-        int thisHero = mHeroes.IndexOf(hero);
+        int heroIndex = mHeroes.IndexOf(hero);
         // Contracting a hero makes the next locked hero in list order available; a hero not in the
         // list gives index -1, which targets the first hero.
-        if (thisHero + 1 < mHeroes.Count && mHeroes[thisHero + 1].State == HeroState.NotAvailable)
-            mHeroes[thisHero + 1].Available(false);
+        if (heroIndex + 1 < mHeroes.Count && mHeroes[heroIndex + 1].State == HeroState.NotAvailable)
+            mHeroes[heroIndex + 1].Available(false);
     }
 
     // Process a Hero Killed
@@ -685,12 +685,12 @@ public class GameManager : Singleton<GameManager>, IDataClient, IPrestigeClient 
 
         }
 
-        // magic is -1 when there is no last stage, so the big boss branch below never runs on the
+        // stageInCycle is -1 when there is no last stage, so the big boss branch below never runs on the
         // initial load and lastStage is not dereferenced.
-        var magic = lastStage == null ? -1 : lastStage.Level % 5;
+        var stageInCycle = lastStage == null ? -1 : lastStage.Level % 5;
         // Only on stages that are multiples of 5; the entry unlocked is BigBossOrder[Level / 5],
         // the index the bound check guards.
-        if (magic == 0 && lastStage.Level / 5 < mStageData.BigBossOrder.Length)
+        if (stageInCycle == 0 && lastStage.Level / 5 < mStageData.BigBossOrder.Length)
             Singleton<EnemyManager>.Instance.UnlockEnemyForPooling(mStageData.BigBossOrder[lastStage.Level / 5]);
 
         // From stage 80 on, every tenth stage grants one relic.
@@ -870,9 +870,9 @@ public class GameManager : Singleton<GameManager>, IDataClient, IPrestigeClient 
     public void UpdateAttackParameters()
     {
         // every time you upgrade hero, or if all heroes upgrade,...
-        foreach (Hero mHero in mHeroes)
+        foreach (Hero hero in mHeroes)
         {
-            mHero.UpdateAttackParameters();
+            hero.UpdateAttackParameters();
         }
 
         // Calculating DPS 
@@ -919,19 +919,19 @@ public class GameManager : Singleton<GameManager>, IDataClient, IPrestigeClient 
             increased += (chance / 25);
         }
 
-        Wave WaveBox = CurrentWave;
+        Wave waveAtRoll = CurrentWave;
         new StopWatch("Hero Kill", i, stopWatch =>
         {
             // The kill is dropped if the wave changed during the delay, the boss kill already
             // failed, or the Hero Defence perk is active.
-            if (success && WaveBox == CurrentWave && !CurrentStage.BossKillFailed && !mHeroDefencePerk)
+            if (success && waveAtRoll == CurrentWave && !CurrentStage.BossKillFailed && !mHeroDefencePerk)
             {
-                List<Hero> heros = mHeroes.Where(h => h.State == HeroState.Contracted).ToList();
-                if (heros.Count > 0)
+                List<Hero> heroes = mHeroes.Where(h => h.State == HeroState.Contracted).ToList();
+                if (heroes.Count > 0)
                 {
                     // With more than 15 contracted heroes, the victim is one of the last 10 in
                     // list order.
-                    var hero = heros.Count > 15 ? heros[heros.Count - UnityEngine.Random.Range(1, 11)] : heros.PickOne();
+                    var hero = heroes.Count > 15 ? heroes[heroes.Count - UnityEngine.Random.Range(1, 11)] : heroes.PickOne();
                     hero.Die(false);
                     ProcessHeaderAlert("یکی از قهرمانان توسط رییس کشته شد", Color.red);
                 }
