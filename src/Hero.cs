@@ -378,14 +378,14 @@ public abstract class Hero : MonoBehaviour, IAttacker, IDataClient, IPrestigeCli
 	#region Save and Load
 
 	private int mSavedLevel;
-	private int mSavedPurchesAbilities;
+	private int mSavedPurchasedAbilities;
 	private int mSavedState;
 
 	void IDataClient.LoadDefaults()
 	{
 		mSavedLevel = 1;
 		mSavedState = 0;
-		mSavedPurchesAbilities = 0;
+		mSavedPurchasedAbilities = 0;
 		mDeathTime = -1;
 	}
 	void IDataClient.LoadData(System.Version serializationVersion, System.Collections.Generic.Dictionary<string, object> data)
@@ -402,7 +402,7 @@ public abstract class Hero : MonoBehaviour, IAttacker, IDataClient, IPrestigeCli
 		}
 
 		mSavedState = (int)data["State"];
-		mSavedPurchesAbilities = (int)data["Abilities"]; 
+		mSavedPurchasedAbilities = (int)data["Abilities"]; 
 		mDeathTime = (int)data["DeathTime"]; 
 	}
 	void IDataClient.SaveData(ref System.Collections.Generic.Dictionary<string, object> data)
@@ -443,7 +443,7 @@ public abstract class Hero : MonoBehaviour, IAttacker, IDataClient, IPrestigeCli
 			MakeContract(true);
 		}
 
-		for (int i = 0; i < mSavedPurchesAbilities; i++)
+		for (int i = 0; i < mSavedPurchasedAbilities; i++)
 		{
 			Abilities[i].Purchase(true);
 		}
