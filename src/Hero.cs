@@ -105,7 +105,7 @@ public abstract class Hero : MonoBehaviour, IAttacker, IDataClient, IPrestigeCli
 	{
 		// Price grows by 7.5% per level, e.g. BaseCost 100 at level 10 costs about 100 * 2.06 =
 		// 206 before the artifact reduction.
-		double thisLevelCost = (double)HeroData.BaseCost * System.Math.Pow ( 1.075, (double)level ) ;
+		double thisLevelCost = (double)HeroData.BaseCost * System.Math.Pow ( 1.075, level ) ;
 		thisLevelCost *= 1f - StatManager.GetStat(BonusCategory.ArtifactUpgradeCostReduction);
 		return thisLevelCost;
 	}
@@ -122,12 +122,12 @@ public abstract class Hero : MonoBehaviour, IAttacker, IDataClient, IPrestigeCli
 		// Higher hero IDs keep a smaller share, capped at ID 15: ID 5 gives 1 - 0.095 = 0.905,
 		// raised to the fifth power.
 		double passiveShareFromLowers = 1d - 0.019d * System.Math.Min(mHeroID,15);
-		passiveShareFromLowers = System.Math.Pow ( 0.904d, (double)( level - 1 ) ) * System.Math.Pow ( passiveShareFromLowers, (double)mHeroID) ;
+		passiveShareFromLowers = System.Math.Pow ( 0.904d, level - 1 ) * System.Math.Pow ( passiveShareFromLowers, mHeroID) ;
 		
 		// Keeps the share from dropping below zero before it scales the damage.
 		double tmpShareFromBase = passiveShareFromLowers > 0 ? passiveShareFromLowers : 0;
 
-		double tmpGain = System.Math.Pow (1.075d, (double)level) - 1;
+		double tmpGain = System.Math.Pow (1.075d, level) - 1;
 		var result = tmpShareFromBase * tmpGain * GetUpgradePrice(level) / 0.75;
 		result *= this.mBonusHeroDps;
 		result *= 1f + StatManager.GetStat(BonusCategory.AllDamage);
@@ -239,7 +239,7 @@ public abstract class Hero : MonoBehaviour, IAttacker, IDataClient, IPrestigeCli
 	{
 		// Price rises with the log of minutes left: 100 minutes costs 30*2 = 60 gems; under about
 		// 1.08 minutes it bottoms out at 1.
-		float cost =  30f * Mathf.Log( (float)mResurrectionWatch.RemainingSeconds / 60f,10);
+		float cost =  30f * Mathf.Log( mResurrectionWatch.RemainingSeconds / 60f,10);
 		if( cost < 1  ) cost = 1;
 		return Currency.GemSack(Mathf.RoundToInt(cost));
 	}

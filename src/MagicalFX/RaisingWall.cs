@@ -29,7 +29,7 @@ namespace MagicalFX
             if (Skill != null)
             {
                 //Instantiate skill
-                var skill = (GameObject)Instantiate(Skill,
+                var skill = Instantiate(Skill,
                     transform.position + transform.forward * Distance + transform.right * Offset, Skill.transform.rotation);
                 //Skill direction
                 skill.transform.forward = transform.right;
