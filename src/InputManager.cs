@@ -4,7 +4,7 @@ public class InputManager : Singleton<InputManager>
 {
 	public delegate void Touch();
 	public event Touch OnTouchUp;
-	public delegate void TouchDown(Vector2 touchPositin);
+	public delegate void TouchDown(Vector2 touchPosition);
 	public event TouchDown OnTouchDown;
 	/// <summary>
 	/// Turning events off also ends any touch in progress and fires a touch-up, so listeners do not

@@ -89,10 +89,10 @@ public class PerkManager : Singleton<PerkManager>, IDataClient
         foreach (var perk in mPerks)
             if (data.ContainsKey(perk.Name))
             {
-                var PerkData = data[perk.Name] as Dictionary<string, object>;
-                perk.AsDataClient.LoadData(serializationVersion, PerkData);
+                var perkData = data[perk.Name] as Dictionary<string, object>;
+                perk.AsDataClient.LoadData(serializationVersion, perkData);
                 // Purchases is read with a fallback of 0 so saves without that key still load.
-                mPurchaseCount[perk.Type] = PerkData.ContainsKey("Purchases") ? (int)PerkData["Purchases"] : 0;
+                mPurchaseCount[perk.Type] = perkData.ContainsKey("Purchases") ? (int)perkData["Purchases"] : 0;
             }
             else
             {

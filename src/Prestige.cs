@@ -24,9 +24,9 @@ public class Prestige : MonoBehaviour
         get
         {
             int sum = 0;
-            foreach (var heroToLevelup in Singleton<GameManager>.Instance.Heroes)
-                if (heroToLevelup.Contracted)
-                    sum += heroToLevelup.Level;
+            foreach (var hero in Singleton<GameManager>.Instance.Heroes)
+                if (hero.Contracted)
+                    sum += hero.Level;
             
             // Integer division: contracted hero levels must total at least 1000 before this reward
             // becomes nonzero.

@@ -51,13 +51,13 @@ public class StatManager : Singleton<StatManager>
     /// <param name="owner"></param>
     public static void Remove(object owner)
     {
-        foreach (var scategory in Instance.mActiveStats)
+        foreach (var category in Instance.mActiveStats)
         {
             BonusDetail bonus;
-            while ((bonus = scategory.Value.FirstOrDefault(item => item.Owner == owner)) != null)
+            while ((bonus = category.Value.FirstOrDefault(item => item.Owner == owner)) != null)
             {
-                scategory.Value.Remove(bonus);
-                Instance.mStatCache[scategory.Key] -= bonus.Stat;
+                category.Value.Remove(bonus);
+                Instance.mStatCache[category.Key] -= bonus.Stat;
             }
         }
     }
