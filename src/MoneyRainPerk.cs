@@ -9,7 +9,7 @@ public class MoneyRainPerk : Perk
     {
         // Drops a chest worth 1700 times the current wave's stage reward; no duration, so it ends
         // immediately.
-        ChestManager.DropChest(GameManager.CurrentWave.StageReward * 1.7e+3);
+        ChestManager.DropChest(GameManager.CurrentWave.StageReward * 1700);
         yield break;
     }
 
