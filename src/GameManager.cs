@@ -539,7 +539,7 @@ public class GameManager : Singleton<GameManager>, IDataClient, IPrestigeClient 
             Net.Post(GameServices.Save, snapshot.Contents, delegate (Response response)
             {
                 mReliableOnlineSaveRequested = false;
-                FireOnlineSaveEvent((int)response.StatusCode == 200 ? OnlineSaveState.Saved : OnlineSaveState.NoConnection);
+                FireOnlineSaveEvent(response.StatusCode == System.Net.HttpStatusCode.OK ? OnlineSaveState.Saved : OnlineSaveState.NoConnection);
             });
         }
         else if (Player.Registered)

@@ -43,7 +43,7 @@ public class GhostMode : MonoBehaviour
     {
         Net.Post(GameServices.RetrievePlayerSave, mPlayerID.ToString(), response =>
         {
-            if ((int)response.StatusCode != 200)
+            if (response.StatusCode != System.Net.HttpStatusCode.OK)
                 Log.e("[GhostMode] Problem getting response from server: " + response.StatusCode);
             else
             {

@@ -204,7 +204,7 @@ public class Prestige : MonoBehaviour
         
         Net.Post(GameServices.PlayerFrauds, Player.ID.ToString(), (response) =>
         {
-            if ((int)response.StatusCode == 200)
+            if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 mFraudCount = int.Parse(Net.GetDecodedResponse(response));
                 callback.Invoke(true, mFraudCount);
