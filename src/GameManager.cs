@@ -905,18 +905,18 @@ public class GameManager : Singleton<GameManager>, IDataClient, IPrestigeClient 
         int i = 5;
         float chance = multiplier * (1 - StatManager.GetStat(BonusCategory.ArtifactBossHeroKillChance));
         bool success = false;
-        float increased = 0.01f;
+        float hitChance = 0.01f;
 
 
         for (; i < Singleton<EnemyManager>.Instance.FinalBossTime; i++)
         {
             // Range(0, 101) on ints yields 0 to 100, so random runs 0.00 to 1.00.
             float random = UnityEngine.Random.Range(0, 101) * 0.01f;
-            if (increased >= random)
+            if (hitChance >= random)
             {
                 success = true; break;
             }
-            increased += (chance / 25);
+            hitChance += (chance / 25);
         }
 
         Wave waveAtRoll = CurrentWave;
