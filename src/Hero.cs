@@ -105,7 +105,7 @@ public abstract class Hero : MonoBehaviour, IAttacker, IDataClient, IPrestigeCli
 	{
 		// Price grows by 7.5% per level, e.g. BaseCost 100 at level 10 costs about 100 * 2.06 =
 		// 206 before the artifact reduction.
-		double thisLevelCost = (double)HeroData.BaseCost * System.Math.Pow ( 1.075, (double)level ) ;
+		double thisLevelCost = (double)HeroData.BaseCost * System.Math.Pow ( 1.075, level ) ;
 		thisLevelCost *= 1f - StatManager.GetStat(BonusCategory.ArtifactUpgradeCostReduction);
 		return thisLevelCost;
 	}
@@ -122,12 +122,12 @@ public abstract class Hero : MonoBehaviour, IAttacker, IDataClient, IPrestigeCli
 		// Higher hero IDs keep a smaller share, capped at ID 15: ID 5 gives 1 - 0.095 = 0.905,
 		// raised to the fifth power.
 		double passiveShareFromLowers = 1d - 0.019d * System.Math.Min(mHeroID,15);
-		passiveShareFromLowers = System.Math.Pow ( 0.904d, (double)( level - 1 ) ) * System.Math.Pow ( passiveShareFromLowers, (double)mHeroID) ;
+		passiveShareFromLowers = System.Math.Pow ( 0.904d, level - 1 ) * System.Math.Pow ( passiveShareFromLowers, mHeroID) ;
 		
 		// Keeps the share from dropping below zero before it scales the damage.
 		double tmpShareFromBase = passiveShareFromLowers > 0 ? passiveShareFromLowers : 0;
 
-		double tmpGain = System.Math.Pow (1.075d, (double)level) - 1;
+		double tmpGain = System.Math.Pow (1.075d, level) - 1;
 		var result = tmpShareFromBase * tmpGain * GetUpgradePrice(level) / 0.75;
 		result *= this.mBonusHeroDps;
 		result *= 1f + StatManager.GetStat(BonusCategory.AllDamage);
@@ -239,7 +239,7 @@ public abstract class Hero : MonoBehaviour, IAttacker, IDataClient, IPrestigeCli
 	{
 		// Price rises with the log of minutes left: 100 minutes costs 30*2 = 60 gems; under about
 		// 1.08 minutes it bottoms out at 1.
-		float cost =  30f * Mathf.Log( (float)mResurrectionWatch.RemainingSeconds / 60f,10);
+		float cost =  30f * Mathf.Log( mResurrectionWatch.RemainingSeconds / 60f,10);
 		if( cost < 1  ) cost = 1;
 		return Currency.GemSack(Mathf.RoundToInt(cost));
 	}
@@ -378,14 +378,14 @@ public abstract class Hero : MonoBehaviour, IAttacker, IDataClient, IPrestigeCli
 	#region Save and Load
 
 	private int mSavedLevel;
-	private int mSavedPurchesAbilities;
+	private int mSavedPurchasedAbilities;
 	private int mSavedState;
 
 	void IDataClient.LoadDefaults()
 	{
 		mSavedLevel = 1;
 		mSavedState = 0;
-		mSavedPurchesAbilities = 0;
+		mSavedPurchasedAbilities = 0;
 		mDeathTime = -1;
 	}
 	void IDataClient.LoadData(System.Version serializationVersion, System.Collections.Generic.Dictionary<string, object> data)
@@ -402,7 +402,7 @@ public abstract class Hero : MonoBehaviour, IAttacker, IDataClient, IPrestigeCli
 		}
 
 		mSavedState = (int)data["State"];
-		mSavedPurchesAbilities = (int)data["Abilities"]; 
+		mSavedPurchasedAbilities = (int)data["Abilities"]; 
 		mDeathTime = (int)data["DeathTime"]; 
 	}
 	void IDataClient.SaveData(ref System.Collections.Generic.Dictionary<string, object> data)
@@ -443,7 +443,7 @@ public abstract class Hero : MonoBehaviour, IAttacker, IDataClient, IPrestigeCli
 			MakeContract(true);
 		}
 
-		for (int i = 0; i < mSavedPurchesAbilities; i++)
+		for (int i = 0; i < mSavedPurchasedAbilities; i++)
 		{
 			Abilities[i].Purchase(true);
 		}

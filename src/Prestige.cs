@@ -24,9 +24,9 @@ public class Prestige : MonoBehaviour
         get
         {
             int sum = 0;
-            foreach (var heroToLevelup in Singleton<GameManager>.Instance.Heroes)
-                if (heroToLevelup.Contracted)
-                    sum += heroToLevelup.Level;
+            foreach (var hero in Singleton<GameManager>.Instance.Heroes)
+                if (hero.Contracted)
+                    sum += hero.Level;
             
             // Integer division: contracted hero levels must total at least 1000 before this reward
             // becomes nonzero.
@@ -204,7 +204,7 @@ public class Prestige : MonoBehaviour
         
         Net.Post(GameServices.PlayerFrauds, Player.ID.ToString(), (response) =>
         {
-            if ((int)response.StatusCode == 200)
+            if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 mFraudCount = int.Parse(Net.GetDecodedResponse(response));
                 callback.Invoke(true, mFraudCount);
