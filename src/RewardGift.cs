@@ -88,31 +88,31 @@ public class RewardGift
         {
             // Perks are picked by index in the manager's child order, so reordering the child
             // perks changes which perk each gift charges.
-            PerkManager.Perks[0].Charge(MakeItRainPerk);
+            PerkManager.Perks[(int)PerkType.DoubleTreasureSmall].Charge(MakeItRainPerk);
             Singleton<UIManager>.Instance.BigReward.ShowReward(RewardType.NaderTreasurePerk, MakeItRainPerk, null);
         }
 
         if (PowerOfHoldingPerk != 0)
         {
-            PerkManager.Perks[1].Charge(PowerOfHoldingPerk);
+            PerkManager.Perks[(int)PerkType.PowerOfHolding].Charge(PowerOfHoldingPerk);
             Singleton<UIManager>.Instance.BigReward.ShowReward(RewardType.PowerOfHoldingPerk, PowerOfHoldingPerk, null);
         }
 
         if (HeroSheildPerk != 0)
         {
-            PerkManager.Perks[2].Charge(HeroSheildPerk);
+            PerkManager.Perks[(int)PerkType.HeroInmunity].Charge(HeroSheildPerk);
             Singleton<UIManager>.Instance.BigReward.ShowReward(RewardType.HeroesNeverDiePerk, HeroSheildPerk, null);
         }
 
         if (InstantKillPerk != 0)
         {
-            PerkManager.Perks[3].Charge(InstantKillPerk);
+            PerkManager.Perks[(int)PerkType.SkipStages].Charge(InstantKillPerk);
             Singleton<UIManager>.Instance.BigReward.ShowReward(RewardType.KillThemAllPerk, InstantKillPerk,null);
         }
 
         if (BigMoneyRainPerk != 0)
         {
-            PerkManager.Perks[4].Charge(BigMoneyRainPerk);
+            PerkManager.Perks[(int)PerkType.DoubleTreasureLarge].Charge(BigMoneyRainPerk);
             Singleton<UIManager>.Instance.BigReward.ShowReward(RewardType.BigNaderTreasurePerk, BigMoneyRainPerk, null);
         }
 
