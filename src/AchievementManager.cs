@@ -171,7 +171,7 @@ public class AchievementManager : Singleton<AchievementManager>, IDataClient
             foreach (Number value in data.AchievementConditions)
             {
                 AchievementLimit limit = new AchievementLimit();
-                limit.Limit = (double)value;
+                limit.Limit = value;
                 limit.Unlocked = false;
                 limit.Rewarded = false;
                 temp.Add(limit);

@@ -51,7 +51,7 @@ public class LeaderBoard
 			{
 				Dialog.Show(DialogType.Dialog, "شما از مشاهده این قسمت محروم هستید", null, true);
 			}
-			else if ( response.StatusCode == (System.Net.HttpStatusCode)0 )
+			else if ( response.StatusCode == 0 )
 			{
 				failCallback(Errors.NoInternet);
 			}

@@ -132,8 +132,8 @@ public class TutorialSequence
         }else if (Name == TutorialSequences.BuyAHero)
         {
             // The price is the first hero's base cost from the HeroData on the game manager.
-            Number price = (GameManager.Instance.gameObject.GetComponent<InputData.HeroData>() as InputData.HeroData).Heroes[0].BaseCost;
-            if (newCredit.Covers(Currency.CoinSack((double)price)))
+            Number price = GameManager.Instance.gameObject.GetComponent<InputData.HeroData>().Heroes[0].BaseCost;
+            if (newCredit.Covers(Currency.CoinSack(price)))
             {
                 OpportunityArrived();
             }
