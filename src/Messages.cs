@@ -106,9 +106,8 @@ public static class Messages
             }
             if (response.ContainsKey("privs"))
             {
-                var privStr = response["privs"] as string;
-                ProcessBatch(JSON.Parse<List<string>>(privStr));
-            };
+                ProcessBatch(JSON.Parse<List<string>>(response["privs"] as string));
+            }
 
         }
         catch { }

@@ -44,7 +44,7 @@ public class UIArtifactCard : MonoBehaviour {
     {
         // At max level the cost row is replaced by the max layout and upgrading is disabled
         // regardless of relics.
-        bool isMax = mArtifact.Level >= mArtifact.Maxlevel ? true : false;
+        bool isMax = mArtifact.Level >= mArtifact.Maxlevel;
 
         LevelText.text = mArtifact.Level.ToString();
 
