@@ -167,16 +167,16 @@ public class AchievementManager : Singleton<AchievementManager>, IDataClient
         {
             mValues[data.Type] = 0;
 
-            List<AchievementLimit> temp = new List<AchievementLimit>();
+            List<AchievementLimit> limits = new List<AchievementLimit>();
             foreach (Number value in data.AchievementConditions)
             {
                 AchievementLimit limit = new AchievementLimit();
                 limit.Limit = value;
                 limit.Unlocked = false;
                 limit.Rewarded = false;
-                temp.Add(limit);
+                limits.Add(limit);
             }
-            mLimits[data.Type] = temp;
+            mLimits[data.Type] = limits;
         }
     }
 

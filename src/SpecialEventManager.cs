@@ -159,24 +159,24 @@ public class SpecialEventManager : Singleton<SpecialEventManager>, IDataClient
         {
             if (response.StatusCode == HttpStatusCode.OK)
             {
-                var deserialize = JsonConvert.DeserializeObject<ResponseData>(Net.GetDecodedResponse(response));
+                var data = JsonConvert.DeserializeObject<ResponseData>(Net.GetDecodedResponse(response));
 
-                var fullItems = JsonConvert.DeserializeObject<List<string>>(deserialize.top100);
+                var fullItems = JsonConvert.DeserializeObject<List<string>>(data.top100);
                 List<StandingData> items = new List<StandingData>();
 
                 foreach (var item in fullItems)
                 {
-                    var SingleElement = item.Split('~');
+                    var fields = item.Split('~');
                     items.Add(new StandingData()
                     {
-                        id = int.Parse(SingleElement[0]),
-                        name = SingleElement[1],
-                        avat = int.Parse(SingleElement[2]),
-                        stat = int.Parse(SingleElement[3]),
-                        rank = int.Parse(SingleElement[4])
+                        id = int.Parse(fields[0]),
+                        name = fields[1],
+                        avat = int.Parse(fields[2]),
+                        stat = int.Parse(fields[3]),
+                        rank = int.Parse(fields[4])
                     });
                 }
-                successCallback(items, deserialize.rank, deserialize.stat);
+                successCallback(items, data.rank, data.stat);
             }
             else if(response.StatusCode == 0)
                 failCallback(LeaderBoard.Errors.NoInternet);

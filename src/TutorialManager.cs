@@ -55,11 +55,11 @@ public class TutorialManager : Singleton<TutorialManager>, IDataClient
 	{
 		Refresh ();
 		// Any sequence not yet finished keeps the tutorial alive.
-		bool temp = Sequences.FirstOrDefault(seq => seq.State != SequenceState.Finished) != null;
+		bool anyRemains = Sequences.FirstOrDefault(seq => seq.State != SequenceState.Finished) != null;
 		// With nothing left, the whole tutorial object is deactivated.
-		if(!temp)
+		if(!anyRemains)
 			TutorialFinished();
-		return temp;
+		return anyRemains;
 	}
 
 	public void ListenForOpportunities()

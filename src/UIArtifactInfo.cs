@@ -48,13 +48,13 @@ public class UIArtifactInfo : UIWindow {
 
         Description.text = artifact.Description;
 
-        string allDaamageDescription = BonusCategory.ArtifactAllDamage.Description();
+        string allDamageDescription = BonusCategory.ArtifactAllDamage.Description();
 
         string uniqueStatDescription = artifact.UniqueStat.Category.Description();
 
-        TotalAllDamage.text = artifact.TotalAllDamage().ToString() + " %" + allDaamageDescription;
+        TotalAllDamage.text = artifact.TotalAllDamage().ToString() + " %" + allDamageDescription;
 
-        NextAllDamage.text = artifact.AllDamageUpgradePerecnt.ToString() + " %" + allDaamageDescription;
+        NextAllDamage.text = artifact.AllDamageUpgradePerecnt.ToString() + " %" + allDamageDescription;
 
         // These two memory categories are shown as plain amounts; every other stat is shown as a
         // percentage.

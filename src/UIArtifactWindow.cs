@@ -132,7 +132,7 @@ public class UIArtifactWindow : MonoBehaviour{
     /// </summary>
     void RefreshInfo()
     {
-        Currency restricCost = ArtifactManager.BuyNewArtifact(ArtifactManager.GetAvailableArtifactsOfType(ArtifactType.Common).Count + ArtifactManager.GetAvailableArtifactsOfType(ArtifactType.AvailableRare).Count);
+        Currency newArtifactCost = ArtifactManager.BuyNewArtifact(ArtifactManager.GetAvailableArtifactsOfType(ArtifactType.Common).Count + ArtifactManager.GetAvailableArtifactsOfType(ArtifactType.AvailableRare).Count);
 
         NewRareBut.interactable = RareInfoButton.interactable = !ArtifactManager.RareRestricton();
 
@@ -141,15 +141,15 @@ public class UIArtifactWindow : MonoBehaviour{
         DisableRareImage.SetActive(ArtifactManager.RareRestricton());
 
         // Buying is blocked when relics are short or the normal count equals the cap exactly.
-        DisableObject.SetActive(!Player.Relics.Covers(restricCost) || ArtifactManager.NormalArtifactCount() == Singleton<ArtifactManager>.Instance.NormalCap);
+        DisableObject.SetActive(!Player.Relics.Covers(newArtifactCost) || ArtifactManager.NormalArtifactCount() == Singleton<ArtifactManager>.Instance.NormalCap);
 
-        DisableIcone.SetActive(!Player.Relics.Covers(restricCost) || ArtifactManager.NormalArtifactCount() == Singleton<ArtifactManager>.Instance.NormalCap);
+        DisableIcone.SetActive(!Player.Relics.Covers(newArtifactCost) || ArtifactManager.NormalArtifactCount() == Singleton<ArtifactManager>.Instance.NormalCap);
 
-        EnableIcone.SetActive(Player.Relics.Covers(restricCost) && !(ArtifactManager.NormalArtifactCount() == Singleton<ArtifactManager>.Instance.NormalCap));
+        EnableIcone.SetActive(Player.Relics.Covers(newArtifactCost) && !(ArtifactManager.NormalArtifactCount() == Singleton<ArtifactManager>.Instance.NormalCap));
 
-        NewButton.interactable = Player.Relics.Covers(restricCost) && !(ArtifactManager.NormalArtifactCount() == Singleton<ArtifactManager>.Instance.NormalCap);
+        NewButton.interactable = Player.Relics.Covers(newArtifactCost) && !(ArtifactManager.NormalArtifactCount() == Singleton<ArtifactManager>.Instance.NormalCap);
 
-        CostForNewText.text = restricCost.Relics.ToString();
+        CostForNewText.text = newArtifactCost.Relics.ToString();
 
         // The stat is a fraction; 0.25 shows as 25.
         AllDamageText.text = "افزایش قدت کلی %" + Mathf.RoundToInt(StatManager.GetStat(BonusCategory.ArtifactAllDamage) * 100).ToString();
