@@ -18,7 +18,7 @@ public class SpecialEventManager : Singleton<SpecialEventManager>, IDataClient
 
     private static DateTime? mEventStart= null;
     private static DateTime? mEventEnd = null;
-    private static bool mRegestered = false;
+    private static bool mRegistered = false;
     private static bool mClaimed = false;
 
     private int mTotalHeroLevel;
@@ -32,7 +32,7 @@ public class SpecialEventManager : Singleton<SpecialEventManager>, IDataClient
 
     #region Properties
 
-    public int ShraingCount
+    public int SharingCount
     {
         get { return mSharingCount; }
     }
@@ -192,7 +192,7 @@ public class SpecialEventManager : Singleton<SpecialEventManager>, IDataClient
         PlayerPrefs.SetInt("SpecialEvent.Start", start.ToEpochTime());
         mEventEnd= end;
         PlayerPrefs.SetInt("SpecialEvent.End", end.ToEpochTime());
-        mRegestered = login;
+        mRegistered = login;
         PlayerPrefs.SetInt("SpecialEvent.Login", login ? 1 : 0);
         PlayerPrefs.Save();
     }
@@ -217,7 +217,7 @@ public class SpecialEventManager : Singleton<SpecialEventManager>, IDataClient
                 mEventEnd = TimeStamp.FromEpochTime(eventEnd);
 
 
-            mRegestered = PlayerPrefs.GetInt("SpecialEvent.Login") == 1 ? true : false;
+            mRegistered = PlayerPrefs.GetInt("SpecialEvent.Login") == 1;
 
             return;
         }
@@ -239,7 +239,7 @@ public class SpecialEventManager : Singleton<SpecialEventManager>, IDataClient
 
         else if (endDays<=0)
         {
-            if (mRegestered)
+            if (mRegistered)
                 newState = EventState.Registered;
             else
                 newState = EventState.ReadyToSubmit;
@@ -249,7 +249,7 @@ public class SpecialEventManager : Singleton<SpecialEventManager>, IDataClient
         }
         else if(endDays<=10)
         {
-            if(mRegestered)
+            if(mRegistered)
                 newState = mClaimed ? EventState.ClaimedAndFinished : EventState.FinishedNotClaimed;
             else
                 newState = EventState.Unavailable;
@@ -262,7 +262,7 @@ public class SpecialEventManager : Singleton<SpecialEventManager>, IDataClient
         if (mStateOfEvent != newState)
         {
             mStateOfEvent = newState;
-            UpdateIntrnal();
+            UpdateInternal();
             Singleton<GameManager>.Instance.EventStatChanged(mStateOfEvent);
         }
     }
@@ -271,7 +271,7 @@ public class SpecialEventManager : Singleton<SpecialEventManager>, IDataClient
     /// <summary>
     /// this Method asign call back handler to requiered event due to current state
     /// </summary>
-    private void UpdateIntrnal()
+    private void UpdateInternal()
     {
         switch (StateOfEvent)
         {
@@ -302,7 +302,7 @@ public class SpecialEventManager : Singleton<SpecialEventManager>, IDataClient
             if (response.StatusCode == HttpStatusCode.OK)
             {
                 Singleton<AvatarManager>.Instance.UnlockAvatarWithType(AvatarClaimConditionsType.RamadanEvent);
-                mRegestered = true;
+                mRegistered = true;
                 EventStateCheck();
                 Singleton<GameManager>.Instance.EventStatChanged(mStateOfEvent);
             }
@@ -352,7 +352,7 @@ public class SpecialEventManager : Singleton<SpecialEventManager>, IDataClient
 
     private void ClaimReward()
     {
-        var _prize = GetPrizeIndex(mMyRank);
+        var _prize = GetPrize(mMyRank);
         mPrizeType = _prize != null ? _prize.Type : PrizeType.NoPrize;
 
         // Giving Gems
@@ -571,7 +571,7 @@ public class SpecialEventManager : Singleton<SpecialEventManager>, IDataClient
     }
     #endregion
 
-    public EventpPrize GetPrizeIndex(int rank)
+    public EventpPrize GetPrize(int rank)
     {
         if (500 < rank && rank <= 1000)
             return Prize[8];
