@@ -46,11 +46,11 @@ public class TutorialStep
 
         if (mData.Condition == TutorialStepCondition.ButtonClick)
         {
-            mData.ButtonClickCondition.onClick.AddListener(Listener);
+            mData.ButtonClickCondition.onClick.AddListener(OnButtonClick);
         }
         else if (mData.Condition == TutorialStepCondition.GenericClick)
         {
-            Singleton<InputManager>.Instance.OnTouchDown += ButtonClicked;
+            Singleton<InputManager>.Instance.OnTouchDown += OnClick;
         }
         else if (mData.Condition == TutorialStepCondition.Timed)
         {
@@ -68,11 +68,11 @@ public class TutorialStep
     {
         if (mData.Condition == TutorialStepCondition.ButtonClick)
         {
-            mData.ButtonClickCondition.onClick.RemoveListener(Listener);
+            mData.ButtonClickCondition.onClick.RemoveListener(OnButtonClick);
         }
         else if (mData.Condition == TutorialStepCondition.GenericClick)
         {
-            Singleton<InputManager>.Instance.OnTouchDown -= ButtonClicked;
+            Singleton<InputManager>.Instance.OnTouchDown -= OnClick;
         }
         mParent.StepFinished();
     }
@@ -87,7 +87,7 @@ public class TutorialStep
         JobsDone();
     }
 
-    void ButtonClicked(Vector2 pos)
+    void OnClick(Vector2 pos)
     {
 
         if (mData.Condition == TutorialStepCondition.ButtonClick)
@@ -104,11 +104,11 @@ public class TutorialStep
         }
     }
 
-    void Listener()
+    void OnButtonClick()
     {
         // The position is ignored; the button path reuses the touch handler so both routes share
         // one completion check.
-        ButtonClicked(new Vector2(0, 0));
+        OnClick(new Vector2(0, 0));
     }
     #endregion
 }
