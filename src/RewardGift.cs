@@ -47,7 +47,7 @@ public class RewardGift
         mEventScore = (int)dicReward["event_score"];
     }
 
-    public RewardGift(int gem, int relic, int prestigPotion, Currency coin, int makeItRain, int powerOfHolding, int heroDefence, int instantKil, int bigMoneyRain, int rareArtifact, int eventScore)
+    public RewardGift(int gem, int relic, int prestigPotion, Currency coin, int makeItRain, int powerOfHolding, int heroDefence, int instantKill, int bigMoneyRain, int rareArtifact, int eventScore)
     {
         mGems = gem;
         mRelic = relic;
@@ -56,7 +56,7 @@ public class RewardGift
         mPowerOfHoldingPerk = powerOfHolding;
         mMakeItRainPerk = makeItRain;
         mHeroSheildPerk = heroDefence;
-        mInstantKillPerk = instantKil;
+        mInstantKillPerk = instantKill;
         mRareArtifact = rareArtifact;
         mBigMoneyRainPerk = bigMoneyRain;
         mEventScore = eventScore;
