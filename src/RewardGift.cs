@@ -47,7 +47,7 @@ public class RewardGift
         mEventScore = (int)dicReward["event_score"];
     }
 
-    public RewardGift(int gem, int relic, int prestigPotion, Currency coin, int makeItRain, int powerOfHolding, int heroDefence, int instantKil, int bigMoneyRain, int rareArtifact, int eventScore)
+    public RewardGift(int gem, int relic, int prestigPotion, Currency coin, int makeItRain, int powerOfHolding, int heroDefence, int instantKill, int bigMoneyRain, int rareArtifact, int eventScore)
     {
         mGems = gem;
         mRelic = relic;
@@ -56,7 +56,7 @@ public class RewardGift
         mPowerOfHoldingPerk = powerOfHolding;
         mMakeItRainPerk = makeItRain;
         mHeroSheildPerk = heroDefence;
-        mInstantKillPerk = instantKil;
+        mInstantKillPerk = instantKill;
         mRareArtifact = rareArtifact;
         mBigMoneyRainPerk = bigMoneyRain;
         mEventScore = eventScore;
@@ -88,31 +88,31 @@ public class RewardGift
         {
             // Perks are picked by index in the manager's child order, so reordering the child
             // perks changes which perk each gift charges.
-            PerkManager.Perks[0].Charge(MakeItRainPerk);
+            PerkManager.Perks[(int)PerkType.DoubleTreasureSmall].Charge(MakeItRainPerk);
             Singleton<UIManager>.Instance.BigReward.ShowReward(RewardType.NaderTreasurePerk, MakeItRainPerk, null);
         }
 
         if (PowerOfHoldingPerk != 0)
         {
-            PerkManager.Perks[1].Charge(PowerOfHoldingPerk);
+            PerkManager.Perks[(int)PerkType.PowerOfHolding].Charge(PowerOfHoldingPerk);
             Singleton<UIManager>.Instance.BigReward.ShowReward(RewardType.PowerOfHoldingPerk, PowerOfHoldingPerk, null);
         }
 
         if (HeroSheildPerk != 0)
         {
-            PerkManager.Perks[2].Charge(HeroSheildPerk);
+            PerkManager.Perks[(int)PerkType.HeroInmunity].Charge(HeroSheildPerk);
             Singleton<UIManager>.Instance.BigReward.ShowReward(RewardType.HeroesNeverDiePerk, HeroSheildPerk, null);
         }
 
         if (InstantKillPerk != 0)
         {
-            PerkManager.Perks[3].Charge(InstantKillPerk);
+            PerkManager.Perks[(int)PerkType.SkipStages].Charge(InstantKillPerk);
             Singleton<UIManager>.Instance.BigReward.ShowReward(RewardType.KillThemAllPerk, InstantKillPerk,null);
         }
 
         if (BigMoneyRainPerk != 0)
         {
-            PerkManager.Perks[4].Charge(BigMoneyRainPerk);
+            PerkManager.Perks[(int)PerkType.DoubleTreasureLarge].Charge(BigMoneyRainPerk);
             Singleton<UIManager>.Instance.BigReward.ShowReward(RewardType.BigNaderTreasurePerk, BigMoneyRainPerk, null);
         }
 
