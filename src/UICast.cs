@@ -13,15 +13,15 @@ public class UICast : UIWindow
 
     #region Private Fields
     bool isDragging;
-    bool isStop;
+    bool isScrolling;
     #endregion
 
     #region MonoBehaviour Functions
 
     void OnEnable()
     {
-        // Opening resets to the top and restarts scrolling; isStop true means scrolling is active.
-        isStop = true;
+        // Opening resets to the top and restarts scrolling.
+        isScrolling = true;
         Content.anchoredPosition = new Vector2(0, 0);
     }
 
@@ -35,7 +35,7 @@ public class UICast : UIWindow
     }
     public void EndDrag()
     {
-        isStop = true;
+        isScrolling = true;
         isDragging = false;
     }
     #endregion
@@ -43,7 +43,7 @@ public class UICast : UIWindow
 
     void Update()
     {
-        if (isStop && !isDragging)
+        if (isScrolling && !isDragging)
         {
             // Frame-rate independent: Speed is measured in units per second.
             Content.anchoredPosition += new Vector2(0, Speed * Time.deltaTime);
