@@ -59,7 +59,7 @@ public class UIHeroButton : MonoBehaviour
         // These handlers are added and never removed, so each one runs for every hero; the
         // handlers compare the hero passed in with Hero and ignore the others.
         GameManager.Instance.OnHeroKilled += OnHeroKilled;
-        GameManager.Instance.OnHeroRevived += OnHeroBoughBack;
+        GameManager.Instance.OnHeroRevived += OnHeroRevived;
         GameManager.Instance.OnHeroAbilityReady += OnHeroAbilityReady;
         GameManager.Instance.OnHeroUpgraded += OnHeroUpgraded;
         GameManager.Instance.OnHeroContracted += OnHeroContracted;
@@ -115,7 +115,7 @@ public class UIHeroButton : MonoBehaviour
     {
         // True when the player can pay the shown price; the disable overlays show when it is
         // false.
-        bool imBroke = false;
+        bool canAfford = false;
         NewlyAddedIndicator.SetActive(false);
         LevelText.text = Hero.Level.ToString();
 
@@ -127,7 +127,7 @@ public class UIHeroButton : MonoBehaviour
         if (Hero.State == HeroState.Available)
         {
             BuyPrice.text = Hero.HeroData.BaseCost.ToString();
-            imBroke = Player.Coins.Covers(Hero.HeroData.BaseCost);
+            canAfford = Player.Coins.Covers(Hero.HeroData.BaseCost);
             NewlyAddedIndicator.SetActive(Player.Coins.Covers(Hero.HeroData.BaseCost));
 
             BuyButton.gameObject.SetActive(true);
@@ -138,7 +138,7 @@ public class UIHeroButton : MonoBehaviour
         {
             double cost = Hero.GetUpgradeWithMultiplier(Hero.Level + mMultiplier).Coins;
             UpgradePrice.text = Number.ToString(cost);
-            imBroke = Player.Coins.Covers(cost);
+            canAfford = Player.Coins.Covers(cost);
 
             BuyButton.gameObject.SetActive(false);
             UpgradeButton.gameObject.SetActive(true);
@@ -149,7 +149,7 @@ public class UIHeroButton : MonoBehaviour
             // A skill costs five times the level-up price at its unlock level.
             double price = Hero.GetUpgradePrice(mAbility[0].UnlockLevel) * 5;
             AbilityPrice.text = Number.ToString(price);
-            imBroke = Player.Coins.Covers(price);
+            canAfford = Player.Coins.Covers(price);
 
             BuyButton.gameObject.SetActive(false);
             UpgradeButton.gameObject.SetActive(false);
@@ -163,7 +163,7 @@ public class UIHeroButton : MonoBehaviour
             OnHeroKilled(Hero ,false);
         }
 
-        DisableOverlayActive = !imBroke;
+        DisableOverlayActive = !canAfford;
     }
 
     void OnHeroUpgraded(Hero hero, int prevLevel)
@@ -180,14 +180,14 @@ public class UIHeroButton : MonoBehaviour
         {
             return;
         }
-        CheckForAbilty();
+        CheckForAbility();
         // Subscribes only to the last ability in the list, which is taken to be the one just made
         // ready.
-        Hero.Abilities[Hero.Abilities.Count - 1].OnPurchased += HeroCart_OnPurchased;
+        Hero.Abilities[Hero.Abilities.Count - 1].OnPurchased += OnAbilityPurchased;
         UpdateButtons();
     }
 
-    void HeroCart_OnPurchased(HeroAbility ability)
+    void OnAbilityPurchased(HeroAbility ability)
     {
         UpdateButtons();
     }
@@ -213,7 +213,7 @@ public class UIHeroButton : MonoBehaviour
         }
     }
 
-    private void CheckForAbilty()
+    private void CheckForAbility()
     {
         // Queues locked skills not already waiting, so repeated ready events add no duplicates.
         foreach (HeroAbility ability in Hero.Abilities)
@@ -247,7 +247,7 @@ public class UIHeroButton : MonoBehaviour
         UpdateButtons();
     }
 
-    void OnHeroKilled(Hero hero, bool iloading = false)
+    void OnHeroKilled(Hero hero, bool isLoading = false)
     {
         if (hero == Hero)
         {
@@ -257,7 +257,7 @@ public class UIHeroButton : MonoBehaviour
         }
     }
 
-    void OnHeroBoughBack(Hero hero, bool boughtBack)
+    void OnHeroRevived(Hero hero, bool boughtBack)
     {
         if (hero == Hero)
         {
