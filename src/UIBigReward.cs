@@ -38,9 +38,9 @@ public class UIBigReward : MonoBehaviour {
 
     #region Open - Close
 
-    public void ShowReward(RewardType type, double worth, Sprite Image = null)
+    public void ShowReward(RewardType type, double worth, Sprite image = null)
     {
-        mQueue.Enqueue(new RewardInfo() { Type = type, Worth = worth, ImageIcone = Image});
+        mQueue.Enqueue(new RewardInfo() { Type = type, Worth = worth, ImageIcone = image});
         CheckForNextReward();
     }
 

@@ -103,9 +103,9 @@ public class UICosmeticCard : MonoBehaviour {
 	public void BuyButton()
 	{
 		// Currency follows the condition: gems for Gem, tournament points otherwise.
-		Currency currcy = mCosmetic.ConditionType == ConditionType.Gem ? Currency.GemSack(mCosmetic.GetPrice()) : Currency.TournamentPointSack(mCosmetic.GetPrice());
+		Currency price = mCosmetic.ConditionType == ConditionType.Gem ? Currency.GemSack(mCosmetic.GetPrice()) : Currency.TournamentPointSack(mCosmetic.GetPrice());
 
-		if (!Player.Pay(currcy))
+		if (!Player.Pay(price))
         {
 			return;
         }

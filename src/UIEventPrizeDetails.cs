@@ -44,10 +44,9 @@ public class UIEventPrizeDetails : UIWindow
 
   public void Click ()
   {
-    string prize_regsitered_message;
-    prize_regsitered_message = "آيا از انتخاب خود مطمن هستيد ؟\n";
-    prize_regsitered_message += "شما تنها يک فرصت براي انتخاب جايزه داريد.";
-    Dialog.Show (DialogType.Question, prize_regsitered_message,
+    string message = "آيا از انتخاب خود مطمن هستيد ؟\n";
+    message += "شما تنها يک فرصت براي انتخاب جايزه داريد.";
+    Dialog.Show (DialogType.Question, message,
       () => EventManager.RequestPrize (mPrize.ID, () =>
       {
         CloseWindow ();

@@ -34,10 +34,10 @@ public class UIItemShop : UIWindow
         // Player lives.
         Player.Instance.OnPlayerInfoUpdated += () => UpdatePlayerInformation();
 
-        GameManager.Instance.OnGemChanged += CreditCahnge;
-        GameManager.Instance.OnTournomentChanged += CreditCahnge;
+        GameManager.Instance.OnGemChanged += CreditChanged;
+        GameManager.Instance.OnTournomentChanged += CreditChanged;
     }
-    private void CreditCahnge(Currency prevCredit, Currency newCredit)
+    private void CreditChanged(Currency prevCredit, Currency newCredit)
     {
         UpdatePlayerInformation();
     }

@@ -7,7 +7,7 @@ public class UIMultyplierWindow : MonoBehaviour
     public Slider Slider;
     public Text MultiplierText;
 
-    private int mMultipllier = 1;
+    private int mMultiplier = 1;
 
 
     private void Start() {
@@ -20,17 +20,17 @@ public class UIMultyplierWindow : MonoBehaviour
     /// </summary>
     public void ValueChange() {
         if(Slider.value >= 1.5f) {
-            mMultipllier = 100;
+            mMultiplier = 100;
             Slider.value = 2;
             MultiplierText.text = "100 x";
         }
         else if(Slider.value < 1.5f && Slider.value >= .5f) {
-            mMultipllier = 10;
+            mMultiplier = 10;
             Slider.value = 1;
             MultiplierText.text = "10 x";
         }
         else {
-            mMultipllier = 1;
+            mMultiplier = 1;
             Slider.value = 0;
             MultiplierText.text = "1 x";
         }
@@ -39,6 +39,6 @@ public class UIMultyplierWindow : MonoBehaviour
     }
 
     private void SetMultiplier() {
-        Singleton<GameManager>.Instance.UpgradeMultiplier = mMultipllier;
+        Singleton<GameManager>.Instance.UpgradeMultiplier = mMultiplier;
     }
 }
