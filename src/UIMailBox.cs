@@ -18,18 +18,18 @@ public class UIMailBox : UIWindow {
     var messages = Messages.All.Values;
     foreach (Message msg in messages.OrderByDescending(m => m.ID))
     {
-      UIMessageItem item = ((GameObject)Instantiate(MessagePrefab, Layout.transform, false)).GetComponent<UIMessageItem>();
+      UIMessageItem item = Instantiate(MessagePrefab, Layout.transform, false).GetComponent<UIMessageItem>();
       item.AssignMessage(msg, this);
       mEntries[msg.ID] = item;
 
     }
     ButtonText.text = "بازگشت";
 
-    RectTransform transform = Layout.GetComponent<RectTransform>();
+    RectTransform layoutRect = Layout.GetComponent<RectTransform>();
     // Each message row is given 39 units of height, and the size never drops below what the layout
     // already had.
-    transform.sizeDelta = new Vector2(transform.sizeDelta.x, Mathf.Max(39 * Messages.All.Count, transform.sizeDelta.y));
-    transform.anchoredPosition = new Vector2(transform.anchoredPosition.x, 0);
+    layoutRect.sizeDelta = new Vector2(layoutRect.sizeDelta.x, Mathf.Max(39 * Messages.All.Count, layoutRect.sizeDelta.y));
+    layoutRect.anchoredPosition = new Vector2(layoutRect.anchoredPosition.x, 0);
 
     // Opens the first important unseen message automatically; Values order is not by ID.
     Message message = messages.FirstOrDefault(msg => msg.IsImportant && !msg.IsSeen);

@@ -244,9 +244,9 @@ public class UIManager : Singleton<UIManager>, IDataClient {
         var tapCount = Singleton<Arash>.Instance.TapCount - mLastTapCount;
 
         var spellDamage = mKamandaranSpell.TotalShotCount * Singleton<Arash>.Instance.Damage;
-        var arashTapDamge = Singleton<Arash>.Instance.Damage * (1 + Singleton<Arash>.Instance.NoorIzadiBonus) * tapCount;
+        var arashTapDamage = Singleton<Arash>.Instance.Damage * (1 + Singleton<Arash>.Instance.NoorIzadiBonus) * tapCount;
 
-        var totalDamage = arashTapDamge + totalHeroDamage;
+        var totalDamage = arashTapDamage + totalHeroDamage;
         if(mKamandaranSpell.State == AbilityState.Firing) {
             totalDamage += spellDamage;
         }
@@ -276,12 +276,12 @@ public class UIManager : Singleton<UIManager>, IDataClient {
         if(mHeroCards.FirstOrDefault(card => card.Hero == hero) != null) {
             return;
         }
-        var ParentPos = UIHeroCartParent.transform;
+        var parent = UIHeroCartParent.transform;
 
         var parentTransform = UIHeroCartParent.GetComponent<RectTransform>();
         parentTransform.sizeDelta += new Vector2(140, 0);
 
-        var card = Instantiate(UIHeroCart, ParentPos.position, ParentPos.rotation, ParentPos).GetComponent<UIHeroButton>();
+        var card = Instantiate(UIHeroCart, parent.position, parent.rotation, parent).GetComponent<UIHeroButton>();
         card.Hero = hero;
         mHeroCards.Add(card);
         if(viaMoney)

@@ -27,8 +27,8 @@ public class UIShopWindow : MonoBehaviour
         {
             if (!Singleton<IAPData>.Instance.IAPContent[i].active)
                 continue;
-            UIIAPCard perkCard = GameObject.Instantiate(InAppPurchesCard, perkParent.position, perkParent.rotation, perkParent).GetComponent<UIIAPCard>();
-            perkCard.SetData(Singleton<IAPData>.Instance.IAPContent[i]);
+            UIIAPCard iapCard = GameObject.Instantiate(InAppPurchesCard, perkParent.position, perkParent.rotation, perkParent).GetComponent<UIIAPCard>();
+            iapCard.SetData(Singleton<IAPData>.Instance.IAPContent[i]);
             pcRect.sizeDelta += new Vector2(140, 0);
         }
 
@@ -36,8 +36,8 @@ public class UIShopWindow : MonoBehaviour
         {
             if (item.Claimed == false)
             {
-                UISocialCard perkCard = GameObject.Instantiate(SocialCard, perkParent.position, perkParent.rotation, perkParent).GetComponent<UISocialCard>();
-                perkCard.SetData(item);
+                UISocialCard socialCard = GameObject.Instantiate(SocialCard, perkParent.position, perkParent.rotation, perkParent).GetComponent<UISocialCard>();
+                socialCard.SetData(item);
                 pcRect.sizeDelta += new Vector2(140, 0);
             }
         }
