@@ -4,7 +4,7 @@ public class DoomPerk : Perk
 
     protected override sealed System.Collections.IEnumerator Activate()
     {
-        Singleton<UIManager>.Instance.Transition.ShowDoomTransiton();
+        Singleton<UIManager>.Instance.Transition.ShowDoomTransition();
         for (int i = 0, count = EnemyManager.Count; i < count; i++)
         {
             // Damage equals the enemy's current HP, so each hit takes exactly its remaining

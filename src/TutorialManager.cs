@@ -36,7 +36,7 @@ public class TutorialManager : Singleton<TutorialManager>, IDataClient
 	{
 		// A step on the screen is hidden first.
 		if (GetActiveSequence() != null)
-			UIManager.Instance.UITuterialManger.Destroy();
+			UIManager.Instance.UITuterialManger.HideCurrentStep();
 		foreach (TutorialSequence seq in Sequences)
 		{
 			// Loading mode marks every sequence finished without running steps.

@@ -159,7 +159,7 @@ public class TutorialSequence
 			}
 			else
 			{
-				UIManager.Instance.UITuterialManger.Destroy();
+				UIManager.Instance.UITuterialManger.HideCurrentStep();
 				ExecuteNextStep();
 			}
 		}

@@ -108,7 +108,7 @@ public class UIHeroButton : MonoBehaviour
     public void OpenInfo()
     {
         mHeroInfo.OpenWindow();
-        mHeroInfo.Getinfo(Hero);
+        mHeroInfo.ShowInfo(Hero);
     }
 
     void UpdateButtons()

@@ -261,7 +261,7 @@ public class UIManager : Singleton<UIManager>, IDataClient {
 
     private void BackgroundChangedCallback(BackGround backGround) {
         if(!mStart) {
-            Transition.ShowUIBackChnage(backGround.BackImage);
+            Transition.ShowUIBackChange(backGround.BackImage);
         } else {
             mStart = false;
         }

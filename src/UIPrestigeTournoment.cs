@@ -19,7 +19,7 @@ public class UIPrestigeTournoment : UIWindow
         Prestige.CheckPrestigeOnline((connected, frauds) =>
         {
             Loading.Stop(loadingId);
-            RefereshData(connected,frauds);
+            RefreshData(connected,frauds);
         });
     }
 
@@ -29,7 +29,7 @@ public class UIPrestigeTournoment : UIWindow
         Tournaments.UserApprovedPrestige();
     }
 
-    public void RefereshData(bool connected, int frauds)
+    public void RefreshData(bool connected, int frauds)
     {
         if (!connected)
         {

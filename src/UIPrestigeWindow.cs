@@ -19,7 +19,7 @@ public class UIPrestigeWindow : UIWindow
         Prestige.CheckPrestigeOnline((connected, frauds) =>
         {
             Loading.Stop(loadingId);
-            RefereshData(connected, frauds);
+            RefreshData(connected, frauds);
         });
 
     }
@@ -33,7 +33,7 @@ public class UIPrestigeWindow : UIWindow
         });
     }
 
-    public void RefereshData(bool connected, int frauds)
+    public void RefreshData(bool connected, int frauds)
     {
 
         if (!connected)

@@ -37,7 +37,7 @@ public class UITutorialManager : MonoBehaviour
     /// <summary>
     /// Hides the step being shown, before the next step of the sequence shows.
     /// </summary>
-    public void Destroy()
+    public void HideCurrentStep()
     {
         Reset(mCurrentStep);
     }

@@ -12,13 +12,13 @@ public class UItransitions : MonoBehaviour
     public GameObject DoomTransition;
     public float Duration = 1f;
 
-    public void ShowUIBackChnage(Sprite backImage)
+    public void ShowUIBackChange(Sprite backImage)
     {
         BackChangeImage.sprite = backImage;
         StartCoroutine(Show(BackChange));
     }
 
-    public void ShowDoomTransiton()
+    public void ShowDoomTransition()
     {
         StartCoroutine(Show(DoomTransition));
     }

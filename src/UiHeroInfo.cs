@@ -16,7 +16,7 @@ public class UiHeroInfo : UIWindow
     /// </summary>
     public Text[] SkillTexts;
 
-    public void Getinfo(Hero hero)
+    public void ShowInfo(Hero hero)
     {
         HeroImage.sprite = hero.HeroData.HeroImage;
         NameText.text = hero.HeroData.NameFa;
