@@ -5,7 +5,7 @@ public class UITelegramWindow : UIWindow
 {
     public void Join()
     {
-        SocialContent telegram =  Singleton<SocialNetWorkManager>.Instance.SocialNetworks[1];
+        SocialContent telegram =  Singleton<SocialNetWorkManager>.Instance.SocialNetworks[(int)SocialNetworkType.Telegram];
         Application.OpenURL(telegram.Url);
         var sack = Currency.GemSack(telegram.GetReward());
         Player.AddGem(sack);
