@@ -12,15 +12,15 @@ public class UISpellManger : MonoBehaviour
     void Start()
     {
         Singleton<GameManager>.Instance.OnAbilityStateChanged += Instance_OnAbilityStateChanged;
-        Set();
+        RefreshNextLock();
     }
 
     private void Instance_OnAbilityStateChanged(Ability ability, AbilityState prevState, bool isLoading)
     {
-        Set();
+        RefreshNextLock();
     }
 
-    void Set()
+    void RefreshNextLock()
     {
         foreach (var item in Abilitties)
         {
