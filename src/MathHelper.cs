@@ -66,7 +66,7 @@ public static class MathHelper
     /// <summary>
     /// Inserts commas every three digits from the right, e.g. 1234567 gives 1,234,567.
     /// </summary>
-    public static string NumberSpilit(int worth)
+    public static string NumberSplit(int worth)
     {
 
         string numString = worth.ToString();

@@ -6,7 +6,7 @@ public class RadAsa : Ability
     public GameObject Simorgh;
     public Animator FadeAnimator;
     private Animator mAnimator;
-    private AudioSource mAudioSorce;
+    private AudioSource mAudioSource;
 
     public RadAsa()
         : base(Abilities.RadAsa)
@@ -31,7 +31,7 @@ public class RadAsa : Ability
         // Damage is a shared pool spread over enemies in order; e.g. Level 2 gives 210 times
         // Arash's damage.
         double dmg = 70 * (1 + Level) * Singleton<Arash>.Instance.Damage;
-        mAudioSorce.enabled = true;
+        mAudioSource.enabled = true;
         mAnimator.SetTrigger("Fly");
         FadeAnimator.SetTrigger("Fly");
         Singleton<GameManager>.Instance.CameraSahake.SimorghFly();
@@ -56,13 +56,13 @@ public class RadAsa : Ability
 
         }
         yield return new WaitForSeconds(8f);
-        mAudioSorce.enabled = false;
+        mAudioSource.enabled = false;
     }
 
     private void Start()
     {
         Simorgh.transform.localPosition = new Vector3(-63.1f, -5.6f, -0.5f);
-        mAudioSorce = Simorgh.GetComponent<AudioSource>();
+        mAudioSource = Simorgh.GetComponent<AudioSource>();
         mAnimator = Simorgh.GetComponent<Animator>();
     }
 } // EOF RadAsa class

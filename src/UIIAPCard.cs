@@ -25,7 +25,7 @@ public class UIIAPCard : MonoBehaviour, IStorePurchaseAction {
 
 
     Title.text = iapContent.GemAmount + " الماس";
-    Cost.text = MathHelper.NumberSpilit(iapContent.Cost) + " تومان";
+    Cost.text = MathHelper.NumberSplit(iapContent.Cost) + " تومان";
     EventScore.SetActive(SpecialEventManager.Instance.StateOfEvent == EventState.Registered);
     EventScoreText.text = string.Format("{0} امتياز رويداد", SpecialEventManager.GetScore(mIapContent.EvenScoreType));
 

@@ -24,7 +24,7 @@ public class UINewArtifactWindow : UIWindow
         // The two chances always add up to 100; for example, a 30% epic chance shows 70% rare.
         RareChance.text = "شانس عتيقه هاي کمیاب: %" + (100 - Singleton<ArtifactManager>.Instance.GetEpicChance()).ToString();
         EpicChance.text = "شانس عتيقه هاي ناياب: %" + Singleton<ArtifactManager>.Instance.GetEpicChance().ToString();
-        Cost.text = ArtifactManager.RareRestricton() ? "نمی توانید بگیرید" : MathHelper.NumberSpilit(ArtifactManager.NextRareArtifactCost()) + " تومان";
+        Cost.text = ArtifactManager.RareRestricton() ? "نمی توانید بگیرید" : MathHelper.NumberSplit(ArtifactManager.NextRareArtifactCost()) + " تومان";
         SpecialAlert.text = string.Format("با هر بار خريد عتيقه از اين دروازه شانس بدست آوردن عتيقه ناياب شما 10% بيشتر ميشود ، شما از اين دروازه {0} عتیقه مي توانيد داشته باشید",Singleton<ArtifactManager>.Instance.SpecialCap);
         NormalAlert.text = string.Format("شما از اين دروازه {0} عتیقه مي توانيد داشته باشید", Singleton<ArtifactManager>.Instance.NormalCap);
     }

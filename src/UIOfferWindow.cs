@@ -31,8 +31,8 @@ public class UIOfferWindow : UIWindow, IStorePurchaseAction
         Singleton<GameManager>.Instance.OnSpecialEventStatChanged -= OnSpecialEventStatChanged;
         Singleton<GameManager>.Instance.OnSpecialEventStatChanged += OnSpecialEventStatChanged;
         GemCount.text = mOffer.GemPrize.ToString() + " الماس";
-        Cost.text = string.Format("فقط {0} تومان",MathHelper.NumberSpilit(mOffer.OfferPrize));
-        RealCost.text = string.Format("ارزش بيش از {0} تومان", MathHelper.NumberSpilit(mOffer.RealPrize));
+        Cost.text = string.Format("فقط {0} تومان",MathHelper.NumberSplit(mOffer.OfferPrize));
+        RealCost.text = string.Format("ارزش بيش از {0} تومان", MathHelper.NumberSplit(mOffer.RealPrize));
         if(mOffer.PerkRewards.Length > 2)
             Frame.sizeDelta = new Vector2(467, 409);
         else
