@@ -115,7 +115,7 @@ public class DevelopModeScripts : MonoBehaviour
         {
             Net.Post(GameServices.ClearHistory, Player.DeviceID.ToString(), (response) =>
            {
-               if ((int)response.StatusCode == 200) // this means the player history is successfully cleared now
+               if (response.StatusCode == System.Net.HttpStatusCode.OK) // this means the player history is successfully cleared now
                {
                    Dialog.Show(DialogType.Dialog, "سابقه بازیکن از سرور پاک شد.");
                    DeletePlayerCache();
@@ -135,7 +135,7 @@ public class DevelopModeScripts : MonoBehaviour
         {
             Net.Post(GameServices.DeletePlayer, Player.DeviceID.ToString(), (response) =>
             {
-                if ((int)response.StatusCode == 200) // this means the player is successfully deleted now
+                if (response.StatusCode == System.Net.HttpStatusCode.OK) // this means the player is successfully deleted now
                 {
                     Dialog.Show(DialogType.Dialog, "بازیکن از سرور پاک شد.");
                     DeletePlayerCache();

@@ -293,7 +293,7 @@ public class Login : MonoBehaviour
         Net.Post(GameServices.Login, data.ToJson(false), (Response response) =>
         {
             int tournamentPassed = -1;
-            if ((int)response.StatusCode == 200)
+            if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 try
                 {
