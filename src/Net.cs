@@ -23,7 +23,7 @@ public static class Net
         string url;
         GenerateCall(service, postContent, out url, out secret, out body);
         var response = new Response(url, "Application/binary", body);
-        response.Resolve(default(System.Net.HttpStatusCode), "Application/binary", null, new Exception("Net usage rejected"), 0, null);
+        response.Resolve(0, "Application/binary", null, new Exception("Net usage rejected"), 0, null);
         callback(response);
     }
 

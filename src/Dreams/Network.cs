@@ -97,7 +97,7 @@ namespace Dreams
 			if (Application.internetReachability == NetworkReachability.NotReachable)
 			{
 				var offlineResponse = new Response(url, contentType, body);
-				offlineResponse.Resolve((HttpStatusCode)0, contentType, null, null, 0.0f, tag);
+				offlineResponse.Resolve(0, contentType, null, null, 0.0f, tag);
 
 				callback.Invoke(offlineResponse);
 				return;
