@@ -52,8 +52,7 @@ public static class Net
     private static void CheckCallExecution(Response response)
     {
         var secret = response.Tag as string;
-        var statusCode = response.StatusCode;
-        if (statusCode > 0)
+        if (response.StatusCode > 0)
         {
             CallCallback(secret, response);
         }
