@@ -113,7 +113,7 @@ public class DevelopModeScripts : MonoBehaviour
 
         else Dialog.Show(DialogType.Question, "آیا می‌خواهید سابقه بازیکن را پاک کنید؟", () =>
         {
-            Net.Post(GameServices.ClearHistory, Player.DeviceID.ToString(), (response) =>
+            Net.Post(GameServices.ClearHistory, Player.DeviceID, (response) =>
            {
                if (response.StatusCode == System.Net.HttpStatusCode.OK) // this means the player history is successfully cleared now
                {
@@ -133,7 +133,7 @@ public class DevelopModeScripts : MonoBehaviour
 
         else Dialog.Show(DialogType.Question, "آیا می‌خواهید بازیکن را پاک کنید؟", () =>
         {
-            Net.Post(GameServices.DeletePlayer, Player.DeviceID.ToString(), (response) =>
+            Net.Post(GameServices.DeletePlayer, Player.DeviceID, (response) =>
             {
                 if (response.StatusCode == System.Net.HttpStatusCode.OK) // this means the player is successfully deleted now
                 {
