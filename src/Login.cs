@@ -186,14 +186,14 @@ public class Login : MonoBehaviour
         GameSaveData.ConflictData onlineDataInfo =
             new GameSaveData.ConflictData(ReadContents(onlineContent));
         SetNewPlayerID(ReadContents(onlineContent).Root.Player.PlayerID);
-        bool selection = onlineDataInfo.HasMoreProgressThan(offlineDataInfo);
-        if (selection)
+        bool selectOnline = onlineDataInfo.HasMoreProgressThan(offlineDataInfo);
+        if (selectOnline)
             StartWithOnlineData(onlineContent);
 
         Log.ef("[Loading] Automatic conflict resolution. PlayerID: {0}, Selecting {1}" +
                "\nOffline data: {2}" +
                "\nOnline data: {3}",
-          mPlayerID, selection ? "online" : "offline", offlineDataInfo, onlineDataInfo);
+          mPlayerID, selectOnline ? "online" : "offline", offlineDataInfo, onlineDataInfo);
     }
 
     void SetNewPlayerID(int playerId)
