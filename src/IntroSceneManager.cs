@@ -56,18 +56,18 @@ public class IntroSceneManager : MonoBehaviour
 		yield return new WaitForSeconds(3);
 		SkipObject.SetActive(false);
 	}
-	int mTouch = 0;
+	int mTouchCount = 0;
 	float mHealth = 676.567f;
 	public void Touch()
 	{
 		if (!mAttackable)
 		{
 			// Outside the attack window, a fourth tap shows the skip button for 3 seconds.
-			mTouch += 1;
-			if (mTouch > 3)
+			mTouchCount += 1;
+			if (mTouchCount > 3)
 			{
 				StartCoroutine(SkipEnable());
-				mTouch = 0;
+				mTouchCount = 0;
 			}
 		}
 		else
