@@ -236,7 +236,7 @@ public abstract class Ability : MonoBehaviour, IDataClient, IPrestigeClient
     /// A forced run leaves the state and the charge timer untouched. A second call during one is
     /// ignored. A separate watch clears the flag after duration seconds.
     /// </summary>
-    public void ForceExcute(float duration)
+    public void ForceExecute(float duration)
     {
         if (mForcedExecution)
         {

@@ -56,19 +56,19 @@ public class FairyRewards : MonoBehaviour, IDataClient
                 UIManager.ShowReward(rewardType, -1, reward.ToString());
                 break;
             case RewardType.Kamandaran:
-                Kamandaran.ForceExcute(AbilityDuration);
+                Kamandaran.ForceExecute(AbilityDuration);
                 UIManager.ShowReward(rewardType, AbilityDuration, Kamandaran.Name);
                 break;
             case RewardType.GhoreshGhoolAsa:
-                GhoreshGhoolAsa.ForceExcute(AbilityDuration);
+                GhoreshGhoolAsa.ForceExecute(AbilityDuration);
                 UIManager.ShowReward(rewardType, AbilityDuration, GhoreshGhoolAsa.Name);
                 break;
             case RewardType.NoorIzadi:
-                NooreIzadi.ForceExcute(AbilityDuration);
+                NooreIzadi.ForceExecute(AbilityDuration);
                 UIManager.ShowReward(rewardType, AbilityDuration, NooreIzadi.Name);
                 break;
             case RewardType.TireGeran:
-                TireGeran.ForceExcute(AbilityDuration);
+                TireGeran.ForceExecute(AbilityDuration);
                 UIManager.ShowReward(rewardType, AbilityDuration, TireGeran.Name);
                 break;
             case RewardType.NormalGem:
@@ -102,7 +102,7 @@ public class FairyRewards : MonoBehaviour, IDataClient
                 OpenVideoWindow(rewardType, Ganjegharoon.Name,
                 (ad =>
                 {
-                    Ganjegharoon.ForceExcute(AbilityDuration);
+                    Ganjegharoon.ForceExecute(AbilityDuration);
                     UIManager.ShowReward(rewardType, AbilityDuration, Ganjegharoon.Name);
 
                     mAcceptedRewardsCount[rewardType]++;
