@@ -75,7 +75,7 @@ public class Arash : Singleton<Arash>, IAttacker, IDataClient, IPrestigeClient
     {
         return Abilities.FirstOrDefault(a => a.Type == abilityType);
     }
-    public void SetArrowCosmitic()
+    public void SetArrowCosmetic()
     {
         mBulletPool.ClearBullet(ArrowNumber, Arrow);
     }
@@ -105,7 +105,7 @@ public class Arash : Singleton<Arash>, IAttacker, IDataClient, IPrestigeClient
     {
         if (cosmetic.Type == CosmeticType.RadeTir)
         {
-            SetArrowCosmitic();
+            SetArrowCosmetic();
         }
     }
 
