@@ -160,20 +160,20 @@ public class ArtifactManager : Singleton<ArtifactManager>, IDataClient, IStorePu
     public static Currency RelicForSalvage(Artifact artifact)
     {
         var sum = Currency.RelicSack(0);
-        var pAc = GetAvailableArtifactsOfType(ArtifactType.PurchesedRare).Count;
-        var eAc = GetAvailableArtifactsOfType(ArtifactType.Epic).Count;
-        var cAc = GetAvailableArtifactsOfType(ArtifactType.Common).Count;
-        var raAc = GetAvailableArtifactsOfType(ArtifactType.AvailableRare).Count;
+        var purchasedRareCount = GetAvailableArtifactsOfType(ArtifactType.PurchesedRare).Count;
+        var epicCount = GetAvailableArtifactsOfType(ArtifactType.Epic).Count;
+        var commonCount = GetAvailableArtifactsOfType(ArtifactType.Common).Count;
+        var availableRareCount = GetAvailableArtifactsOfType(ArtifactType.AvailableRare).Count;
       
         if (artifact.Type == ArtifactType.AvailableRare || artifact.Type == ArtifactType.Common)
         {
             sum.Add(
-                NewArtifactCost(cAc + raAc - 1));
+                NewArtifactCost(commonCount + availableRareCount - 1));
 
         }
         else if (artifact.Type == ArtifactType.PurchesedRare || artifact.Type == ArtifactType.Epic)
         {
-            int specialCount = pAc + eAc;
+            int specialCount = purchasedRareCount + epicCount;
             // Cubic in the owned special count; e.g. 1 owned gives 985/3 - 1730 + 9035/3 - 1580,
             // which rounds to 20.
             double specialCost = (985d * Math.Pow(specialCount, 3) / 3) - (1730d * Math.Pow(specialCount, 2)) + (9035f * specialCount / 3) - 1580;
