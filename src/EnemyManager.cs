@@ -309,25 +309,25 @@ public class EnemyManager : Singleton<EnemyManager>
 		return mTargets[targets.First().Enemy];
 	}
 
-	private TargetEntry SelectTargetEntry(Enemy preferedEnemy)
+	private TargetEntry SelectTargetEntry(Enemy preferredEnemy)
 	{
-		if (preferedEnemy == null)
+		if (preferredEnemy == null)
 		{
 			return SelectNewTarget();
 		}
 
-		if (!mTargets.ContainsKey(preferedEnemy))
+		if (!mTargets.ContainsKey(preferredEnemy))
 		{
 			return SelectNewTarget();
 		}
 
 		// A fully reserved preferred enemy is swapped for another target.
-		if (mTargets[preferedEnemy].ReservedHP == 0)
+		if (mTargets[preferredEnemy].ReservedHP == 0)
 		{
 			return SelectNewTarget();
 		}
 
-		return mTargets[preferedEnemy];
+		return mTargets[preferredEnemy];
 	}
 
 	private TargetLimb SelectTargetLimb(TargetLimb requestedLimb)
@@ -354,9 +354,9 @@ public class EnemyManager : Singleton<EnemyManager>
 		return attack;
 	}
 
-	public Attack Attack(IAttacker attacker, double requestedDamage, TargetLimb requestedLimb, Enemy preferedEnemy)
+	public Attack Attack(IAttacker attacker, double requestedDamage, TargetLimb requestedLimb, Enemy preferredEnemy)
 	{
-		var targetEntry = SelectTargetEntry(preferedEnemy);
+		var targetEntry = SelectTargetEntry(preferredEnemy);
 		if (targetEntry == null)
 		{
 			return global::Attack.Fake;

@@ -308,7 +308,7 @@ public abstract class Hero : MonoBehaviour, IAttacker, IDataClient, IPrestigeCli
 			// Damage scales with real time since the last hit, so a late attack makes up for the
 			// delay instead of losing DPS.
 			double dmg = mDPS * ( 1f + GhoreshGhoulAsaFactor) * (now - lastAttackTime) / mHeroData.AttackInterval;
-			Enemy target = attack.Enemy == null ? GetPreferedEnemy() : attack.Enemy;
+			Enemy target = attack.Enemy == null ? GetPreferredEnemy() : attack.Enemy;
 			Enemy lastEnemy = attack.Enemy;
 			attack = Singleton<EnemyManager>.Instance.Attack(this, dmg, TargetLimb.Max, target);
 			if (attack.Valid)
@@ -332,7 +332,7 @@ public abstract class Hero : MonoBehaviour, IAttacker, IDataClient, IPrestigeCli
 		}
 	}
 
-	protected virtual Enemy GetPreferedEnemy()
+	protected virtual Enemy GetPreferredEnemy()
 	{
 		return null;
 	}

@@ -230,7 +230,7 @@ public class MeleeHero : Hero
 		return mCurrentState == ActionState.Fighting;
 	}
 
-	protected override Enemy GetPreferedEnemy()
+	protected override Enemy GetPreferredEnemy()
 	{
 		return mTarget;
 	}
