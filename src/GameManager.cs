@@ -723,7 +723,7 @@ public class GameManager : Singleton<GameManager>, IDataClient, IPrestigeClient 
     }
 
     //Process Boss Kill Failed
-    public void ProcessBossKilledFailed(bool cancelled)
+    public void ProcessBossKillFailed(bool cancelled)
     {
         if (OnBossKillFailed != null)
             OnBossKillFailed(cancelled);

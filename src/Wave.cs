@@ -217,7 +217,7 @@ public class Wave
     {
         Stop(cancelled ? WaveState.Cancelled : WaveState.BossKillFailed);
         mStage.ProcessBossKillFailed();
-        Singleton<GameManager>.Instance.ProcessBossKilledFailed(cancelled);
+        Singleton<GameManager>.Instance.ProcessBossKillFailed(cancelled);
     }
 
     /// <summary>
