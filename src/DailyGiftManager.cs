@@ -48,7 +48,7 @@ public class DailyGiftManager : Singleton<DailyGiftManager>, IDataClient
             Gifts[mCurrentDay - 1].SetData(GiftState.Selected, mCurrentDay);
             mCurrentGift = Gifts[mCurrentDay - 1];
 
-            Singleton<GameManager>.Instance.DailyGiftAvalable(true);
+            Singleton<GameManager>.Instance.DailyGiftAvailable(true);
 
         }
 
@@ -111,7 +111,7 @@ public class DailyGiftManager : Singleton<DailyGiftManager>, IDataClient
         // selection on a later start the same day.
         MCollectedGifts = mCurrentDay;
         mlastTimeClaimed = DateTime.Now;
-        Singleton<GameManager>.Instance.DailyGiftAvalable(false);
+        Singleton<GameManager>.Instance.DailyGiftAvailable(false);
 
     }
     #region IDataClient Members

@@ -489,7 +489,7 @@ public class GameManager : Singleton<GameManager>, IDataClient, IPrestigeClient 
         mDataStore.Save();
     }
 
-    public void DailyGiftAvalable(bool available)
+    public void DailyGiftAvailable(bool available)
     {
         if (OnDailyGiftAvailable != null)
         {
@@ -497,7 +497,7 @@ public class GameManager : Singleton<GameManager>, IDataClient, IPrestigeClient 
         }
     }
 
-    public void TournomentStart()
+    public void TournamentStart()
     {
         if (OnTournamentStart != null)
         {

@@ -275,7 +275,7 @@ public static class Tournaments
             if(mCurrent.Duration >= 3600)
 						Notification.Schedule ("TournamentFinishing", "تنها یک ساعت تا پایان مسابقه باقی مانده است!", mCurrent.Duration - 60 * 60);
 					Notification.Schedule("TournamentFinished", "مسابقه به پایان رسید! جایزه خود را دریافت کنید", mCurrent.Duration);
-            GameManager.Instance.TournomentStart();
+            GameManager.Instance.TournamentStart();
 					Debug.Log("Register Tournoment Done");
 					FireUpdateEvent ();
 				}
