@@ -39,7 +39,7 @@ public class EnemyManager : Singleton<EnemyManager>
 
 	private Dictionary<Enemy, TargetEntry> mTargets = new Dictionary<Enemy, TargetEntry>();
 
-	private List<Attack> mAttacksCandidated = new List<Attack>();
+	private List<Attack> mCandidateAttacks = new List<Attack>();
 	private List<Attack> mAttacksApplied = new List<Attack>();
 	private List<Attack> mAttacksOnGoing = new List<Attack>();
 
@@ -349,7 +349,7 @@ public class EnemyManager : Singleton<EnemyManager>
 		attack.AddFlag(AttackFlag.Headshot);
 		targetEntry.ReservedHP -= attack.ActualDamage;
 		targetEntry.CountOfNeededAttacks = ++targetEntry.CountOfInitiatedAttacks;
-		mAttacksCandidated.Add(attack);
+		mCandidateAttacks.Add(attack);
 		mAttacksOnGoing.Add(attack);
 		return attack;
 	}
@@ -377,7 +377,7 @@ public class EnemyManager : Singleton<EnemyManager>
 			{
 				targetEntry.CountOfNeededAttacks = targetEntry.CountOfInitiatedAttacks;
 			}
-			mAttacksCandidated.Add(attack);
+			mCandidateAttacks.Add(attack);
 			mAttacksOnGoing.Add(attack);
 		}
 
@@ -386,7 +386,7 @@ public class EnemyManager : Singleton<EnemyManager>
 
 	private void BroadcastCandidateAttacks()
 	{
-		if (mAttacksCandidated.Count == 0)
+		if (mCandidateAttacks.Count == 0)
 		{
 			return;
 		}
@@ -394,10 +394,10 @@ public class EnemyManager : Singleton<EnemyManager>
 		var callback = OnAttacksInitiated;
 		if (callback != null)
 		{
-			callback(mAttacksCandidated);
+			callback(mCandidateAttacks);
 		}
 
-		mAttacksCandidated.Clear();
+		mCandidateAttacks.Clear();
 	}
 
 	private void BroadcastAppliedAttacks()
