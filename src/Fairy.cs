@@ -26,7 +26,7 @@ public class Fairy : Singleton<Fairy>
     private int mAdChance;
     private int mFreeChance;
     private int mSpellCount;
-    private int mCurrencyAmount;
+    private int mCurrencyCount;
     public Collider CollectColider;
     public FairyRewards FairyReward;
     public bool FlightPass { get; set; }
@@ -124,14 +124,14 @@ public class Fairy : Singleton<Fairy>
     }
 
     /// <summary>
-    /// Overrides the next reward only when a video ad is ready and both mCurrencyAmount and
+    /// Overrides the next reward only when a video ad is ready and both mCurrencyCount and
     /// mFreeChance are above 3. With type2 set, each type has a one-in-two chance.
     /// </summary>
     public static void FairyRequest(RewardType type, RewardType type2 = RewardType.None)
     {
         if (Advertisement.Has(AdType.Video))
         {
-            if(Singleton<Fairy>.Instance.mCurrencyAmount > 3 && Singleton<Fairy>.Instance.mFreeChance > 3)
+            if(Singleton<Fairy>.Instance.mCurrencyCount > 3 && Singleton<Fairy>.Instance.mFreeChance > 3)
             {
                 if (type2 != RewardType.None)
                 {
@@ -189,7 +189,7 @@ public class Fairy : Singleton<Fairy>
                 // A spell is given only when currency rewards are at least 4 ahead of spells.
                 // Integer Random.Range excludes its upper bound, so this yields RewardType values
                 // 2 to 5, and the else branch yields 0 or 1.
-                if (mCurrencyAmount - mSpellCount >= 4)
+                if (mCurrencyCount - mSpellCount >= 4)
                 {
                     type = Random.Range(2, 6);
                     mSpellCount++;
@@ -197,7 +197,7 @@ public class Fairy : Singleton<Fairy>
                 else
                 {
                     type = Random.Range(0, 2);
-                    mCurrencyAmount++;
+                    mCurrencyCount++;
                 }
                 mAdChance++;
                 mFreeChance--;
@@ -209,7 +209,7 @@ public class Fairy : Singleton<Fairy>
                 mFreeChance++;
                 return (RewardType)rew;
             default:
-                mCurrencyAmount++;
+                mCurrencyCount++;
                 return RewardType.NormalGold;
         }
      }
