@@ -65,7 +65,7 @@ public class EnemyManager : Singleton<EnemyManager>
 		mSelectableLimbs.Remove(TargetLimb.Head);
 		mSelectableLimbs.Remove(TargetLimb.Underneath);
 		mSelectableLimbs.Remove(TargetLimb.Max);
-		mSelectableLimbs.Remove(TargetLimb.Max);
+		mSelectableLimbs.Remove(TargetLimb.Any);
 		InitializePooling();
 	}
 
