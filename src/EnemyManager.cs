@@ -98,7 +98,7 @@ public class EnemyManager : Singleton<EnemyManager>
 				enemy = mEnemies[i];
 			}
 		}
-		Vector3 aPos = new Vector3(12, 11, enemy.BodyParts[0].transform.position.z);
+		Vector3 arashGoal = new Vector3(12, 11, enemy.BodyParts[0].transform.position.z);
 		Vector3 camGoal = new Vector3(enemy.BodyParts[0].transform.position.x, 0, 0);
 		// camY is 1 at x 0 and 0 at x 50, then clamped; a boss wave pins it at 0.27.
 		float camY = -(((enemy.transform.position.x) / 50) - 1);
@@ -108,7 +108,7 @@ public class EnemyManager : Singleton<EnemyManager>
 			camY = Mathf.Clamp(camY, 0.27f, 0.27f);
 			Camera.transform.localPosition = new Vector3(0.147f, camY, -0.113f);
 
-			var goalRotation = Quaternion.LookRotation(aPos - Arash.transform.position);
+			var goalRotation = Quaternion.LookRotation(arashGoal - Arash.transform.position);
 			Arash.transform.rotation = Quaternion.Slerp(Arash.transform.rotation, goalRotation, Time.deltaTime * 2);
 
 			// Looks lower as the boss nears x 50, by up to 15 units at x 0.
@@ -121,7 +121,7 @@ public class EnemyManager : Singleton<EnemyManager>
 			camY = Mathf.Clamp(camY, 0.27f, 0.7f);
 			Camera.transform.localPosition = new Vector3(0.147f, camY, -0.113f);
 
-			var goalRotation = Quaternion.LookRotation(aPos - Arash.transform.position);
+			var goalRotation = Quaternion.LookRotation(arashGoal - Arash.transform.position);
 			Arash.transform.rotation = Quaternion.Slerp(Arash.transform.rotation, goalRotation, Time.deltaTime * 2);
 
 			var goalRotation2 = Quaternion.LookRotation(camGoal - CamParrent.transform.position);
