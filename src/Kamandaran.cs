@@ -25,7 +25,7 @@ public class Kamandaran : Ability, IAttacker
     /// <summary>
     /// Shots per second. Level 2 gives 10 shots, spaced 0.1 s apart.
     /// </summary>
-    public int TotalShotCount { get { return Level * 3 + 4; } }
+    public int ShotsPerSecond { get { return Level * 3 + 4; } }
 
     private void Start()
     {
@@ -40,7 +40,7 @@ public class Kamandaran : Ability, IAttacker
         Singleton<UIManager>.Instance.FxManager.SetAbilityFx(Abilities.Kamandaran, true);
 
         Attack attack = Attack.Fake;
-        float interval = 1f / TotalShotCount;
+        float interval = 1f / ShotsPerSecond;
         float firstAttackTime = Time.unscaledTime;
         // Unscaled time, so the barrage lasts duration real seconds whatever the timeScale.
         while (Time.unscaledTime - firstAttackTime < duration)

@@ -243,7 +243,7 @@ public class UIManager : Singleton<UIManager>, IDataClient {
         var totalHeroDamage = Singleton<GameManager>.Instance.AllHeroesDPS * (1 + Hero.GhoreshGhoulAsaFactor);
         var tapCount = Singleton<Arash>.Instance.TapCount - mLastTapCount;
 
-        var spellDamage = mKamandaranSpell.TotalShotCount * Singleton<Arash>.Instance.Damage;
+        var spellDamage = mKamandaranSpell.ShotsPerSecond * Singleton<Arash>.Instance.Damage;
         var arashTapDamage = Singleton<Arash>.Instance.Damage * (1 + Singleton<Arash>.Instance.NoorIzadiBonus) * tapCount;
 
         var totalDamage = arashTapDamage + totalHeroDamage;
