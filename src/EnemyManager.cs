@@ -39,7 +39,7 @@ public class EnemyManager : Singleton<EnemyManager>
 
 	private Dictionary<Enemy, TargetEntry> mTargets = new Dictionary<Enemy, TargetEntry>();
 
-	private List<Attack> mAttacksCandidated = new List<Attack>();
+	private List<Attack> mCandidateAttacks = new List<Attack>();
 	private List<Attack> mAttacksApplied = new List<Attack>();
 	private List<Attack> mAttacksOnGoing = new List<Attack>();
 
@@ -65,7 +65,7 @@ public class EnemyManager : Singleton<EnemyManager>
 		mSelectableLimbs.Remove(TargetLimb.Head);
 		mSelectableLimbs.Remove(TargetLimb.Underneath);
 		mSelectableLimbs.Remove(TargetLimb.Max);
-		mSelectableLimbs.Remove(TargetLimb.Max);
+		mSelectableLimbs.Remove(TargetLimb.Any);
 		InitializePooling();
 	}
 
@@ -98,7 +98,7 @@ public class EnemyManager : Singleton<EnemyManager>
 				enemy = mEnemies[i];
 			}
 		}
-		Vector3 aPos = new Vector3(12, 11, enemy.BodyParts[0].transform.position.z);
+		Vector3 arashGoal = new Vector3(12, 11, enemy.BodyParts[0].transform.position.z);
 		Vector3 camGoal = new Vector3(enemy.BodyParts[0].transform.position.x, 0, 0);
 		// camY is 1 at x 0 and 0 at x 50, then clamped; a boss wave pins it at 0.27.
 		float camY = -(((enemy.transform.position.x) / 50) - 1);
@@ -108,7 +108,7 @@ public class EnemyManager : Singleton<EnemyManager>
 			camY = Mathf.Clamp(camY, 0.27f, 0.27f);
 			Camera.transform.localPosition = new Vector3(0.147f, camY, -0.113f);
 
-			var goalRotation = Quaternion.LookRotation(aPos - Arash.transform.position);
+			var goalRotation = Quaternion.LookRotation(arashGoal - Arash.transform.position);
 			Arash.transform.rotation = Quaternion.Slerp(Arash.transform.rotation, goalRotation, Time.deltaTime * 2);
 
 			// Looks lower as the boss nears x 50, by up to 15 units at x 0.
@@ -121,7 +121,7 @@ public class EnemyManager : Singleton<EnemyManager>
 			camY = Mathf.Clamp(camY, 0.27f, 0.7f);
 			Camera.transform.localPosition = new Vector3(0.147f, camY, -0.113f);
 
-			var goalRotation = Quaternion.LookRotation(aPos - Arash.transform.position);
+			var goalRotation = Quaternion.LookRotation(arashGoal - Arash.transform.position);
 			Arash.transform.rotation = Quaternion.Slerp(Arash.transform.rotation, goalRotation, Time.deltaTime * 2);
 
 			var goalRotation2 = Quaternion.LookRotation(camGoal - CamParrent.transform.position);
@@ -309,25 +309,25 @@ public class EnemyManager : Singleton<EnemyManager>
 		return mTargets[targets.First().Enemy];
 	}
 
-	private TargetEntry SelectTargetEntry(Enemy preferedEnemy)
+	private TargetEntry SelectTargetEntry(Enemy preferredEnemy)
 	{
-		if (preferedEnemy == null)
+		if (preferredEnemy == null)
 		{
 			return SelectNewTarget();
 		}
 
-		if (!mTargets.ContainsKey(preferedEnemy))
+		if (!mTargets.ContainsKey(preferredEnemy))
 		{
 			return SelectNewTarget();
 		}
 
 		// A fully reserved preferred enemy is swapped for another target.
-		if (mTargets[preferedEnemy].ReservedHP == 0)
+		if (mTargets[preferredEnemy].ReservedHP == 0)
 		{
 			return SelectNewTarget();
 		}
 
-		return mTargets[preferedEnemy];
+		return mTargets[preferredEnemy];
 	}
 
 	private TargetLimb SelectTargetLimb(TargetLimb requestedLimb)
@@ -349,14 +349,14 @@ public class EnemyManager : Singleton<EnemyManager>
 		attack.AddFlag(AttackFlag.Headshot);
 		targetEntry.ReservedHP -= attack.ActualDamage;
 		targetEntry.CountOfNeededAttacks = ++targetEntry.CountOfInitiatedAttacks;
-		mAttacksCandidated.Add(attack);
+		mCandidateAttacks.Add(attack);
 		mAttacksOnGoing.Add(attack);
 		return attack;
 	}
 
-	public Attack Attack(IAttacker attacker, double requestedDamage, TargetLimb requestedLimb, Enemy preferedEnemy)
+	public Attack Attack(IAttacker attacker, double requestedDamage, TargetLimb requestedLimb, Enemy preferredEnemy)
 	{
-		var targetEntry = SelectTargetEntry(preferedEnemy);
+		var targetEntry = SelectTargetEntry(preferredEnemy);
 		if (targetEntry == null)
 		{
 			return global::Attack.Fake;
@@ -377,7 +377,7 @@ public class EnemyManager : Singleton<EnemyManager>
 			{
 				targetEntry.CountOfNeededAttacks = targetEntry.CountOfInitiatedAttacks;
 			}
-			mAttacksCandidated.Add(attack);
+			mCandidateAttacks.Add(attack);
 			mAttacksOnGoing.Add(attack);
 		}
 
@@ -386,7 +386,7 @@ public class EnemyManager : Singleton<EnemyManager>
 
 	private void BroadcastCandidateAttacks()
 	{
-		if (mAttacksCandidated.Count == 0)
+		if (mCandidateAttacks.Count == 0)
 		{
 			return;
 		}
@@ -394,10 +394,10 @@ public class EnemyManager : Singleton<EnemyManager>
 		var callback = OnAttacksInitiated;
 		if (callback != null)
 		{
-			callback(mAttacksCandidated);
+			callback(mCandidateAttacks);
 		}
 
-		mAttacksCandidated.Clear();
+		mCandidateAttacks.Clear();
 	}
 
 	private void BroadcastAppliedAttacks()
