@@ -43,9 +43,9 @@ public static class Messages
         }
     }
 
-    public static void SetAsSeen(int index)
+    public static void SetAsSeen(int id)
     {
-        mMessages[index].SetAsSeen();
+        mMessages[id].SetAsSeen();
         Save();
         if (mOnUpdate != null)
             mOnUpdate();
@@ -98,11 +98,11 @@ public static class Messages
                 ProcessBatch(JSON.Parse<List<string>>(response["pubs"] as string));
                 // The highest public ID among all stored messages is sent at login so only newer
                 // public messages are requested.
-                int lastIndex = 0;
+                int lastPublicId = 0;
                 foreach (var msg in mMessages.Values)
-                    if (msg.IsPublic && msg.ID > lastIndex)
-                        lastIndex = msg.ID;
-                LastPublicMessageID = lastIndex;
+                    if (msg.IsPublic && msg.ID > lastPublicId)
+                        lastPublicId = msg.ID;
+                LastPublicMessageID = lastPublicId;
             }
             if (response.ContainsKey("privs"))
             {
