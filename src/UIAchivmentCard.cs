@@ -60,21 +60,21 @@ public class UIAchivmentCard : MonoBehaviour {
 	public void UpdateInformation()
 	{
 		AchievementLimit[] limits = Singleton<AchievementManager>.Instance.GetAchievementLimits(Achievement);
-		int unlockedRewardCount = Singleton<AchievementManager>.Instance.GetUnlockedIndex(Achievement);
-		int rewardCount = Singleton<AchievementManager>.Instance.GetRewardIndex(Achievement);
+		int unlockedIndex = Singleton<AchievementManager>.Instance.GetUnlockedIndex(Achievement);
+		int rewardIndex = Singleton<AchievementManager>.Instance.GetRewardIndex(Achievement);
 		// Clamped to the last limit, so a fully claimed achievement keeps showing its final tier
 		// instead of indexing past the array.
-		int index = Math.Min(rewardCount + 1, limits.Length - 1);
+		int index = Math.Min(rewardIndex + 1, limits.Length - 1);
 
 		GemCount.text = Singleton<AchievementManager>.Instance.GetGemReward(index).ToString();
 		Info.text = Number.ToString(limits[index].Limit) + " " + AchievementExtentions.GetHelpText(Achievement);
 
-		GetButton.interactable = rewardCount < unlockedRewardCount;
-		EnableImage.SetActive(rewardCount < unlockedRewardCount);
+		GetButton.interactable = rewardIndex < unlockedIndex;
+		EnableImage.SetActive(rewardIndex < unlockedIndex);
 		Numbers.text = string.Format("{0}/{1}", Number.ToString(AchievementManager.GetProgress(Achievement)), Number.ToString(limits[index].Limit));
 
-		// Star i is lit when i <= rewardCount, so a reward index of 2 lights stars 0, 1 and 2.
-		for (int i = 0; i < Stars.Length; i++)	Stars[i].SetActive(i <= rewardCount);
+		// Star i is lit when i <= rewardIndex, so a reward index of 2 lights stars 0, 1 and 2.
+		for (int i = 0; i < Stars.Length; i++)	Stars[i].SetActive(i <= rewardIndex);
 	}
 
 	#endregion
