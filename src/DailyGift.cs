@@ -18,7 +18,7 @@ public class DailyGift
     {
     }
 
-    public int DayNumer
+    public int DayNumber
     {
         get
         {

@@ -34,7 +34,7 @@ public class UIDailyGiftWindow : UIWindow
         for (int i = 0; i < gifts.Length && i < DayTexts.Length; i++)
         {
             string state = gifts[i].State == GiftState.Claimed ? "✓" : gifts[i].State == GiftState.Selected ? "امروز" : string.Empty;
-            DayTexts[i].text = string.Format("روز {0}\n{1}{2}\n{3}", gifts[i].DayNumer, gifts[i].Count, gifts[i].Type.Title(), state);
+            DayTexts[i].text = string.Format("روز {0}\n{1}{2}\n{3}", gifts[i].DayNumber, gifts[i].Count, gifts[i].Type.Title(), state);
         }
         ClaimButton.interactable = gifts.Any(gift => gift.State == GiftState.Selected);
     }
