@@ -15,8 +15,8 @@ public class DailyGiftManager : Singleton<DailyGiftManager>, IDataClient
     public DailyGift[] Gifts;
     DailyGift mCurrentGift;
     int mCurrentDay;
-    int MCollectedGifts;
-    DateTime mlastTimeClaimed;
+    int mCollectedGifts;
+    DateTime mLastTimeClaimed;
     #endregion
     private void Start()
     {
@@ -39,10 +39,10 @@ public class DailyGiftManager : Singleton<DailyGiftManager>, IDataClient
             else
                 Gifts[i].SetData(GiftState.Uncailmed, i + 1);
         }
-        // When today's gift is already collected, mCurrentDay equals MCollectedGifts and nothing
+        // When today's gift is already collected, mCurrentDay equals mCollectedGifts and nothing
         // is selected. mCurrentDay is at least 1 here, so the index is valid as long as Gifts
         // holds 15 entries.
-        if (mCurrentDay != MCollectedGifts)
+        if (mCurrentDay != mCollectedGifts)
         {
 
             Gifts[mCurrentDay - 1].SetData(GiftState.Selected, mCurrentDay);
@@ -109,8 +109,8 @@ public class DailyGiftManager : Singleton<DailyGiftManager>, IDataClient
         mCurrentGift.State = GiftState.Claimed;
         // Setting the collected day equal to the current day is what makes GameStart skip the
         // selection on a later start the same day.
-        MCollectedGifts = mCurrentDay;
-        mlastTimeClaimed = DateTime.Now;
+        mCollectedGifts = mCurrentDay;
+        mLastTimeClaimed = DateTime.Now;
         Singleton<GameManager>.Instance.DailyGiftAvalable(false);
 
     }
@@ -118,22 +118,22 @@ public class DailyGiftManager : Singleton<DailyGiftManager>, IDataClient
 
     public void LoadDefaults()
     {
-        MCollectedGifts = 0;
-        mlastTimeClaimed = DateTime.Now;
+        mCollectedGifts = 0;
+        mLastTimeClaimed = DateTime.Now;
     }
 
     public void LoadData(Version serializationVersion, Dictionary<string, object> data)
     {
-        MCollectedGifts = (int)data["LastDay"];
+        mCollectedGifts = (int)data["LastDay"];
         // The time is stored as an int epoch value, so its precision is what TimeStamp.ToEpochTime
         // produces.
-        mlastTimeClaimed = TimeStamp.FromEpochTime((int)data["LastEpochTime"]);
+        mLastTimeClaimed = TimeStamp.FromEpochTime((int)data["LastEpochTime"]);
     }
 
     public void SaveData(ref Dictionary<string, object> data)
     {
-        data["LastDay"] = MCollectedGifts;
-        data["LastEpochTime"] = TimeStamp.ToEpochTime(mlastTimeClaimed);
+        data["LastDay"] = mCollectedGifts;
+        data["LastEpochTime"] = TimeStamp.ToEpochTime(mLastTimeClaimed);
     }
 
     /// <summary>
@@ -142,18 +142,18 @@ public class DailyGiftManager : Singleton<DailyGiftManager>, IDataClient
     /// </summary>
     public void Startup()
     {
-        int daysSinceClaim = (DateTime.Now.Date - mlastTimeClaimed.Date).Days;
+        int daysSinceClaim = (DateTime.Now.Date - mLastTimeClaimed.Date).Days;
         // With nothing collected yet, the streak starts at day 1 whatever the stored date is.
-        if (daysSinceClaim == 1 || MCollectedGifts == 0)
+        if (daysSinceClaim == 1 || mCollectedGifts == 0)
         {
-            mCurrentDay = (MCollectedGifts >= 15) ? 1 : MCollectedGifts + 1;
+            mCurrentDay = (mCollectedGifts >= 15) ? 1 : mCollectedGifts + 1;
         }
         else if (daysSinceClaim >= 1)
         {
             mCurrentDay = 1;
-            MCollectedGifts = 0;
+            mCollectedGifts = 0;
         }
-        else mCurrentDay = MCollectedGifts;
+        else mCurrentDay = mCollectedGifts;
     }
 
     #endregion
