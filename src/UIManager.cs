@@ -311,7 +311,7 @@ public class UIManager : Singleton<UIManager>, IDataClient {
                 mCounter = 0;
             }
             if(!Prestige.InProgress) {
-                StartCoroutine(Damaged(attack, mCounter));
+                StartCoroutine(ShowDamageText(attack, mCounter));
             }
         }
     }
@@ -321,7 +321,7 @@ public class UIManager : Singleton<UIManager>, IDataClient {
     /// at 26. The label is jittered horizontally within [-15, 15) and hidden after 0.8 s. When the
     /// ring wraps within 0.8 s, an earlier coroutine can hide a newer number early.
     /// </summary>
-    private IEnumerator Damaged(Attack attack, int counter) {
+    private IEnumerator ShowDamageText(Attack attack, int counter) {
 
         if(attack.IsHeadShot) {
             Singleton<GameManager>.Instance.CameraSahake.Shake(ShakeType.Hard);
