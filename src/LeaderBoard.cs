@@ -40,8 +40,8 @@ public class LeaderBoard
 				{
 					// Each entry is id~name~avatar~stat~rank; an entry with fewer fields or
 					// non-numeric ones throws here.
-					string[] entryString = rnk.Split('~');
-					ret.Add(new StandingData() { id = Int32.Parse(entryString[0]), name = entryString[1], avat = Int32.Parse(entryString[2]), stat = Int32.Parse(entryString[3]), rank = Int32.Parse(entryString[4]) });
+					string[] fields = rnk.Split('~');
+					ret.Add(new StandingData() { id = Int32.Parse(fields[0]), name = fields[1], avat = Int32.Parse(fields[2]), stat = Int32.Parse(fields[3]), rank = Int32.Parse(fields[4]) });
 				}
 
 				// Callback order is (entries, rank, stat), matching myRank and myStage.
