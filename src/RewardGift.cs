@@ -10,7 +10,7 @@ public class RewardGift
     private int mBigMoneyRainPerk;
     private int mRareArtifact;
     private int mMakeItRainPerk;
-    private int mHeroSheildPerk;
+    private int mHeroShieldPerk;
     private int mEventScore;
     private int mInstantKillPerk;
 
@@ -22,7 +22,7 @@ public class RewardGift
     public int BigMoneyRainPerk { get { return mBigMoneyRainPerk; } }
     public int RareArtifact { get { return mRareArtifact; } }
     public int MakeItRainPerk { get { return mMakeItRainPerk; } }
-    public int HeroSheildPerk { get { return mHeroSheildPerk; } }
+    public int HeroShieldPerk { get { return mHeroShieldPerk; } }
     public int EventScore { get { return mEventScore; } }
     public int InstantKillPerk { get { return mInstantKillPerk; } }
 
@@ -38,7 +38,7 @@ public class RewardGift
         mPrestigPotion = (int)dicReward["prestige_potions"];
         mPowerOfHoldingPerk = (int)dicReward["perk_two_min_touch"];
         mMakeItRainPerk = (int)dicReward["perk_money_rain"];
-        mHeroSheildPerk = (int)dicReward["perk_hero_defence"];
+        mHeroShieldPerk = (int)dicReward["perk_hero_defence"];
         mInstantKillPerk = (int)dicReward["perk_doom"];
         mCoins = Currency.CoinSack(0);
         mBigMoneyRainPerk = (int)dicReward["perk_ganj_nader_bozorg"];
@@ -55,7 +55,7 @@ public class RewardGift
         mCoins = coin;
         mPowerOfHoldingPerk = powerOfHolding;
         mMakeItRainPerk = makeItRain;
-        mHeroSheildPerk = heroDefence;
+        mHeroShieldPerk = heroDefence;
         mInstantKillPerk = instantKill;
         mRareArtifact = rareArtifact;
         mBigMoneyRainPerk = bigMoneyRain;
@@ -98,10 +98,10 @@ public class RewardGift
             Singleton<UIManager>.Instance.BigReward.ShowReward(RewardType.PowerOfHoldingPerk, PowerOfHoldingPerk, null);
         }
 
-        if (HeroSheildPerk != 0)
+        if (HeroShieldPerk != 0)
         {
-            PerkManager.Perks[(int)PerkType.HeroInmunity].Charge(HeroSheildPerk);
-            Singleton<UIManager>.Instance.BigReward.ShowReward(RewardType.HeroesNeverDiePerk, HeroSheildPerk, null);
+            PerkManager.Perks[(int)PerkType.HeroInmunity].Charge(HeroShieldPerk);
+            Singleton<UIManager>.Instance.BigReward.ShowReward(RewardType.HeroesNeverDiePerk, HeroShieldPerk, null);
         }
 
         if (InstantKillPerk != 0)
