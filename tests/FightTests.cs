@@ -29,9 +29,18 @@ public class FightTests
         Game.Start();
         var arash = Singleton<Arash>.Instance;
         var ui = Singleton<UIManager>.Instance;
-        double hp = EnemyManager.CurrentHPSum;
-
         StatManager.AddStat(this, BonusCategory.HeadShotChance, 1e6f);
+
+        // The first wave may be a golden cart, one enemy that a head-shot kills; kill it and let the
+        // normal wave after it come on.
+        Singleton<EnemyManager>.Instance.GoldChestChance = 0;
+        var cart = GameManager.CurrentWave;
+        if (EnemyManager.Count == 1)
+        {
+            Assert.True(Game.TapUntil(() => GameManager.CurrentWave != cart));
+            Game.Run("wait 2");
+        }
+        double hp = EnemyManager.CurrentHPSum;
         Game.Run("tap");
         Assert.True(arash.TapCount > 0);
         var text = FloatingNumber();
